@@ -1,0 +1,23 @@
+using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
+using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
+using MelriZa.Model.Dtos.Features.CreationOperation;
+using MelriZa.Model.Tree.Items.Generic;
+using MelriZa.Services.Features.CreationOperation;
+
+namespace MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation
+{
+    /// <summary>
+    /// Operation panel for creating wall finishes, typed by list item T.
+    /// </summary>
+    public interface IWallFinishesCreationComponent<T> : IOperationComponent where T : BimListItem<T>, IListItem<T>, new()
+    {
+        /// <summary>
+        /// Typed counterpart of GetData for this panel.
+        /// </summary>
+        new WallFinishesCreationData Data { get; }
+
+        new WallFinishesCreationComponentCoreService<T> Service { get; }
+
+        new IListControl<T> OwnerListControl { get; }
+    }
+}

@@ -1,0 +1,39 @@
+using MelriZa.Enums.Chases.Basewall_Subtype;
+using MelriZa.Enums.Host;
+using MelriZa.Model.Dtos.Features.CreationOperation;
+using MelriZa.Model.Dtos.Storage;
+using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
+
+namespace MelriZa.Model.Data.Operation;
+
+/// <summary>
+/// Revit-side settings for walls drawn from lines, following the shared wall creation interface.
+/// </summary>
+internal class RevitWallsByLinesCreationData : WallsByLinesCreationData, IRevitWallsCreationData
+{
+    public Level CreationLevel { get; set; }
+    public WallType WallType { get; set; }
+    public Level TopLevel { get; set; }
+    public double BaseOffset { get; set; }
+    public double HeightOffset { get; set; }
+    public double ProperHeight { get; set; }
+
+    /// <summary>
+    /// Angle tolerance to consider a wall is oriented in the same direction of a base line
+    /// </summary>
+    public double AlignmentTolerance { get; set; }
+
+    /// <summary>
+    /// Width range used alongside the alignment tolerance when matching walls to lines.
+    /// </summary>
+    public double MinWidth { get; set; }
+    public double MaxWidth { get; set; }
+
+    public ElementId BaseOffsetGlobalParamId { get; set; }
+    public ElementId HeightOffsetGlobalParamId { get; set; }
+    /// <summary>
+    /// Each key maps to one level; a level can only appear once as a key.
+    /// </summary>
+    public Dictionary<Level, Level> LevelAboveToLevel { get; set; }
+    public HashSet<Level> AllProjectLevels { get; set; }
+}
