@@ -105,6 +105,8 @@ internal static class PropertyChangedEventArgsCache
 
     internal static readonly PropertyChangedEventArgs ChosenTheme = new PropertyChangedEventArgs("ChosenTheme");
 
+    internal static readonly PropertyChangedEventArgs CommonId = new PropertyChangedEventArgs("CommonId");
+
     internal static readonly PropertyChangedEventArgs ComputationHeightParam = new PropertyChangedEventArgs("ComputationHeightParam");
 
     internal static readonly PropertyChangedEventArgs Condition = new PropertyChangedEventArgs("Condition");
@@ -183,6 +185,8 @@ internal static class PropertyChangedEventArgsCache
 
     internal static readonly PropertyChangedEventArgs HorizontalOffsetParam = new PropertyChangedEventArgs("HorizontalOffsetParam");
 
+    internal static readonly PropertyChangedEventArgs HwId = new PropertyChangedEventArgs("HwId");
+
     internal static readonly PropertyChangedEventArgs IdsToSend = new PropertyChangedEventArgs("IdsToSend");
 
     internal static readonly PropertyChangedEventArgs IdValue = new PropertyChangedEventArgs("IdValue");
@@ -221,6 +225,8 @@ internal static class PropertyChangedEventArgsCache
     internal static readonly PropertyChangedEventArgs InternalValue = new PropertyChangedEventArgs("InternalValue");
 
     internal static readonly PropertyChangedEventArgs IsAdjacencyAllowed = new PropertyChangedEventArgs("IsAdjacencyAllowed");
+
+    internal static readonly PropertyChangedEventArgs IsAuthorized = new PropertyChangedEventArgs("IsAuthorized");
 
     internal static readonly PropertyChangedEventArgs IsByAxis = new PropertyChangedEventArgs("IsByAxis");
 
@@ -313,6 +319,8 @@ internal static class PropertyChangedEventArgsCache
 
     internal static readonly PropertyChangedEventArgs LimitToVisible = new PropertyChangedEventArgs("LimitToVisible");
 
+    internal static readonly PropertyChangedEventArgs LimitingIds = new PropertyChangedEventArgs("LimitingIds");
+
     internal static readonly PropertyChangedEventArgs LinesSourceName = new PropertyChangedEventArgs("LinesSourceName");
 
     internal static readonly PropertyChangedEventArgs LinesSourceNames = new PropertyChangedEventArgs("LinesSourceNames");
@@ -366,6 +374,10 @@ internal static class PropertyChangedEventArgsCache
     internal static readonly PropertyChangedEventArgs NumberOfFramesParam = new PropertyChangedEventArgs("NumberOfFramesParam");
 
     internal static readonly PropertyChangedEventArgs OffsetParam = new PropertyChangedEventArgs("OffsetParam");
+
+    internal static readonly PropertyChangedEventArgs OffsetToWallParam = new PropertyChangedEventArgs("OffsetToWallParam");
+
+    internal static readonly PropertyChangedEventArgs OlId = new PropertyChangedEventArgs("OlId");
 
     internal static readonly PropertyChangedEventArgs Operation = new PropertyChangedEventArgs("Operation");
 

@@ -64,6 +64,24 @@ namespace MelriZa.Enums
         /// Not yet released for public install.
         /// </summary>
         [GeneralStringsDescription("AppEdition_Debug")]
-        Debug
+        Debug,
+
+        /// <summary>
+        /// Working without a connection.
+        /// </summary>
+        [GeneralStringsDescription("AppEdition_Offline")]
+        Offline,
+
+        /// <summary>
+        /// Working with a connection.
+        /// </summary>
+        [GeneralStringsDescription("AppEdition_Online")]
+        Online,
+
+        /// <summary>
+        /// Build in development.
+        /// </summary>
+        [GeneralStringsDescription("AppEdition_Development")]
+        Development
     }
 }

@@ -112,8 +112,8 @@ namespace MelriZa.Extensions
 				PlacementMode = PlacementMode.Addition,
 				TargetSide = targetSide,
 
-				HeightParam = targetSide == TargetSide.Exterior ? xpressData.WallHeightParam : ParamsFactory.CreateMillimeterLockToLevelParam(rhmRetriever: null, value: 0D, ValueRequirement.Number),
-				ElevationParam = targetSide == TargetSide.Exterior ? xpressData.WallElevationParam : ParamsFactory.CreateMillimeterParam(rhmRetriever: null, value: 0D, ValueRequirement.Number),
+				HeightParam = targetSide == TargetSide.Exterior ? xpressData.WallHeightParam : ParamsFactory.CreateMillimeterLockToLevelParam(null, 0D, ValueRequirement.Number),
+				ElevationParam = targetSide == TargetSide.Exterior ? xpressData.WallElevationParam : ParamsFactory.CreateMillimeterParam(null, 0D, ValueRequirement.Number),
 				TypeName = xpressData.ExternalWallTypeName,
 
 				IsJoinGeometryAllowed = true,
@@ -124,7 +124,7 @@ namespace MelriZa.Extensions
 				IsTypeRenamingAllowed = xpressData.IsTypeRenamingAllowed,
 
 				IsLockedLayerThickness = false,
-				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(rhmRetriever: null, value: 0D, ValueRequirement.ZeroPositive),
+				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(null, 0D, ValueRequirement.ZeroPositive),
 
 				CreationByRetrievalMode = CreationByRetrievalMode.Filtering,
 				LayerFunction = TLLayerFunction.Finish2,
@@ -145,7 +145,7 @@ namespace MelriZa.Extensions
 				SourceElements = xpressData.SourceElements,
 
 				TargetSide = targetSide,
-				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(rhmRetriever: null, value: 0D, ValueRequirement.ZeroPositive)
+				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(null, 0D, ValueRequirement.ZeroPositive)
 			};
 		}
 
@@ -160,7 +160,7 @@ namespace MelriZa.Extensions
 
 				TargetSide = targetSide,
 
-				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(rhmRetriever: null, value: 0D, ValueRequirement.ZeroPositive),
+				ComputationHeightParam = ParamsFactory.CreateMillimeterParam(null, 0D, ValueRequirement.ZeroPositive),
 
 				IsFlipReversedExternalWallsAllowed = true
 			};

@@ -1,6 +1,5 @@
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Enums;
-using MelriZa.Model.Dtos.System;
 using MelriZa.Model.Dtos.UI;
 using MelriZa.Resources.Strings;
 using MelriZa.Utils;

@@ -35,12 +35,12 @@ namespace MelriZa.Services
         public void ErrorMessageToLog(string message)
         {
             IOObject<string[]> logFileLines = localDataHandler.GetLinesOfTextFileInFolderStructure(
-                isPortable: false,
+                isCsv: false,
                 RootFolder.Temporary,
-                useEditionName: true,
-                folder1: string.Empty,
-                folder2: "ErrorLog",
-                printExceptionMessageInConsole: false
+                useAppFolder: true,
+                subFolderRelativePath: string.Empty,
+                fileName: "ErrorLog",
+                openTLFormat: false
             );
 
             // Null-propagation makes an unreadable or missing log count as not full, so the
@@ -49,13 +49,13 @@ namespace MelriZa.Services
             if (logFileLines?.Data?.Count() > 10000)
             {
                 localDataHandler.SaveTextFileInFolderStructure(
-                    isPortable: false,
+                    isCsv: false,
                     message,
                     rootFolder: RootFolder.Temporary,
-                    useEditionName: true,
-                    folder1: string.Empty,
-                    folder2: "ErrorLog",
-                    printExceptionMessageInConsole: false);
+                    useAppFolder: true,
+                    subFolderRelativePath: string.Empty,
+                    fileName: "ErrorLog",
+                    saveToTLFormat: false);
             }
             else
             {
@@ -67,13 +67,13 @@ namespace MelriZa.Services
                 };
 
                 localDataHandler.SaveTextFileInFolderStructure(
-                    isPortable: false,
+                    isCsv: false,
                     message,
                     rootFolder: RootFolder.Temporary,
-                    useEditionName: true,
-                    folder1: string.Empty,
-                    folder2: "ErrorLog",
-                    printExceptionMessageInConsole: false,
+                    useAppFolder: true,
+                    subFolderRelativePath: string.Empty,
+                    fileName: "ErrorLog",
+                    saveToTLFormat: false,
                     advancedTextSettings
                 );
             }

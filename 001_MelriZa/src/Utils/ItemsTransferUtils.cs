@@ -11,6 +11,7 @@ using MelriZa.Enums;
 using MelriZa.Enums.Modes;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
+using MainStructure = MelriZa.Enums.MainStructure;
 
 namespace MelriZa.Utils {
     /// <summary>
@@ -121,7 +122,7 @@ namespace MelriZa.Utils {
         #region Private
         #region Enum Categories
         private static ArqerCategory GetCategory(IFramesListingComponent<T> framesListingComponent) {
-            return framesListingComponent.Data.FrameMode == FramesMode.Doors ? ArqerCategory.Doors : ArqerCategory.Windows;
+            return framesListingComponent.Data.FrameMode == FrameMode.Doors ? ArqerCategory.Doors : ArqerCategory.Windows;
         }
 
         private static ArqerCategory GetCategory(ILinesListingComponent<T> linesListingComponent) {

@@ -5,7 +5,6 @@ using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Services.Lists;
 using MelriZa.Abstractions.Interfaces.UI.Features;
-using MelriZa.Model.Extensions;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Services.Features.Base;
 using System.Linq;

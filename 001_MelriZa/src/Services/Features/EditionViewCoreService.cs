@@ -5,7 +5,6 @@ using MelriZa.Abstractions.Interfaces.UI.Features;
 using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Components.EditionOperation;
-using MelriZa.Model.Extensions;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Services.Features.Base;
 using MelriZa.Services.Lists;

@@ -218,12 +218,10 @@ namespace MelriZa.Services.Features
                     view.ListControl?.Service?.AddItemsToList(
                         operationMessages,
                         items,
-                        sortItems: true,
+                        sortById: true,
                         null,
                         ListLevel.None,
-                        ListLevel.One,
-                        selectNewItems_LevelSwitch: true,
-                        fillListsPerLevel: true);
+                        ListLevel.One);
                     return;
                 }
 
@@ -232,21 +230,19 @@ namespace MelriZa.Services.Features
                     view.ListControl?.Service?.RemoveItemsFromList(
                         operationMessages,
                         items,
-                        sortItems: true,
+                        sortById: true,
                         null,
-                        sortByType: false,
-                        ListLevel.One,
-                        fillListsPerLevel: false);
+                        false,
+                        ListLevel.One);
                     return;
                 }
 
                 view.ListControl?.Service?.FillList(
                     operationMessages,
                     items,
-                    sortItems: false,
+                    sortById: false,
                     null,
-                    ListLevel.None,
-                    fillListsPerLevel: false);
+                    ListLevel.None);
                 return;
             }
 
@@ -257,14 +253,12 @@ namespace MelriZa.Services.Features
                 var listLevel = listInteraction == ListInteraction.Override ? ListLevel.None : ListLevel.Undefined;
                 view.ListControl?.Service?.PickItemsAndEditList(
                     operationMessages,
-                    function: () => App.Retriever.RoomItemsByPicking<T>(view.Data.RoomLevelName, listInteraction, view.Data.IncludeLinkedModels),
+                    retrievalFunction: () => App.Retriever.RoomItemsByPicking<T>(view.Data.RoomLevelName, listInteraction, view.Data.IncludeLinkedModels),
                     listInteraction,
-                    sortItems: true,
+                    sortById: true,
                     null,
                     listLevel,
-                    ListLevel.One,
-                    selectNewItems_LevelSwitch: false,
-                    fillListsPerLevel: true);
+                    ListLevel.One);
                 return;
             }
             else
@@ -273,13 +267,11 @@ namespace MelriZa.Services.Features
                 {
                     view.ListControl?.Service?.AddItemsToListByFunction(
                         operationMessages,
-                        function: () => App.Retriever.RoomItemsByFiltering<T>(view.Data.RoomLevelName, view.Data.IncludeLinkedModels),
-                        sortItems: true,
+                        getAdditionalItems: () => App.Retriever.RoomItemsByFiltering<T>(view.Data.RoomLevelName, view.Data.IncludeLinkedModels),
+                        sortById: true,
                         null,
                         ListLevel.None,
-                        ListLevel.One,
-                        selectNewItems_LevelSwitch: true,
-                        fillListsPerLevel: true);
+                        ListLevel.One);
                 }
                 else if (listInteraction == ListInteraction.Remove)
                 {
@@ -291,20 +283,18 @@ namespace MelriZa.Services.Features
                         App.Retriever.GetRoomLevelName<T>,
                         view.Data.RoomLevelName,
                         null,
-                        sortItems: false,
-                        sortByType: false,
-                        ListLevel.One,
-                        fillListsPerLevel: false);
+                        false,
+                        false,
+                        ListLevel.One);
                 }
                 else
                 {
                     view.ListControl?.Service?.FillListByFunction(
                         operationMessages,
-                        function: () => App.Retriever.RoomItemsByFiltering<T>(view.Data.RoomLevelName, view.Data.IncludeLinkedModels),
-                        sortItems: false,
+                        getFillingItems: () => App.Retriever.RoomItemsByFiltering<T>(view.Data.RoomLevelName, view.Data.IncludeLinkedModels),
+                        sortById: false,
                         null,
-                        ListLevel.One,
-                        fillListsPerLevel: false);
+                        ListLevel.One);
                 }
             }
 
@@ -620,7 +610,7 @@ namespace MelriZa.Services.Features
         {
             if (update)
             {
-                App.Retriever.UpdateFrameTypes(@isDoorCategory: true);
+                App.Retriever.UpdateFrameTypes(true);
             }
 
             // Door lists also offer "any type" after "None"; the default is still "None".
@@ -630,7 +620,7 @@ namespace MelriZa.Services.Features
                 GeneralStrings.Type_Any
             };
 
-            localDoorTypeNames.AddRange(App.Retriever.GetLocalFrameTypeNames(@isDoorCategory: true));
+            localDoorTypeNames.AddRange(App.Retriever.GetLocalFrameTypeNames(true));
             App.ParametersManager.Storage.LocalDoorTypeNames = localDoorTypeNames;
 
             foreach (var baseItem in view.ListControl.Data.ListedItems)
@@ -648,7 +638,7 @@ namespace MelriZa.Services.Features
         {
             if (update)
             {
-                App.Retriever.UpdateFrameTypes(@isDoorCategory: false);
+                App.Retriever.UpdateFrameTypes(false);
             }
 
             var localWindowTypeNames = new ObservableCollection<string>()
@@ -656,7 +646,7 @@ namespace MelriZa.Services.Features
                 GeneralStrings.None
             };
 
-            localWindowTypeNames.AddRange(App.Retriever.GetLocalFrameTypeNames(@isDoorCategory: false));
+            localWindowTypeNames.AddRange(App.Retriever.GetLocalFrameTypeNames(false));
             App.ParametersManager.Storage.LocalWindowTypeNames = localWindowTypeNames;
 
             foreach (var baseItem in view.ListControl.Data.ListedItems)

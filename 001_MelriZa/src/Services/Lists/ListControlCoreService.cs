@@ -4,23 +4,18 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using MelriZa.Abstractions.Interfaces.Host;
-using MelriZa.Abstractions.Interfaces.Model.Components;
+using MelriZa.Abstractions.Interfaces.Services.Host;
 using MelriZa.Abstractions.Interfaces.Model.Tree;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Abstractions.Interfaces.Services.Lists;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
-using MelriZa.Abstractions.Interfaces.UI.Views.Generic;
 using MelriZa.Enums;
 using MelriZa.Extensions;
 using MelriZa.Model.Dtos.UI;
-using MelriZa.Model.Items;
 using MelriZa.Model.Tree;
 using MelriZa.Model.Tree.Components;
-using MelriZa.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
-using MelriZa.Services.Host;
 using MelriZa.Utils;
 
 namespace MelriZa.Services.Lists

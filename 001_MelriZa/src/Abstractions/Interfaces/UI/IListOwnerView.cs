@@ -1,3 +1,4 @@
+using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Controls;
 using System.Collections.Generic;
 
@@ -17,5 +18,7 @@ namespace MelriZa.Abstractions.Interfaces.UI
         /// changed.
         /// </summary>
         void ListUpdate(IView listControl);
+
+        IListingComponent ListingComponent { get; }
     }
 }

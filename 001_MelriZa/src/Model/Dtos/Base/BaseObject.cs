@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace MelriZa.Model.Dtos.Base
 {
@@ -50,7 +51,7 @@ namespace MelriZa.Model.Dtos.Base
                 if (string.Equals(name, value)) return;
                 name = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.Name);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.Name);
             }
         }
 
@@ -71,7 +72,7 @@ namespace MelriZa.Model.Dtos.Base
                 if (idValue == value) return;
                 idValue = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.IdValue);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.IdValue);
             }
         }
 
@@ -89,7 +90,7 @@ namespace MelriZa.Model.Dtos.Base
                 if (Equals(relatedIds, value)) return;
                 relatedIds = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.RelatedIds);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.RelatedIds);
             }
         }
 
@@ -143,6 +144,16 @@ namespace MelriZa.Model.Dtos.Base
             // null dereference.
             propertyChanged?.Invoke(this, eventArgs);
         }
+
+        /// <summary>
+        /// Raises the property changed event for the named property.
+        /// </summary>
+        protected void OnPropertyChanged(string propertyName) => RaisePropertyChanged(new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>
+        /// Raises the property changed event for the calling property.
+        /// </summary>
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) => RaisePropertyChanged(new PropertyChangedEventArgs(propertyName));
 
         #endregion
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using MelriZa.Abstractions.Dtos.Core;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Services;
 using MelriZa.Enums;

@@ -12,15 +12,11 @@ using MelriZa.Enums;
 using MelriZa.Enums.Host;
 using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
-using MelriZa.Model.Dtos.Geometry.Host.Wall;
 using MelriZa.Model.Tree.Items;
-using MelriZa.Model.Tree.Items.ElementItems;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.Base;
-using MelriZa.Services.Host.Wall;
 using MelriZa.Extensions;
-using MelriZa.Services.Host.Operations;
 using MelriZa.Factory;
 using MelriZa.Model.Tree;
 

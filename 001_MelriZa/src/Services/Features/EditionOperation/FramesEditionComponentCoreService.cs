@@ -132,9 +132,9 @@ namespace MelriZa.Services.Features.EditionOperation
             // Both offsets start at 0 mm and must be numeric; they are created anew on each
             // initialization.
             component.Data.VerticalOffsetParam = ParamsFactory.CreateMillimeterParam(
-                null, 0, valueRequirement: ValueRequirement.Number);
+                null, 0, requirement: ValueRequirement.Number);
             component.Data.HorizontalOffsetParam = ParamsFactory.CreateMillimeterParam(
-                null, 0, valueRequirement: ValueRequirement.Number);
+                null, 0, requirement: ValueRequirement.Number);
         }
     }
 }

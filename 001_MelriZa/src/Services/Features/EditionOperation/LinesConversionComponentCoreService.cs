@@ -9,7 +9,6 @@ using MelriZa.Abstractions.Interfaces.UI.Components.EditionOperation;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Enums;
 using MelriZa.Enums.Modes;
-using MelriZa.Enums.UI;
 using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
@@ -84,7 +83,7 @@ namespace MelriZa.Services.Features.EditionOperation
             };
 
             // ListLevel.None shows the converted lines as a flat list in place of the old listing.
-            listControl?.Service?.FillListByFunction(successMessageParts, ConvertLinesFunction, listLevel: ListLevel.None);
+            listControl?.Service?.FillListByFunction(successMessageParts, ConvertLinesFunction, turnToLevel: ListLevel.None);
         }
 
 

@@ -14,7 +14,6 @@ using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
 using MelriZa.Extensions;
 using MelriZa.Factory;
-using MelriZa.Model.Lists;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.Base;
@@ -122,7 +121,7 @@ namespace MelriZa.Services.Features.EditionOperation
             // there. The items are grouped two levels deep.
             listControl?.Service?.FillListByFunction(successMessageParts,
                 () => partsOperation.SetDivisionGroupsForDividingElements(false, listControl.Data.CheckedListedItems, component.Data, listControl.Service),
-                listLevel: ListLevel.Two);
+                turnToLevel: ListLevel.Two);
         }
 
         public void DivideAndExcludeParts()
@@ -143,14 +142,14 @@ namespace MelriZa.Services.Features.EditionOperation
             // shows a flat one.
             if (component.Data.SelectionMode == RetrievalMode.Filtering && component.Data.Edition == Edition.EditByDividingElements)
                 listControl.Service.FillListByFunction(successMessageParts,
-                    function: () => DivideAndExcludePartsFunction(out hasPartiallyFailed),
-                    consequence: () => DivideExcludePartsConsequence(hasPartiallyFailed),
-                    listLevel: ListLevel.Two);
+                    getFillingItems: () => DivideAndExcludePartsFunction(out hasPartiallyFailed),
+                    runConsequences: () => DivideExcludePartsConsequence(hasPartiallyFailed),
+                    turnToLevel: ListLevel.Two);
             else
                 listControl.Service.FillListByFunction(successMessageParts,
-                    function: () => DivideAndExcludePartsFunction(out hasPartiallyFailed),
-                    consequence: () => DivideExcludePartsConsequence(hasPartiallyFailed),
-                    listLevel: ListLevel.One);
+                    getFillingItems: () => DivideAndExcludePartsFunction(out hasPartiallyFailed),
+                    runConsequences: () => DivideExcludePartsConsequence(hasPartiallyFailed),
+                    turnToLevel: ListLevel.One);
         }
 
         public void OffsetPartsFace()
@@ -180,7 +179,7 @@ namespace MelriZa.Services.Features.EditionOperation
                 };
 
                 listControl.Service?.FillListByFunction(successMessageParts, ()
-                    => partsOperation.OffsetPartsFacesByPicking(component.Data, listControl.Service), listLevel: ListLevel.One);
+                    => partsOperation.OffsetPartsFacesByPicking(component.Data, listControl.Service), turnToLevel: ListLevel.One);
             }
         }
 
@@ -206,9 +205,9 @@ namespace MelriZa.Services.Features.EditionOperation
             if (component.Data.SelectionMode == RetrievalMode.Filtering)
             {
                 if (component.Data.Edition == Edition.EditByMaterial)
-                    return partsOperation.DivideAndExcludePartsByOffset(listControl.Data.CheckedListedItems, component.Data, out hasPartiallyFailed, listControl: listControl.Service);
+                    return partsOperation.DivideAndExcludePartsByOffset(listControl.Data.CheckedListedItems, component.Data, out hasPartiallyFailed, listService: listControl.Service);
                 else
-                    return partsOperation.DivideAndExcludePartsByDividingElements(listControl.Data.ListedItems, component.Data, out hasPartiallyFailed, listControl: listControl.Service);
+                    return partsOperation.DivideAndExcludePartsByDividingElements(listControl.Data.ListedItems, component.Data, out hasPartiallyFailed, listService: listControl.Service);
             }
             else
                 return partsOperation.DivideAndExcludePartsByPicking(component.Data, out hasPartiallyFailed, listControl.Service);
@@ -283,7 +282,7 @@ namespace MelriZa.Services.Features.EditionOperation
         private void InitializeParameters()
         {
             component.Data.OffsetParam = ParamsFactory.CreateMillimeterParam(
-                null, 0, valueRequirement: ValueRequirement.Number);
+                null, 0, requirement: ValueRequirement.Number);
         }
 
         private void DivideExcludePartsConsequence(bool hasPartiallyFailed)

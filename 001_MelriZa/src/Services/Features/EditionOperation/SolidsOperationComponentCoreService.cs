@@ -66,13 +66,13 @@ namespace MelriZa.Services.Features.EditionOperation
         public void SetInteraction(SolidsInteraction mode)
         {
             this.component.Data.Interaction = mode;
-            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.Interaction.ToString(), propertyParameterName: "Interaction");
+            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.Interaction.ToString(), "Interaction");
         }
 
         public void SetInteractionRetrievalMode(Enums.Modes.RetrievalMode mode)
         {
             this.component.Data.InteractionRetrievalMode = mode;
-            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.InteractionRetrievalMode.ToString(), propertyParameterName: "InteractionRetrievalMode");
+            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.InteractionRetrievalMode.ToString(), "InteractionRetrievalMode");
         }
 
         /// <summary>
@@ -112,10 +112,9 @@ namespace MelriZa.Services.Features.EditionOperation
 
             List<string> messagesFunction = new List<string>() { StatusStrings.RetrievingElements, StatusStrings.InteractingElements, MessageStrings.NoInteraction };
 
-            this.listControl?.Service?.FillListByFunction(messagesFunction: messagesFunction,
-                                                               listingFunction: this.InteractionCheckFunction,
-                                                               showQuickCountMessage: false,
-                                                               consequence: this.InteractionCheckConsequence);
+            this.listControl?.Service?.FillListByFunction(messages: messagesFunction,
+                                                               getFillingItems: this.InteractionCheckFunction,
+                                                               runConsequences: this.InteractionCheckConsequence);
         }
 
         /// <summary>
@@ -158,9 +157,9 @@ namespace MelriZa.Services.Features.EditionOperation
             // nothing changed. An operation value not handled above leaves the status empty.
             List<string> messagesFunction = new List<string>() { statusMessage, MessageStrings.SolidsOperationPerformed, MessageStrings.NoSolidsOperation };
 
-            this.listControl?.Service?.PerformFunctionWithSuccessCheck(messagesFunction: messagesFunction,
-                                                                            listingFunction: () => { return this.solidsOperation.PerformOperation(items: this.listControl.Data.ListedItems, data: this.component.Data, service: this.listControl.Service); },
-                                                                            consequence: this.OperationConsequence);
+            this.listControl?.Service?.PerformFunctionWithSuccessCheck(messages: messagesFunction,
+                                                                            function: () => { return this.solidsOperation.PerformOperation(items: this.listControl.Data.ListedItems, operationData: this.component.Data, listService: this.listControl.Service); },
+                                                                            runConsequences: this.OperationConsequence);
         }
 
         private void ResetAllowPerfom()
@@ -263,7 +262,7 @@ namespace MelriZa.Services.Features.EditionOperation
         {
             if (update)
             {
-                this.App.ParametersManager.Storage.CategoryNames = this.App.Retriever.GetModelCategoriesNames(includeProjectInfo: false);
+                this.App.ParametersManager.Storage.CategoryNames = this.App.Retriever.GetModelCategoriesNames(false);
             }
 
             // Only a null category is replaced, so a stale name survives a reload unless

@@ -62,7 +62,7 @@ namespace MelriZa.Services.Features.EditionOperation
         public void SetDividingEdgeMode(Enums.Modes.DividingEdgeMode mode)
         {
             this.component.Data.DividingEdgeMode = mode;
-            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.DividingEdgeMode.ToString(), propertyParameterName: "DividingEdgeMode");
+            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.DividingEdgeMode.ToString(), "DividingEdgeMode");
         }
 
         /// <summary>
@@ -73,9 +73,8 @@ namespace MelriZa.Services.Features.EditionOperation
         {
             List<string> messagesFunction = new List<string>() { StatusStrings.RetrievingElements, StatusStrings.Walls, NoRetrievedElementsMessage };
 
-            this.listControl?.Service?.FillListByFunction(messagesFunction: messagesFunction,
-                                                          listingFunction: () => { return this.wallsOperation.SetDivisionGroupsForDividingElements(limitToBaseContext: false, items: this.listControl.Data.CheckedListedItems, data: this.component.Data, service: this.listControl.Service); },
-                                                          showQuickCountMessage: false);
+            this.listControl?.Service?.FillListByFunction(messages: messagesFunction,
+                                                          getFillingItems: () => { return this.wallsOperation.SetDivisionGroupsForDividingElements(isAdditionOperation: false, dividingItems: this.listControl.Data.CheckedListedItems, operationData: this.component.Data, listService: this.listControl.Service); });
         }
 
         /// <summary>

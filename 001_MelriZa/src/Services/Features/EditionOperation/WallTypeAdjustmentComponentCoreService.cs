@@ -2,7 +2,7 @@ namespace MelriZa.Services.Features.EditionOperation
 {
     using System.Collections.Generic;
     using MelriZa.Abstractions.Interfaces.Application;
-    using MelriZa.Abstractions.Interfaces.Model.Dtos.Features.EditionOperation;
+    using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
     using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
     using MelriZa.Abstractions.Interfaces.Services;
     using MelriZa.Abstractions.Interfaces.Services.Host.Operations;

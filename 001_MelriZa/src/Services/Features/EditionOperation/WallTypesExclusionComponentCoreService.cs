@@ -64,10 +64,9 @@ namespace MelriZa.Services.Features.EditionOperation
             List<string> messagesFunction = new List<string>() { StatusStrings.RetrievingElements, null, MessageStrings.NoWallTypesToRetrieve };
 
             this.listControl?.Service?.FillListByFunction(messagesFunction,
-                                                          listingFunction: () => { return this.App.Retriever.WallTypeItemsByFiltering<T>(false); },
-                                                          showQuickCountMessage: false,
-                                                          consequence: this.RetrievalConsequences,
-                                                          ListLevel.None);
+                                                          getFillingItems: () => { return this.App.Retriever.WallTypeItemsByFiltering<T>(false); },
+                                                          runConsequences: this.RetrievalConsequences,
+                                                          turnToLevel: ListLevel.None);
         }
 
         public void DeleteWallTypes()

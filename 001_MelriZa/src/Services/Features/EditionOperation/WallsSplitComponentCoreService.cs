@@ -3,7 +3,7 @@ namespace MelriZa.Services.Features.EditionOperation
     using System.Collections.Generic;
     using System.Linq;
     using MelriZa.Abstractions.Interfaces.Application;
-    using MelriZa.Abstractions.Interfaces.Model.Dtos.Features.EditionOperation;
+    using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
     using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
     using MelriZa.Abstractions.Interfaces.Services;
     using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
@@ -65,7 +65,7 @@ namespace MelriZa.Services.Features.EditionOperation
         public void SetLocationMode(Enums.Modes.LocationMode mode)
         {
             this.component.Data.LocationMode = mode;
-            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.LocationMode.ToString(), propertyParameterName: "LocationMode");
+            this.component.ApplyMenuItemTemplateToDropDownButton(this.component.Data.LocationMode.ToString(), "LocationMode");
         }
 
         public void SetPropertiesValueOfListingData()

@@ -96,20 +96,18 @@ namespace MelriZa.Services.Features.Listing
             {
                 if (listInteraction == ListInteraction.Add)
                     listControl?.Service?.AddItemsToList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        additionalItems: items
                     );
                 else if (listInteraction == ListInteraction.Remove)
                     listControl?.Service?.RemoveItemsFromList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        itemsToBeRemoved: items
                     );
                 else
                     listControl?.Service?.FillList(
-                        statusMessages: messages,
-                        items: items
+                        messages: messages,
+                        fillingItems: items
                     );
                 return;
             }
@@ -117,36 +115,33 @@ namespace MelriZa.Services.Features.Listing
             if (component.Data.RetrievalMode == RetrievalMode.Picking)
             {
                 listControl?.Service?.PickItemsAndEditList(
-                    statusMessages: messages,
-                    func: () => App.Retriever.GetItemsOfCategoryByPicking<T>(
+                    messages: messages,
+                    retrievalFunction: () => App.Retriever.GetItemsOfCategoryByPicking<T>(
                         component.Data.CategoryName,
                         listInteraction,
                         component.Data.IncludeLinkedModels),
-                    listInteraction: listInteraction,
-                    selectFirstItem: true
+                    listInteraction: listInteraction
                 );
             }
             else
             {
                 if (listInteraction == ListInteraction.Add)
                     listControl?.Service?.AddItemsToListByFunction(
-                        statusMessages: messages,
-                        func: () => App.Retriever.GetItemsOfCategoryByFiltering<T>(
+                        messages: messages,
+                        getAdditionalItems: () => App.Retriever.GetItemsOfCategoryByFiltering<T>(
                             component.Data.CategoryName,
-                            component.Data.IncludeLinkedModels),
-                        updateCategories: true
+                            component.Data.IncludeLinkedModels)
                     );
                 else if (listInteraction == ListInteraction.Remove)
                     listControl?.Service?.RemoveItemsFromListByPropertyValue(
-                        hasChecked: component.Data.CategoryName == GeneralStrings.Category_AllCategories,
+                        isFromAllAttributes: component.Data.CategoryName == GeneralStrings.Category_AllCategories,
                         propertyName: nameof(component.Data.CategoryName),
-                        propertyValue: component.Data.CategoryName,
-                        orUndefined: false
+                        targetedPropertyValue: component.Data.CategoryName
                     );
                 else
                     listControl?.Service?.FillListByFunction(
-                        statusMessages: messages,
-                        func: () => App.Retriever.GetItemsOfCategoryByFiltering<T>(
+                        messages: messages,
+                        getFillingItems: () => App.Retriever.GetItemsOfCategoryByFiltering<T>(
                             component.Data.CategoryName,
                             component.Data.IncludeLinkedModels)
                     );

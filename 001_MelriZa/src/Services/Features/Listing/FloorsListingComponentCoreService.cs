@@ -83,20 +83,18 @@ namespace MelriZa.Services.Features.Listing
             {
                 if (listInteraction == ListInteraction.Add)
                     listControl?.Service?.AddItemsToList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        additionalItems: items
                     );
                 else if (listInteraction == ListInteraction.Remove)
                     listControl?.Service?.RemoveItemsFromList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        itemsToBeRemoved: items
                     );
                 else
                     listControl?.Service?.FillList(
-                        statusMessages: messages,
-                        items: items
+                        messages: messages,
+                        fillingItems: items
                     );
 
                 return;
@@ -107,35 +105,32 @@ namespace MelriZa.Services.Features.Listing
             if (component.Data.RetrievalMode == RetrievalMode.Picking)
             {
                 listControl?.Service?.PickItemsAndEditList(
-                    statusMessages: messages,
-                    func: () => App.Retriever.FloorItemsByPicking<T>(component.Data.TypeName,
+                    messages: messages,
+                    retrievalFunction: () => App.Retriever.FloorItemsByPicking<T>(component.Data.TypeName,
                         listInteraction,
                         component.Data.IncludeLinkedModels),
-                    listInteraction: listInteraction,
-                    selectFirstItem: true
+                    listInteraction: listInteraction
                 );
             }
             else
             {
                 if (listInteraction == ListInteraction.Add)
                     listControl?.Service?.AddItemsToListByFunction(
-                        statusMessages: messages,
-                        func: () => App.Retriever.FloorItemsByFiltering<T>(
+                        messages: messages,
+                        getAdditionalItems: () => App.Retriever.FloorItemsByFiltering<T>(
                             component.Data.TypeName,
-                            component.Data.IncludeLinkedModels),
-                        updateCategories: true
+                            component.Data.IncludeLinkedModels)
                     );
                 else if (listInteraction == ListInteraction.Remove)
                     listControl?.Service?.RemoveItemsFromListByPropertyValue(
-                        hasChecked: component.Data.TypeName == GeneralStrings.Type_AllTypes,
+                        isFromAllAttributes: component.Data.TypeName == GeneralStrings.Type_AllTypes,
                         propertyName: "Name",
-                        propertyValue: App.Retriever.GetTypeNameMinusFamilyName(component.Data.TypeName),
-                        orUndefined: false
+                        targetedPropertyValue: App.Retriever.GetTypeNameMinusFamilyName(component.Data.TypeName)
                     );
                 else
                     listControl?.Service?.FillListByFunction(
-                        statusMessages: messages,
-                        func: () => App.Retriever.FloorItemsByFiltering<T>(
+                        messages: messages,
+                        getFillingItems: () => App.Retriever.FloorItemsByFiltering<T>(
                             component.Data.TypeName,
                             component.Data.IncludeLinkedModels)
                 );

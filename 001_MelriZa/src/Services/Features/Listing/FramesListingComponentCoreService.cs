@@ -104,20 +104,18 @@ namespace MelriZa.Services.Features.Listing
             {
                 if (listInteraction == ListInteraction.Add)
                     listControl?.Service?.AddItemsToList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        additionalItems: items
                     );
                 else if (listInteraction == ListInteraction.Remove)
                     listControl?.Service?.RemoveItemsFromList(
-                        statusMessages: messages,
-                        items: items,
-                        updateCategories: true
+                        messages: messages,
+                        itemsToBeRemoved: items
                     );
                 else
                     listControl?.Service?.FillList(
-                        statusMessages: messages,
-                        items: items
+                        messages: messages,
+                        fillingItems: items
                     );
 
                 return;
@@ -128,22 +126,14 @@ namespace MelriZa.Services.Features.Listing
             if (listControl?.TreeList.Level == ListLevel.One)
                 if (component.Data.RetrievalMode == RetrievalMode.Picking)
                 {
-                    // Only a full replace selects the first level-one item; add and remove leave
-                    // the level selection undefined.
-                    var selectFirstLevelItem = listInteraction == ListInteraction.Override
-                        ? ListLevel.One
-                        : ListLevel.Undefined;
-
                     listControl?.Service?.PickItemsAndEditList(
-                        statusMessages: messages,
-                        func: () => App.Retriever.FrameItemsByPicking<T>(
+                        messages: messages,
+                        retrievalFunction: () => App.Retriever.FrameItemsByPicking<T>(
                             component.Data.TypeName,
                             listInteraction,
                             component.Data.FrameMode == FrameMode.Doors,
                             component.Data.IncludeLinkedModels),
-                        listInteraction: listInteraction,
-                        selectFirstItem: true,
-                        selectFirstLevelItem: selectFirstLevelItem
+                        listInteraction: listInteraction
                     );
                     // Prevents the filtering branch below from running as well.
                     return;
@@ -151,24 +141,22 @@ namespace MelriZa.Services.Features.Listing
 
             if (listInteraction == ListInteraction.Add)
                 listControl?.Service?.AddItemsToListByFunction(
-                    statusMessages: messages,
-                    func: () => App.Retriever.FrameItemsByFiltering<T>(
+                    messages: messages,
+                    getAdditionalItems: () => App.Retriever.FrameItemsByFiltering<T>(
                         component.Data.TypeName,
                         component.Data.FrameMode == FrameMode.Doors,
-                        component.Data.IncludeLinkedModels),
-                    updateCategories: true
+                        component.Data.IncludeLinkedModels)
                 );
             else if (listInteraction == ListInteraction.Remove)
                 listControl?.Service?.RemoveItemsFromListByPropertyValue(
-                    hasChecked: component.Data.TypeName == GeneralStrings.Type_AllTypes,
+                    isFromAllAttributes: component.Data.TypeName == GeneralStrings.Type_AllTypes,
                     propertyName: "Name",
-                    propertyValue: App.Retriever.GetTypeNameMinusFamilyName(component.Data.TypeName),
-                    orUndefined: false
+                    targetedPropertyValue: App.Retriever.GetTypeNameMinusFamilyName(component.Data.TypeName)
                 );
             else
                 listControl?.Service?.FillListByFunction(
-                    statusMessages: messages,
-                    func: () => App.Retriever.FrameItemsByFiltering<T>(
+                    messages: messages,
+                    getFillingItems: () => App.Retriever.FrameItemsByFiltering<T>(
                         component.Data.TypeName,
                         component.Data.FrameMode == FrameMode.Doors,
                         component.Data.IncludeLinkedModels)

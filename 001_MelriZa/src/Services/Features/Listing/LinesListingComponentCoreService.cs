@@ -12,6 +12,7 @@ using MelriZa.Enums.Modes;
 using MelriZa.Extensions;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Services.Features.Base;
+using Strings = MelriZa.Resources.Strings;
 
 namespace MelriZa.Services.Features.Listing
 {

@@ -16,6 +16,7 @@ using MelriZa.Extensions;
 using MelriZa.Model.Dtos.Features.EditionOperation;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Services.Features.Base;
+using Strings = MelriZa.Resources.Strings;
 
 namespace MelriZa.Services.Features.Listing
 {
@@ -160,7 +161,7 @@ namespace MelriZa.Services.Features.Listing
                             component.Data.DividingCategoryMode,
                             component.Data.IncludeLinkedModels),
                         listInteraction,
-                        parentItemOverrideOption: parentItemOverrideOption);
+                        turnToLevel: parentItemOverrideOption);
                 }
                 else 
                 {
@@ -185,8 +186,7 @@ namespace MelriZa.Services.Features.Listing
                                 component.Data.DividingElementTypeName,
                                 component.Data.DividingCategoryMode,
                                 component.Data.IncludeLinkedModels),
-                            true, null, permissibleLevel: ListLevel.One,
-                            addOnlyOne: true, onDuplicateDoNothing: true);
+                            true, null, targetedLevel: ListLevel.One);
                     }
                     else if (listInteraction == ListInteraction.Remove)
                     {
@@ -217,8 +217,7 @@ namespace MelriZa.Services.Features.Listing
                             statusStrings,
                             () => App.Retriever.PartItemsByFiltering<T>(
                                 component.Data.PartMaterialName),
-                            true, null, permissibleLevel: ListLevel.One,
-                            addOnlyOne: true, onDuplicateDoNothing: true);
+                            true, null, targetedLevel: ListLevel.One);
                     }
                     else if(listInteraction == ListInteraction.Remove)
                     {
@@ -286,8 +285,7 @@ namespace MelriZa.Services.Features.Listing
                     listControl?.Service?.AddItemsToListByFunction(
                         statusStrings,
                         () => partsOperation.SetDivisionGroupsForDividingElements(true, listControl.Data.ListedItems, data, listControl.Service),
-                        true, null, permissibleLevel: ListLevel.One,
-                        addOnlyOne: true, onDuplicateDoNothing: true);
+                        true, null, targetedLevel: ListLevel.One);
                 }    
                 else if (listInteraction == ListInteraction.Remove)
                 {

@@ -13,6 +13,7 @@ using MelriZa.Enums.Modes;
 using MelriZa.Extensions;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Services.Features.Base;
+using Strings = MelriZa.Resources.Strings;
 
 namespace MelriZa.Services.Features.Listing
 {
@@ -127,7 +128,7 @@ namespace MelriZa.Services.Features.Listing
                             listInteraction,
                             component.Data.IncludeLinkedModels), 
                     listInteraction,
-                    parentItemOverrideOption: parentItemOverrideOption);
+                    turnToLevel: parentItemOverrideOption);
             }
             else 
             {
@@ -140,8 +141,7 @@ namespace MelriZa.Services.Features.Listing
                         () => App.Retriever.RoomItemsByFiltering<T>(
                                 component.Data.RoomLevelName,
                                 component.Data.IncludeLinkedModels),
-                        true, null, permissibleLevel: ListLevel.One, 
-                        addOnlyOne: true, onDuplicateDoNothing: true);
+                        true, null, targetedLevel: ListLevel.One);
                 }
                 else if (listInteraction == ListInteraction.Remove)
                 {

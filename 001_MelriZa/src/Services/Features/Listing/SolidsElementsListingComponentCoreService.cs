@@ -10,7 +10,6 @@ using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Controls;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Enums;
-using MelriZa.Enums.Extensions;
 using MelriZa.Enums.Modes;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
@@ -221,7 +220,7 @@ namespace MelriZa.Services.Features.Listing
             ICollection<T> checkedItems = null;
             // Add checks every listed item, while any other interaction checks only the ticked
             // ones.
-            var items = listInteraction == Add ? listControl.Data.ListedItems : listControl.Data.CheckedListedItems;
+            ICollection<T> items = listInteraction == Add ? listControl.Data.ListedItems : listControl.Data.CheckedListedItems;
 
             if (component.Data.Interaction == SolidsInteraction.Intersections ||
                 component.Data.Interaction == SolidsInteraction.CanCut ||

@@ -15,7 +15,6 @@ using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
 using MelriZa.Extensions;
 using MelriZa.Model.Dtos.Features.EditionOperation;
-using MelriZa.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.Base;

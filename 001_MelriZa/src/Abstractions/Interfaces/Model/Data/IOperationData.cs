@@ -2,7 +2,7 @@ using MelriZa.Enums;
 using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
 
-namespace MelriZa.Abstractions.Interfaces.Model.Data
+namespace MelriZa.Abstractions.Interfaces.Model.Data.Operation
 {
     /// <summary>
     /// Operation definition data interface.

@@ -47,7 +47,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._sourceElements = value;
-				this.OnPropertyChanged(CachedArgs.SourceElements);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.SourceElements);
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._interaction = value;
-				this.OnPropertyChanged(CachedArgs.Interaction);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.Interaction);
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._interactionCategoryName = value;
-				this.OnPropertyChanged(CachedArgs.InteractionCategoryName);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.InteractionCategoryName);
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._includeLinkedModels = value;
-				this.OnPropertyChanged(CachedArgs.IncludeLinkedModels);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.IncludeLinkedModels);
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._isNewCheck = value;
-				this.OnPropertyChanged(CachedArgs.IsNewCheck);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.IsNewCheck);
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._isAdjacencyAllowed = value;
-				this.OnPropertyChanged(CachedArgs.IsAdjacencyAllowed);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.IsAdjacencyAllowed);
 			}
 		}
 
@@ -143,7 +143,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._excludeStructural = value;
-				this.OnPropertyChanged(CachedArgs.ExcludeStructural);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.ExcludeStructural);
 			}
 		}
 
@@ -158,7 +158,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 				}
 
 				this._excludeNonStructural = value;
-				this.OnPropertyChanged(CachedArgs.ExcludeNonStructural);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.ExcludeNonStructural);
 			}
 		}
 

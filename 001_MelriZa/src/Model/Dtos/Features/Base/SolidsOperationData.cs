@@ -36,7 +36,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 					return;
 
 				this._sourceElements = value;
-				this.OnPropertyChanged(CachedArgs.SourceElements);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.SourceElements);
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 					return;
 
 				this._interaction = value;
-				this.OnPropertyChanged(CachedArgs.Interaction);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.Interaction);
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 					return;
 
 				this._operation = value;
-				this.OnPropertyChanged(CachedArgs.Operation);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.Operation);
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 					return;
 
 				this._isJoinPermissionAllowed = value;
-				this.OnPropertyChanged(CachedArgs.IsJoinPermissionAllowed);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.IsJoinPermissionAllowed);
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace MelriZa.Model.Dtos.Features.Base
 					return;
 
 				this._isCutSplitFaces = value;
-				this.OnPropertyChanged(CachedArgs.IsCutSplitFaces);
+				this.OnPropertyChanged(PropertyChangedEventArgsCache.IsCutSplitFaces);
 			}
 		}
 

@@ -52,7 +52,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                 if (sourceElements == value) return;
                 sourceElements = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.SourceElements);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.SourceElements);
             }
         }
 
@@ -68,7 +68,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                 if (targetSide == value) return;
                 targetSide = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.TargetSide);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.TargetSide);
             }
         }
 
@@ -85,7 +85,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                 if (Equals(computationHeightParam, value)) return;
                 computationHeightParam = value;
 
-                this.RaisePropertyChanged(ApplicationDataPropertyChangedArgs.ComputationHeightParam);
+                this.RaisePropertyChanged(PropertyChangedEventArgsCache.ComputationHeightParam);
             }
         }
 

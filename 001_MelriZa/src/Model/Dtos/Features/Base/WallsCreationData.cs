@@ -54,7 +54,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._sourceElements = value;
-                this.OnPropertyChanged(CachedArgs.SourceElements);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.SourceElements);
             }
         }
 
@@ -67,7 +67,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._isCreateContinuousWalls = value;
-                this.OnPropertyChanged(CachedArgs.IsCreateContinuousWalls);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsCreateContinuousWalls);
             }
         }
 
@@ -80,7 +80,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._isJoinGeometryAllowed = value;
-                this.OnPropertyChanged(CachedArgs.IsJoinGeometryAllowed);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsJoinGeometryAllowed);
             }
         }
 
@@ -93,7 +93,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._isJoinEndAllowed = value;
-                this.OnPropertyChanged(CachedArgs.IsJoinEndAllowed);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsJoinEndAllowed);
             }
         }
 
@@ -106,7 +106,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._isMiterJoinAllowed = value;
-                this.OnPropertyChanged(CachedArgs.IsMiterJoinAllowed);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsMiterJoinAllowed);
             }
         }
 
@@ -119,7 +119,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._isRoomBoundingAllowed = value;
-                this.OnPropertyChanged(CachedArgs.IsRoomBoundingAllowed);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsRoomBoundingAllowed);
             }
         }
 
@@ -132,7 +132,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._typeName = value;
-                this.OnPropertyChanged(CachedArgs.TypeName);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.TypeName);
             }
         }
 
@@ -145,7 +145,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._placementMode = value;
-                this.OnPropertyChanged(CachedArgs.PlacementMode);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.PlacementMode);
             }
         }
 
@@ -160,7 +160,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._targetSide = value;
-                this.OnPropertyChanged(CachedArgs.TargetSide);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.TargetSide);
             }
         }
 
@@ -173,7 +173,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._heightParam = value;
-                this.OnPropertyChanged(CachedArgs.HeightParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.HeightParam);
             }
         }
 
@@ -186,7 +186,7 @@ namespace MelriZa.Model.Dtos.Features.Base
                     return;
 
                 this._elevationParam = value;
-                this.OnPropertyChanged(CachedArgs.ElevationParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.ElevationParam);
             }
         }
 

@@ -46,7 +46,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._mode = value;
-                this.OnPropertyChanged(CachedArgs.Mode);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.Mode);
             }
         }
 
@@ -59,7 +59,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._creationByRetrievalMode = value;
-                this.OnPropertyChanged(CachedArgs.CreationByRetrievalMode);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.CreationByRetrievalMode);
             }
         }
 
@@ -77,7 +77,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._layerThicknessParam = value;
-                this.OnPropertyChanged(CachedArgs.LayerThicknessParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.LayerThicknessParam);
             }
         }
 
@@ -90,7 +90,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._computationHeightParam = value;
-                this.OnPropertyChanged(CachedArgs.ComputationHeightParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.ComputationHeightParam);
             }
         }
 
@@ -107,7 +107,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._materialName = value;
-                this.OnPropertyChanged(CachedArgs.MaterialName);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.MaterialName);
             }
         }
 
@@ -120,7 +120,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._layerFunction = value;
-                this.OnPropertyChanged(CachedArgs.LayerFunction);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.LayerFunction);
             }
         }
 
@@ -133,7 +133,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._isLockedLayerThickness = value;
-                this.OnPropertyChanged(CachedArgs.IsLockedLayerThickness);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsLockedLayerThickness);
             }
         }
 
@@ -146,7 +146,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._isTypeRenamingAllowed = value;
-                this.OnPropertyChanged(CachedArgs.IsTypeRenamingAllowed);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsTypeRenamingAllowed);
             }
         }
     }

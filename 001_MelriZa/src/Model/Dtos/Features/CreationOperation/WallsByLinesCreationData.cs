@@ -59,7 +59,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._creationByRetrievalMode = value;
-                this.OnPropertyChanged(CachedArgs.CreationByRetrievalMode);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.CreationByRetrievalMode);
             }
         }
 
@@ -72,7 +72,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._creationByRoomLinesMode = value;
-                this.OnPropertyChanged(CachedArgs.CreationByRoomLinesMode);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.CreationByRoomLinesMode);
             }
         }
 
@@ -89,7 +89,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._alignmentToleranceParam = value;
-                this.OnPropertyChanged(CachedArgs.AlignmentToleranceParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.AlignmentToleranceParam);
             }
         }
 
@@ -106,7 +106,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._minWallWidthParam = value;
-                this.OnPropertyChanged(CachedArgs.MinWallWidthParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.MinWallWidthParam);
             }
         }
 
@@ -119,7 +119,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._maxWallWidthParam = value;
-                this.OnPropertyChanged(CachedArgs.MaxWallWidthParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.MaxWallWidthParam);
             }
         }
 
@@ -132,7 +132,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._roundingPlacesParam = value;
-                this.OnPropertyChanged(CachedArgs.RoundingPlacesParam);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.RoundingPlacesParam);
             }
         }
 
@@ -145,7 +145,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._lineType = value;
-                this.OnPropertyChanged(CachedArgs.LineType);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.LineType);
             }
         }
 
@@ -162,7 +162,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._deleteLinesAfterWallsCreation = value;
-                this.OnPropertyChanged(CachedArgs.DeleteLinesAfterWallsCreation);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.DeleteLinesAfterWallsCreation);
             }
         }
 
@@ -175,7 +175,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._isByAxis = value;
-                this.OnPropertyChanged(CachedArgs.IsByAxis);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsByAxis);
             }
         }
 
@@ -188,7 +188,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._isLongestLineReference = value;
-                this.OnPropertyChanged(CachedArgs.IsLongestLineReference);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsLongestLineReference);
             }
         }
 
@@ -201,7 +201,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._adjustWallTypeToWidth = value;
-                this.OnPropertyChanged(CachedArgs.AdjustWallTypeToWidth);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.AdjustWallTypeToWidth);
             }
         }
 
@@ -218,7 +218,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._createRoomsAfterwards = value;
-                this.OnPropertyChanged(CachedArgs.CreateRoomsAfterwards);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.CreateRoomsAfterwards);
             }
         }
 
@@ -231,7 +231,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._adjustWallTypeToFunction = value;
-                this.OnPropertyChanged(CachedArgs.AdjustWallTypeToFunction);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.AdjustWallTypeToFunction);
             }
         }
 
@@ -248,7 +248,7 @@ namespace MelriZa.Model.Dtos.Features.CreationOperation
                     return;
 
                 this._roomPrefix = value;
-                this.OnPropertyChanged(CachedArgs.RoomPrefix);
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.RoomPrefix);
             }
         }
     }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using MelriZa.Abstractions.Model.Tree.Items;
 
 namespace MelriZa.Model.Tree.Items.Generic;

@@ -1,0 +1,14 @@
+namespace MelriZa.Enums
+{
+    /// <summary>
+    /// Events published and listened to between the views.
+    /// </summary>
+    public enum Event
+    {
+        FeatureChanging,
+        Closed,
+        CollectionChanged,
+        SubWindowClosed,
+        ApplicationDisposed
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelriZa.Enums.Modes
+{
+    /// <summary>
+    /// Category of the elements that divide walls or parts.
+    /// </summary>
+    public enum DividingCategoryMode
+    {
+        Floors,
+        Ceilings,
+        Roofs
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelriZa.Enums.Modes
+{
+    /// <summary>
+    /// How existing frames are handled.
+    /// </summary>
+    public enum FrameHandlingMode
+    {
+        FlipMirror
+    }
+}

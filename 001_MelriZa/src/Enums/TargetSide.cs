@@ -1,0 +1,18 @@
+namespace MelriZa.Enums
+{
+    /// <summary>
+    /// Side of a wall (or of a curve: left, right) that an operation heads on.
+    /// </summary>
+    public enum TargetSide
+    {
+        Interior,
+        Exterior,
+        Center,
+        Inside,
+        Outside,
+        StrictInside,
+        Filled,
+        left,
+        right
+    }
+}

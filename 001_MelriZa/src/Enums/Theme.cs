@@ -1,0 +1,14 @@
+namespace MelriZa.Enums
+{
+    /// <summary>
+    /// Colour theme of the views.
+    /// </summary>
+    public enum Theme
+    {
+        InheritedFromHost,
+        LightTwo,
+        Light,
+        Dark,
+        MelriZa
+    }
+}
