@@ -9,7 +9,8 @@ namespace MelriZa.Model.Dtos.Features
     using MelriZa.Model.Dtos.Storage;
 
     /// <summary>
-    /// Settings of the express view, which builds walls, finishes, floors and ceilings from rooms in one go.
+    /// Settings of the express view, which builds walls, finishes, floors and ceilings from rooms
+    /// in one go.
     /// </summary>
     [Serializable]
     public class XpressData : IListingData,

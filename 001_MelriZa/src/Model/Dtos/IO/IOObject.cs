@@ -3,7 +3,8 @@ namespace MelriZa.Model.Dtos.IO
     using MelriZa.Enums;
 
     /// <summary>
-    /// Result of a file operation: the outcome, the message and dialog type to show, and the data read.
+    /// Result of a file operation: the outcome, the message and dialog type to show, and the data
+    /// read.
     /// </summary>
     public class IOObject<T>
     {

@@ -16,7 +16,7 @@ namespace MelriZa.Model.Dtos.Storage
 
         private bool _isGlobal;
 
-        private string _uIName;
+        private string _uiName;
 
         private T _value;
 
@@ -58,13 +58,13 @@ namespace MelriZa.Model.Dtos.Storage
 
         public string UIName
         {
-            get => this._uIName;
+            get => this._uiName;
             set
             {
-                if (string.Equals(this._uIName, value, StringComparison.Ordinal))
+                if (string.Equals(this._uiName, value, StringComparison.Ordinal))
                     return;
 
-                this._uIName = value;
+                this._uiName = value;
                 this.RaisePropertyChanged(PropertyChangedEventArgsCache.UIName);
             }
         }

@@ -5,11 +5,13 @@ namespace MelriZa.Model.Dtos.UI
     using MelriZa.Abstractions.Interfaces.UI.Controls;
 
     /// <summary>
-    /// State of the main container: the main control shown now.
+    /// State of the main container: the main control shown now and the message shown over it.
     /// </summary>
     public class MainContainerViewData : INotifyPropertyChanged
     {
         private IMainUserControl _currentMainControl;
+
+        private string _overlayMessage;
 
         public IMainUserControl CurrentMainControl
         {
@@ -21,6 +23,19 @@ namespace MelriZa.Model.Dtos.UI
 
                 this._currentMainControl = value;
                 this.OnPropertyChanged(PropertyChangedEventArgsCache.CurrentMainControl);
+            }
+        }
+
+        public string OverlayMessage
+        {
+            get => this._overlayMessage;
+            set
+            {
+                if (string.Equals(this._overlayMessage, value, StringComparison.Ordinal))
+                    return;
+
+                this._overlayMessage = value;
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.OverlayMessage);
             }
         }
 

@@ -6,13 +6,18 @@ namespace MelriZa.Model.Dtos.Features.Filter
     using MelriZa.Enums;
 
     /// <summary>
-    /// One parameter condition of the filter: the parameter, the comparison and the wanted value,
-    /// picked from the model's values or typed by the user.
+    /// One parameter condition of the filter: the parameter (as typed and as found on the element
+    /// or its type), the comparison and the wanted value, picked from the model's values or typed
+    /// by the user.
     /// </summary>
     [Serializable]
     public class ParameterItem : INotifyPropertyChanged
     {
         private string _parameterName;
+
+        private string _validParameterName;
+
+        private bool _isTypeParameter;
 
         private Condition _condition;
 
@@ -38,6 +43,32 @@ namespace MelriZa.Model.Dtos.Features.Filter
 
                 this._parameterName = value;
                 this.OnPropertyChanged(PropertyChangedEventArgsCache.ParameterName);
+            }
+        }
+
+        public string ValidParameterName
+        {
+            get => this._validParameterName;
+            set
+            {
+                if (string.Equals(this._validParameterName, value, StringComparison.Ordinal))
+                    return;
+
+                this._validParameterName = value;
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.ValidParameterName);
+            }
+        }
+
+        public bool IsTypeParameter
+        {
+            get => this._isTypeParameter;
+            set
+            {
+                if (this._isTypeParameter == value)
+                    return;
+
+                this._isTypeParameter = value;
+                this.OnPropertyChanged(PropertyChangedEventArgsCache.IsTypeParameter);
             }
         }
 

@@ -28,6 +28,11 @@ public class BimListItem<T> : ListItem where T : BimListItem<T>, new()
         }
     }
 
+    /// <summary>
+    /// The type id as a nullable value, read by callers that test for a missing type.
+    /// </summary>
+    public long? TypeId => TypeIdValue;
+
     public long LinkInstanceIdValue
     {
         get => link_instance_id_value;
