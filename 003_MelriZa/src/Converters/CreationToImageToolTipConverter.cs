@@ -30,46 +30,46 @@ namespace MelriZa.Converters
 
                 // Each branch pairs a localized caption with an image base name. Adding a
                 // combination needs both the string resource and the two numbered image files.
-                if (creation == Creation.RoomsFromElements)
+                if (creation == Creation.Rooms)
                 {
-                    if (source == SourceElements.VisibleAndRequestedVisibleOrVolume)
+                    if (source == SourceElements.Walls)
                     {
                         text = ToolTipStrings.Image_CreateRoomsFromWalls;
                         fileName = "CreateRoomsFromWalls";
                     }
                 }
-                else if (creation == Creation.WallsFromSources)
+                else if (creation == Creation.Walls)
                 {
                     if (source == SourceElements.Rooms)
                     {
                         text = ToolTipStrings.Image_CreateWallsFromRooms;
                         fileName = "CreateWallsFromRooms";
                     }
-                    else if (source == SourceElements.DWGLines)
+                    else if (source == SourceElements.Lines)
                     {
                         text = ToolTipStrings.Image_CreateWallsFromDWGLines;
                         fileName = "CreaWallsFromDWGLines";
                     }
                 }
-                else if (creation == Creation.WallFinishessFromSources)
+                else if (creation == Creation.WallFinishes)
                 {
                     if (source == SourceElements.Rooms)
                     {
                         text = ToolTipStrings.Image_CreateWallFinishessFromRooms;
                         fileName = "CreateWallFinishesFromRooms";
                     }
-                    else if (source == SourceElements.VisibleAll)
+                    else if (source == SourceElements.LooseWalls)
                     {
                         text = ToolTipStrings.Image_CreateWallFinishesFromLooseWalls;
                         fileName = "CreateWallFinishesFromLooseWalls";
                     }
-                    else if (source == SourceElements.VisibleBoundariesAllHosts)
+                    else if (source == SourceElements.Boundaries)
                     {
                         text = ToolTipStrings.Image_CreateWallFinishesFromBoundaries;
                         fileName = "CreateWallFinishesFromWallsColumnsBeams";
                     }
                 }
-                else if (creation == Creation.FloorsFromSources)
+                else if (creation == Creation.Floors)
                 {
                     if (source == SourceElements.Rooms)
                     {
@@ -82,7 +82,7 @@ namespace MelriZa.Converters
                         fileName = "CreateFloorsFromFrames";
                     }
                 }
-                else if (creation == Creation.CeilingsFromSources)
+                else if (creation == Creation.Ceilings)
                 {
                     if (source == SourceElements.Rooms)
                     {
@@ -91,22 +91,22 @@ namespace MelriZa.Converters
 
                     }
                 }
-                else if (creation == Creation.FramesFromSources)
+                else if (creation == Creation.Frames)
                 {
-                    if (source == SourceElements.VisibleAndRequestedVisibleOrVolume)
+                    if (source == SourceElements.Walls)
                     {
                         text = ToolTipStrings.Image_CreateFramesFromWalls;
                         fileName = "CreateFramesFromWalls";
                     }
                 }
-                else if (creation == Creation.ProfilesFromSources)
+                else if (creation == Creation.Profiles)
                 {
                     if (source == SourceElements.Rooms)
                     {
                         text = ToolTipStrings.Image_CreateProfilesFromRooms;
                         fileName = "CreateProfilesFromRooms";
                     }
-                    else if (source == SourceElements.VisibleAndRequestedVisibleOrVolume)
+                    else if (source == SourceElements.Walls)
                     {
                         text = ToolTipStrings.Image_CreateProfilesFromWalls;
                         fileName = "CreateProfilesFromWalls";

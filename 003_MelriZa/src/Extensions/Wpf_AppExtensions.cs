@@ -24,7 +24,7 @@ public static class Wpf_AppExtensions
 
             if (!result)
             {
-                app?.DialogLauncher?.ShowOkDialog(numericParameter.Requirement.GetMessage(), DialogType.Error);
+                app?.DialogLauncher?.ShowOkDialog(numericParameter.Requirement.GetMessage(), DialogType.Warning);
                 // Restores the previous value so a rejected entry is not kept.
                 numericParameter.SetValueAsString(numericParameter.LastValueAsString);
             }
@@ -40,7 +40,7 @@ public static class Wpf_AppExtensions
 
             if (!result)
             {
-                app?.DialogLauncher?.ShowOkDialog(intParameter.Requirement.GetMessage(), DialogType.Error);
+                app?.DialogLauncher?.ShowOkDialog(intParameter.Requirement.GetMessage(), DialogType.Warning);
                 intParameter.SetValueAsString(intParameter.LastValueAsString);
             }
         }

@@ -14,6 +14,8 @@ namespace MelriZa.Abstractions.BaseControls
     /// </summary>
     public abstract class AppControlBase : UserControlBase
     {
+        public IApp App { get; protected set; }
+
         #region PROTECTED
         //CONSTRUCTORS
         public AppControlBase(IApp app)

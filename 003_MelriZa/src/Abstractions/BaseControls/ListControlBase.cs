@@ -8,6 +8,7 @@ using System.Windows.Input;
 using MelriZa.Enums;
 using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Abstractions.Interfaces.UI.Controls;
+using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Model.Dtos.UI;
 using MelriZa.Abstractions.Interfaces.Services.Lists;
 using MelriZa.Model.Tree.Components;
@@ -24,7 +25,7 @@ namespace MelriZa.Abstractions.BaseControls
     /// Base for a tree list screen over items of T. Derived classes assign TreeList, Data and
     /// Service. Most handlers below use null checks, so they do nothing while these are unset.
     /// </summary>
-    public abstract class ListControlBase<T> : AppControlBase
+    public abstract class ListControlBase<T> : AppControlBase, IListControl<T>
         where T : class, IListItem<T>, new()
     {
         public IListOwnerView OwnerView { get; set; }

@@ -36,7 +36,7 @@ namespace MelriZa.Abstractions.BaseControls
         protected virtual void OpenTlFilterButton_Click(object sender, RoutedEventArgs e)
         {
             // Does nothing when the state manager or its feature storage is missing.
-            this.App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Next, false);
+            this.App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Left, false);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace MelriZa.Abstractions.BaseControls
         protected void HostThemeMenuItem_Click(object sender, RoutedEventArgs e)
         {
             // Theme handlers do nothing when the container, App or state manager is missing.
-            this.MainContainerView?.App?.StateManager?.ApplyTheme(Theme.Host);
+            this.MainContainerView?.App?.StateManager?.ApplyTheme(Theme.InheritedFromHost);
         }
         protected void LightThemeMenuItem_Click(object sender, RoutedEventArgs e)
         {

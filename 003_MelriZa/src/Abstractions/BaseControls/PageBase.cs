@@ -106,7 +106,7 @@ namespace MelriZa.Abstractions.BaseControls
             // does not raise LostFocus again.
             if (sender is TextBox textBox && textBox.Text.AsNumericValue(false) == null)
             {
-                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidNumericValue, DialogType.WARNING);
+                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidNumericValue, DialogType.Warning);
                 textBox.Text = "0";
             }
         }
@@ -114,7 +114,7 @@ namespace MelriZa.Abstractions.BaseControls
         {
             if (sender is TextBox textBox && textBox.Text.AsPositiveNumericValue(false) == null)
             {
-                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidPositiveNumericValue, DialogType.WARNING);
+                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidPositiveNumericValue, DialogType.Warning);
                 textBox.Text = "1";
             }
         }
@@ -123,7 +123,7 @@ namespace MelriZa.Abstractions.BaseControls
             // The fallback "2" is the same bound that is passed to the check.
             if (sender is TextBox textBox && textBox.Text.AsEqualOrGreaterThanNumericValue(2, true) == null)
             {
-                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidGreaterThan1NumericValue, DialogType.WARNING);
+                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidGreaterThan1NumericValue, DialogType.Warning);
                 textBox.Text = "2";
             }
         }
@@ -131,7 +131,7 @@ namespace MelriZa.Abstractions.BaseControls
         {
             if (sender is TextBox textBox && textBox.Text.AsEqualOrGreaterThanNumericValue(0, true) == null)
             {
-                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidZeroOrPositiveNumericValue, DialogType.WARNING);
+                App?.DialogLauncher?.ShowOkDialog(MessageStrings.ValidZeroOrPositiveNumericValue, DialogType.Warning);
                 textBox.Text = "0";
             }
         }

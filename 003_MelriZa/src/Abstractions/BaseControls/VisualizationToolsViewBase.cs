@@ -56,7 +56,7 @@ namespace MelriZa.Abstractions.BaseControls
             }
             // A list control without a service is skipped.
             foreach (IListControl listControl in listOwner.GetListControls())
-                listControl.GetService()?.EmptyList(forceUpdateUI: true);
+                listControl.GetService()?.EmptyList(fireUpdate: true);
             
             visualization.RequestResetView();
 
