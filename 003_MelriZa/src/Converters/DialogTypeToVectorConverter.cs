@@ -31,7 +31,7 @@ namespace MelriZa.Converters
                         case Enums.DialogType.Warning:
                             return window.FindResource("WarningVector");
                             
-                        case Enums.DialogType.Error:
+                        case Enums.DialogType.Failure:
                             return window.FindResource("ErrorVector");
                             
                         case Enums.DialogType.Success:

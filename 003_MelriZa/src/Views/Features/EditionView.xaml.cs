@@ -21,6 +21,10 @@ namespace MelriZa.Views.Features
     /// </summary>
     public partial class EditionView : MainOneListOwnerControlBase<ElementItem>, IEditionView<ElementItem>
     {
+        public EditionData Data { get; }
+
+        public EditionViewCoreService<ElementItem> Service { get; }
+
         /// <summary>
         /// ListControl and Data are set before the service is created and SetInitialValues runs.
         /// Slots are only filled after InitializeComponent creates them.
@@ -99,7 +103,7 @@ namespace MelriZa.Views.Features
         private void EditionComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Logic for switch between list levels list views to improve performance
-            if (!(ListControl is ElementTypeListView) && Data.SourceElements == SourceElements.TypeElements && Data.Edition != Edition.Default)
+            if (!(ListControl is ElementTypeListView) && Data.SourceElements == SourceElements.WallTypes && Data.Edition != Edition.None)
             {
                 ListControl = new ElementTypeListView(App, this, showItemNumbers: false);
                 // SetInitialValues runs again so the service starts from the newly created list
@@ -107,7 +111,7 @@ namespace MelriZa.Views.Features
                 Service.SetInitialValues();
                 ItemsListSlot.Content = (ElementTypeListView)ListControl;
             }
-            else if (!(ListControl is ElementListView) && Data.SourceElements != SourceElements.TypeElements && Data.Edition != Edition.Default)
+            else if (!(ListControl is ElementListView) && Data.SourceElements != SourceElements.WallTypes && Data.Edition != Edition.None)
             {
                 ListControl = new ElementListView(App, this, showItemNumbers: false);
                 Service.SetInitialValues();

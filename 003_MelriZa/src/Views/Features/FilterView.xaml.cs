@@ -34,7 +34,7 @@ namespace MelriZa.Views.Features
 
             InitializeBaseDependencies(app);
 
-            ListControl = new ElementListView(App, this);
+            ListControl = new ElementListView(App, this, false, ListLevel.One);
 
             Data = new FilterData<ElementItem>();
             Service = new FilterViewCoreService<ElementItem>(App, this);
@@ -129,8 +129,8 @@ namespace MelriZa.Views.Features
                 (e.Key == Key.X && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift)))
             {
                 e.Handled = true;
-                // Empties the result list through the list's own service, with the exit animation.
-                ListControl?.Service?.EmptyList(animateExit: true);
+                // Empties the result list through the list's own service, firing the list update.
+                ListControl?.Service?.EmptyList(true);
                 return;
             }
             else if (AddCategoryButton.IsEnabled &&
@@ -383,7 +383,7 @@ namespace MelriZa.Views.Features
 
         private void ClearItemsButton_Click(object sender, RoutedEventArgs e)
         {
-            ListControl?.Service?.EmptyList(animateExit: true);
+            ListControl?.Service?.EmptyList(true);
         }
 
         private void OverrideListInteractionMenuItem_Click(object sender, RoutedEventArgs e)

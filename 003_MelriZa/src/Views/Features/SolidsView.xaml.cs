@@ -3,7 +3,6 @@ using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Interfaces.Model.Data;
 using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI.Features;
-using MelriZa.Applications.Resources;
 using MelriZa.Enums;
 using MelriZa.Model.Dtos.Features;
 using MelriZa.Model.Tree.Items;
@@ -30,7 +29,7 @@ namespace MelriZa.Views.Features
 
             InitializeBaseDependencies(app);
 
-            ListControl = new ElementListView(App, this, false, ListLevel.MainList);
+            ListControl = new ElementListView(App, this, false, ListLevel.One);
 
             Data = new();
 

@@ -56,7 +56,7 @@ namespace MelriZa.Views.Features
 
             Data = new XpressData
             {
-                SourceElements = SourceElements.Model
+                SourceElements = SourceElements.Rooms
             };
 
             // Data is already set when the service receives the view.
@@ -249,7 +249,7 @@ namespace MelriZa.Views.Features
                 // Marking the key handled in the preview (tunnelling) pass stops the focused
                 // child, such as a combo box, from also reacting to the shortcut.
                 e.Handled = true;
-                Service?.RetrieveRooms(ListInteraction.Refresh);
+                Service?.RetrieveRooms(ListInteraction.Override);
             }
             // CTRL + SHIFT + E
             else if (e.Key == Key.E && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) ==
@@ -377,7 +377,7 @@ namespace MelriZa.Views.Features
         private void OverrideListButton_Click(object sender, RoutedEventArgs e)
         {
             // This does the same refresh as Ctrl+Shift+Q.
-            Service?.RetrieveRooms(ListInteraction.Refresh);
+            Service?.RetrieveRooms(ListInteraction.Override);
         }
 
         private void ImportDataButton_Click(object sender, RoutedEventArgs e)

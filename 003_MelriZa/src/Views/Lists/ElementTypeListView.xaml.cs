@@ -18,7 +18,7 @@ namespace MelriZa.Views.Lists
 
         #region Constructors etc
         public ElementTypeListView(IApp app, IListOwnerView listOwnerControl, 
-            bool showItemNumbers, ListLevel listLevel = ListLevel.L0) : base(app, listOwnerControl)
+            bool showItemNumbers, ListLevel listLevel = ListLevel.Zero) : base(app, listOwnerControl)
         {
 
             // Initialize Base dependencies

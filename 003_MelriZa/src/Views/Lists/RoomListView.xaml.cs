@@ -26,7 +26,7 @@ namespace MelriZa.Views.Lists
            IApp app,
            IListOwnerView listOwnerControl,
            bool showItemNumbers,
-           ListLevel listLevel = ListLevel.Level0)
+           ListLevel listLevel = ListLevel.Zero)
            : base(app, listOwnerControl)
         {
             // Base dependencies come first. Data and Service are then in place before
@@ -38,7 +38,7 @@ namespace MelriZa.Views.Lists
                 ShowItemNumbers = showItemNumbers,
             };
 
-            Service = new ListControlCoreService<RoomItem>(this);
+            Service = new ListControlCoreService<RoomItem>(this, app.VisualizationService);
 
             // Resources are added before InitializeComponent so the markup can look them up while
             // it loads.

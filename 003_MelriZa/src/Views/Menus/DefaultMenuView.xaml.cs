@@ -1,12 +1,9 @@
-using Autodesk.Revit.UI;
 using System.Windows;
 using MelriZa.Abstractions;
 using MelriZa.Abstractions.BaseControls;
 using MelriZa.Abstractions.Interfaces.UI;
-using MelriZa.Consts;
 using MelriZa.Enums;
 using MelriZa.Extensions;
-using MelriZa.Model.Entities;
 
 namespace MelriZa.Views.Menus;
 

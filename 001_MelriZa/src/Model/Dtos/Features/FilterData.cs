@@ -4,7 +4,9 @@ namespace MelriZa.Model.Dtos.Features
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel;
+    using MelriZa.Abstractions.Interfaces.Model.Data;
     using MelriZa.Enums;
+    using MelriZa.Enums.MainStructure;
     using MelriZa.Model.Dtos.Features.Filter;
 
     /// <summary>
@@ -12,8 +14,13 @@ namespace MelriZa.Model.Dtos.Features
     /// conditions, and the ids to send to another view.
     /// </summary>
     [Serializable]
-    public class FilterData<T> : INotifyPropertyChanged
+    public class FilterData<T> : IMainControlData, INotifyPropertyChanged
     {
+        /// <summary>
+        /// The filter view reads elements of every kind, so nothing sets this beyond its default.
+        /// </summary>
+        public SourceElements SourceElements { get; set; }
+
         private List<CategoryItem<T>> _categoryItems;
 
         private List<FamilyItem<T>> _familyItems;

@@ -155,7 +155,7 @@ namespace MelriZa.Views.Components.CreationOperation
         {
             // Changing the frame mode rebuilds the collections but leaves both side collections
             // unchanged.
-            this.Service?.SetCollections(updateOppositeSideCollection: false, updateCurrentSideCollection: false);
+            this.Service?.SetCollections(false, false);
         }
 
         private void PlacementModeFromCenterToEndMenuItem_Click(object sender, RoutedEventArgs e)

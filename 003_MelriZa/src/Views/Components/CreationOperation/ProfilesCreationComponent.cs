@@ -19,6 +19,7 @@ using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Dtos.Storage;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Services.Features.CreationOperation;
+using PlacementMode = MelriZa.Enums.Modes.PlacementMode;
 namespace MelriZa.Views.Components.CreationOperation
 {
     /// <summary>
@@ -136,12 +137,12 @@ namespace MelriZa.Views.Components.CreationOperation
         private void PlacementModeAdditionInternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
             // Both menu items use Addition placement and differ only in the target side.
-            this.Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Internal);
+            this.Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Interior);
         }
 
         private void PlacementModeAdditionExternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            this.Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.External);
+            this.Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Exterior);
         }
 
         private void CreateProfilesButton_Click(object sender, RoutedEventArgs e)

@@ -1,4 +1,3 @@
-using Autodesk.Revit.UI;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,7 +19,7 @@ using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Dtos.Storage;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Services.Features.CreationOperation;
-using MelriZa.VariableResources;
+using PlacementMode = MelriZa.Enums.Modes.PlacementMode;
 
 namespace MelriZa.Views.Components.CreationOperation
 {
@@ -224,22 +223,22 @@ namespace MelriZa.Views.Components.CreationOperation
 
         private void PlacementModeAdditionInternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Internal);
+            Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Interior);
         }
 
         private void PlacementModeAdditionExternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.External);
+            Service?.SetPlacementAndTargetSideMode(PlacementMode.Addition, TargetSide.Exterior);
         }
 
         private void PlacementModeReplacementInternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetPlacementAndTargetSideMode(PlacementMode.Replacement, TargetSide.Internal);
+            Service?.SetPlacementAndTargetSideMode(PlacementMode.Substitution, TargetSide.Interior);
         }
 
         private void PlacementModeReplacementExternalMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetPlacementAndTargetSideMode(PlacementMode.Replacement, TargetSide.External);
+            Service?.SetPlacementAndTargetSideMode(PlacementMode.Substitution, TargetSide.Exterior);
         }
 
 

@@ -14,11 +14,9 @@ using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Abstractions.Interfaces.Model;
 using MelriZa.Services.Features.CreationOperation;
 using MelriZa.Abstractions.Interfaces.Services;
-using MelriZa.Services.Base;
 using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Abstractions.Interfaces.UI.Controls;
-using MelriZa.Abstractions.Interfaces.Model.Dtos.Features.CreationOperation;
 using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Abstractions.BaseControls;
 using MelriZa.Extensions;
@@ -237,11 +235,11 @@ namespace MelriZa.Views.Components.CreationOperation
 
         private void CreationByRoomLinesModeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Only Rooms mode moves the owner list to Level3. Other modes leave the list level as
-            // it is.
-            if (Data.CreationByRoomLinesMode == Enums.Modes.CreationByRoomLinesMode.Rooms)
+            // Only the interior-side (rooms) mode moves the owner list to level one. Other modes
+            // leave the list level as it is.
+            if (Data.CreationByRoomLinesMode == Enums.Modes.CreationByRoomLinesMode.InteriorSide)
             {
-                OwnerListControl?.Service?.ChangeListLevel(Enums.ListLevel.Level3, false);
+                OwnerListControl?.Service?.ChangeListLevel(Enums.ListLevel.One, false);
             }
         }
 

@@ -1,4 +1,3 @@
-using Autodesk.Revit.DB;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

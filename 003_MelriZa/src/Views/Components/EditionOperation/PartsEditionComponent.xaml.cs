@@ -210,7 +210,7 @@ namespace MelriZa.Views.Components.EditionOperation
 
         private void OperationModeMergenceMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetOperationMode(PartsOperationMode.Merge);
+            Service?.SetOperationMode(PartsOperationMode.Mergence);
         }
 
 
@@ -224,12 +224,9 @@ namespace MelriZa.Views.Components.EditionOperation
             Service?.SetLocationMode(LocationMode.Top);
         }
 
-        /// <summary>
-        /// The Base menu item maps to LocationMode.Bottom.
-        /// </summary>
         private void LocationModeBaseMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetLocationMode(LocationMode.Bottom);
+            Service?.SetLocationMode(LocationMode.Base);
         }
 
         private void LocationModeStartMenuItem_Click(object sender, RoutedEventArgs e)

@@ -7,6 +7,8 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using MelriZa.Abstractions.BaseControls;
 using MelriZa.Abstractions.Interfaces.Application;
+using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
+using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Abstractions.Interfaces.UI.Components.EditionOperation;

@@ -111,7 +111,7 @@ namespace MelriZa.Views.Components.EditionOperation
                 && Data.AllowPerformSwitch)
             {
                 e.Handled = true;
-                Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.Switch));
+                Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.SwitchJoinOrder));
                 return;
             }
 
@@ -131,7 +131,7 @@ namespace MelriZa.Views.Components.EditionOperation
                 && Data.AllowPerformCut)
             {
                 e.Handled = true;
-                Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.Cut));
+                Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.AddCut));
                 return;
             }
         }
@@ -180,11 +180,11 @@ namespace MelriZa.Views.Components.EditionOperation
         }
         private void InteractionCutMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetInteraction(SolidsInteraction.Cutting);
+            Service?.SetInteraction(SolidsInteraction.Cut);
         }
         private void InteractionBeingCutMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Service?.SetInteraction(SolidsInteraction.BeingCutted);
+            Service?.SetInteraction(SolidsInteraction.BeingCut);
         }
 
         #endregion
@@ -229,11 +229,11 @@ namespace MelriZa.Views.Components.EditionOperation
         private void UnjoinButton_Click(object sender, RoutedEventArgs e)
             => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.Unjoin));
         private void SwitchButton_Click(object sender, RoutedEventArgs e)
-            => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.Switch));
+            => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.SwitchJoinOrder));
         private void RemoveCutButton_Click(object sender, RoutedEventArgs e)
             => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.RemoveCut));
         private void CutButton_Click(object sender, RoutedEventArgs e)
-            => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.Cut));
+            => Service?.MakeRequest(() => Service.PerformOperation(SolidsOperation.AddCut));
 
         #endregion
         #endregion

@@ -18,7 +18,6 @@ using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Services.Features.Listing;
-using MelriZa.Views.Controls.Base.Listing;
 
 namespace MelriZa.Views.Components.Listing
 {
@@ -82,7 +81,7 @@ namespace MelriZa.Views.Components.Listing
       {
          // Mode, filter and list-edit shortcuts work only while the owner list shows elements.
          // Clear, below, is tested outside this block.
-         if (OwnerListControl is { TreeList.Level: ListLevel.Elements })
+         if (OwnerListControl is { TreeList.Level: ListLevel.One })
          {
             // Ctrl + NumPad1 or Ctrl + 1 (set retrieval mode to filtering)
             if (e.Key == Key.NumPad1 && Keyboard.Modifiers is ModifierKeys.Control ||
@@ -162,19 +161,19 @@ namespace MelriZa.Views.Components.Listing
       
       /// <summary>
       /// Handles both Checked and Unchecked. Only when linked models are included does a
-      /// wall-finish operation switch to Reference mode; unchecking leaves its mode unchanged.
+      /// wall-finish operation switch to multiple-walls mode; unchecking leaves its mode unchanged.
       /// </summary>
       private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e)
       {
-         // Set WallFinishesCreationData mode to Reference if Data.IncludeLinkedModels is true
+         // Set WallFinishesCreationData mode to MultipleWalls if Data.IncludeLinkedModels is true
          if (ListOwner is IMainListOwnerUserControl<ElementItem> mainListOwner && Data.IncludeLinkedModels)
          {
             if (mainListOwner?.OperationComponent?.GetData() is WallFinishesCreationData wallData) 
-               wallData.Mode = WallFinishMode.Reference;
+               wallData.Mode = WallFinishMode.MultipleWalls;
          }
          
          // Collections are reloaded on every toggle, in either direction.
-         Service?.SetCollections(walls: false, click: true);
+         Service?.SetCollections(false, true);
       }
 
       private void RetrievalModeFilteringMenuItem_Click(object sender, RoutedEventArgs e)

@@ -18,7 +18,6 @@ using MelriZa.Extensions;
 using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Services.Features.Listing;
-using MelriZa.Views.Controls.Base.Listing;
 
 namespace MelriZa.Views.Components.Listing;
 
@@ -82,7 +81,7 @@ public partial class ElementsListingComponent : ListingControlBase, IElementsLis
    {
       // Mode, filter and list-edit shortcuts apply only at the element level of the owner list.
       // Clear is tested outside this block.
-      if (OwnerListControl is { TreeList.Level: ListLevel.Elements })
+      if (OwnerListControl is { TreeList.Level: ListLevel.One })
       {
          // Ctrl + NumPad1 or Ctrl + 1 (set retrieval mode to filtering)
          if (e.Key == Key.NumPad1 && Keyboard.Modifiers is ModifierKeys.Control ||
@@ -161,7 +160,7 @@ public partial class ElementsListingComponent : ListingControlBase, IElementsLis
 
    private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e)
    {
-      Service?.SetCollections(walls: false, click: true);
+      Service?.SetCollections(false, true);
    }
 
    private void RetrievalModeFilteringMenuItem_Click(object sender, RoutedEventArgs e)

@@ -5,10 +5,7 @@ using System.Windows.Controls;
 
 using MelriZa.Enums;
 using MelriZa.Enums.Modes;
-using MelriZa.AppStateNS;
-using MelriZa.AppStateNS.FeaturesStorageNS;
 
-using MelriZa.Model.Themes;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Model.Dtos.Features.Listing;
 
@@ -27,7 +24,6 @@ using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 
-using static MelriZa.Enums.ResourceLinks;
 
 namespace MelriZa.Views.Components.Listing;
 // ----------------------------------------------------------------------------
@@ -94,8 +90,8 @@ public partial class LinesListingComponent : ListingControlBase, ILinesListingCo
 	#region Events
 	public override void Control_PreviewKeyDown(object sender, KeyEventArgs e)
 	{
-		// Every shortcut in this block works only while the tree list shows the category level.
-		if (OwnerListControl is { TreeList.Level: ListLevel.CATEGORY })
+		// Every shortcut in this block works only while the tree list shows level one.
+		if (OwnerListControl is { TreeList.Level: ListLevel.One })
 		{
 			// Exact match: Ctrl must be the only modifier, so Ctrl+Shift+1 does nothing. Top-row
 			// and keypad digits act alike.
@@ -116,7 +112,7 @@ public partial class LinesListingComponent : ListingControlBase, ILinesListingCo
 						(e.Key == Key.D3 && Keyboard.Modifiers == ModifierKeys.Control))
 			{
 				e.Handled = true;
-				App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Backwards);
+				App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Right);
 			}
 			else if (e.Key == Key.Q && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
@@ -124,19 +120,19 @@ public partial class LinesListingComponent : ListingControlBase, ILinesListingCo
 				// Mask test: Ctrl and Shift must both be held, but Alt may be too, so
 				// Ctrl+Shift+Alt+Q still overrides. Override needs no checked items; add and
 				// remove below do.
-				Service?.RetrieveLines(ListInteraction.OVERRIDE);
+				Service?.RetrieveLines(ListInteraction.Override);
 			}
 			else if (OwnerListControl?.Data?.CheckedListedItems?.Count > 0 &&
 						e.Key == Key.A && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
 				e.Handled = true;
-				Service?.RetrieveLines(ListInteraction.ADD_TO_LIST);
+				Service?.RetrieveLines(ListInteraction.Add);
 			}
 			else if (OwnerListControl?.Data?.CheckedListedItems?.Count > 0 &&
 						e.Key == Key.Z && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
 				e.Handled = true;
-				Service?.RetrieveLines(ListInteraction.REMOVE_FROM_LIST);
+				Service?.RetrieveLines(ListInteraction.Remove);
 			}
 		}
 		// Clearing sits outside the level check, so Ctrl+Shift+X works at any level, but only
@@ -153,7 +149,7 @@ public partial class LinesListingComponent : ListingControlBase, ILinesListingCo
 	private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e)
 	{
 		// Same arguments whether the toggle is checked or unchecked.
-		Service?.SetCollections(isDocLookup: false, isShowLinks: true);
+		Service?.SetCollections(false, true);
 	}
 	private void RetrievalModeFilteringMenuItem_Click(object sender, RoutedEventArgs e)
 	{
@@ -165,11 +161,11 @@ public partial class LinesListingComponent : ListingControlBase, ILinesListingCo
 	}
 	private void OverrideListButton_Click(object sender, RoutedEventArgs e)
 	{
-		Service?.RetrieveLines(ListInteraction.OVERRIDE);
+		Service?.RetrieveLines(ListInteraction.Override);
 	}
 	private void RemoveFromListButton_Click(object sender, RoutedEventArgs e)
 	{
-		Service?.RetrieveLines(ListInteraction.REMOVE_FROM_LIST);
+		Service?.RetrieveLines(ListInteraction.Remove);
 	}
 
 	private void ClearListButton_Click(object sender, RoutedEventArgs e)

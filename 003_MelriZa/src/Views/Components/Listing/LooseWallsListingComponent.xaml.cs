@@ -4,10 +4,7 @@ using System.Windows.Input;
 
 using MelriZa.Enums;
 using MelriZa.Enums.Modes;
-using MelriZa.AppStateNS;
-using MelriZa.AppStateNS.FeaturesStorageNS;
 
-using MelriZa.Model.Themes;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Model.Dtos.Features.Listing;
 
@@ -26,7 +23,6 @@ using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Features;
 
-using static MelriZa.Enums.ResourceLinks;
 
 namespace MelriZa.Views.Components.Listing;
 // ----------------------------------------------------------------------------
@@ -92,8 +88,8 @@ public partial class LooseWallsListingComponent : ListingControlBase, ILooseWall
 	#region Events
 	public override void Control_PreviewKeyDown(object sender, KeyEventArgs e)
 	{
-		// Shortcuts in this block apply only at the category level of the tree list.
-		if (OwnerListControl is { TreeList.Level: ListLevel.CATEGORY })
+		// Shortcuts in this block apply only at level one of the tree list.
+		if (OwnerListControl is { TreeList.Level: ListLevel.One })
 		{
 			// Ctrl alone with 1, 2 or 3, from either the top row or the keypad; any extra modifier
 			// breaks the equality.
@@ -113,26 +109,26 @@ public partial class LooseWallsListingComponent : ListingControlBase, ILooseWall
 					(e.Key == Key.D3 && Keyboard.Modifiers == ModifierKeys.Control))
 			{
 				e.Handled = true;
-				App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Backwards);
+				App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Right);
 			}
 			else if (e.Key == Key.Q && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
 				e.Handled = true;
 				// Ctrl and Shift are tested through a mask, so Alt may also be held. Override runs
 				// with nothing checked; add and remove need at least one checked item.
-				Service?.RetrieveWalls(ListInteraction.OVERRIDE);
+				Service?.RetrieveWalls(ListInteraction.Override);
 			}
 			else if (OwnerListControl?.Data?.CheckedListedItems?.Count > 0 &&
 					e.Key == Key.A && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
 				e.Handled = true;
-				Service?.RetrieveWalls(ListInteraction.ADD_TO_LIST);
+				Service?.RetrieveWalls(ListInteraction.Add);
 			}
 			else if (OwnerListControl?.Data?.CheckedListedItems?.Count > 0 &&
 					e.Key == Key.Z && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
 			{
 				e.Handled = true;
-				Service?.RetrieveWalls(ListInteraction.REMOVE_FROM_LIST);
+				Service?.RetrieveWalls(ListInteraction.Remove);
 			}
 		}
 		// Outside the level check: Ctrl+Shift+X empties the list at any level, though only with
@@ -148,17 +144,17 @@ public partial class LooseWallsListingComponent : ListingControlBase, ILooseWall
 
 	private void OverrideListButton_Click(object sender, RoutedEventArgs e)
 	{
-		Service?.RetrieveWalls(ListInteraction.OVERRIDE);
+		Service?.RetrieveWalls(ListInteraction.Override);
 	}
 
 	private void AddToListButton_Click(object sender, RoutedEventArgs e)
 	{
-		Service?.RetrieveWalls(ListInteraction.ADD_TO_LIST);
+		Service?.RetrieveWalls(ListInteraction.Add);
 	}
 
 	private void RemoveFromListButton_Click(object sender, RoutedEventArgs e)
 	{
-		Service?.RetrieveWalls(ListInteraction.REMOVE_FROM_LIST);
+		Service?.RetrieveWalls(ListInteraction.Remove);
 	}
 
 	private void ClearListButton_Click(object sender, RoutedEventArgs e)

@@ -92,7 +92,7 @@ public partial class PartsListingComponent : ListingControlBase, IPartsListingCo
                      (e.Key == Key.D3 && Keyboard.Modifiers == ModifierKeys.Control))
             {
                 e.Handled = true;
-                App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Next, false);
+                App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Left, false);
             }
             else if (e.Key == Key.Q && (Keyboard.Modifiers & (ModifierKeys.Shift | ModifierKeys.Control)) ==
                      (ModifierKeys.Shift | ModifierKeys.Control))

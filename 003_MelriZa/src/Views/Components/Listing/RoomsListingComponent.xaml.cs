@@ -17,7 +17,6 @@ using MelriZa.Enums.Modes;
 using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Services.Features.Listing;
-using MelriZa.Windows.Abstract;
 
 namespace MelriZa.Views.Components.Listing
 {
@@ -122,7 +121,7 @@ namespace MelriZa.Views.Components.Listing
         private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e)
         {
             // Forces the project lists to be gathered again without forcing a list update.
-            Service?.SetCollections(forceListUpdate: false, forceProjectListGather: true);
+            Service?.SetCollections(false, true);
         }
 
         private void RetrievalModeFilteringMenuItem_Click(object sender, RoutedEventArgs e)

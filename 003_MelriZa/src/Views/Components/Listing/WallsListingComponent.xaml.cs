@@ -13,7 +13,6 @@ using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Abstractions.Interfaces.UI.Features;
 using MelriZa.Abstractions.Services;
-using App = MelriZa.AppCore.StartUp.App;
 using MelriZa.Model.Dtos.Features;
 using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items;
@@ -36,9 +35,9 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
         // Initialize data and source elements
         Data = new WallsListingData();
         Data.SourceElements = ((IMainListOwnerUserControl<ElementItem>)ListOwner).GetData().SourceElements;
-        // Falls back to the Revit edition when the owner's data is not EditionData or carries no
+        // Falls back to Edition.None when the owner's data is not EditionData or carries no
         // edition.
-        Data.Edition = (((IMainListOwnerUserControl<ElementItem>)ListOwner)?.GetData() as EditionData)?.Edition ?? Enums.MainStructure.Edition.Revit;
+        Data.Edition = (((IMainListOwnerUserControl<ElementItem>)ListOwner)?.GetData() as EditionData)?.Edition ?? Enums.MainStructure.Edition.None;
 
         // Initialize service
         Service = new WallsListingComponentCoreService<ElementItem>(app, this);
@@ -115,9 +114,9 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
             else if (e.Key == Key.Q && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
             {
                 // The Ctrl+Shift shortcuts test with a mask, so holding Alt as well still matches.
-                // Reset needs no checked items.
+                // Override needs no checked items.
                 e.Handled = true;
-                Service?.RetrieveWalls(Enums.ListInteraction.Reset);
+                Service?.RetrieveWalls(Enums.ListInteraction.Override);
             }
             // Add To List
             else if (OwnerListControl is IListControl<ElementItem> fitstListControl && fitstListControl.Data?.CheckedListedItems?.Count > 0
@@ -177,16 +176,15 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
     }
     #region ButtonHandlers
     /// <summary>
-    /// Toggling linked models rebuilds the collections filtered by level, without resetting the
-    /// display members.
+    /// Toggling linked models updates the collections without selecting the first item.
     /// </summary>
-    private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e) => Service?.SetCollections(setDisplayMembers: false, filterByLevel: true);
+    private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e) => Service?.SetCollections(false, true);
     private void RetrievalModeFilteringMenuItem_Click(object sender, RoutedEventArgs e) => Service?.SetRetrievalMode(Enums.Modes.RetrievalMode.Filtering);
     private void RetrievalModePickingMenuItem_Click(object sender, RoutedEventArgs e) => Service?.SetRetrievalMode(Enums.Modes.RetrievalMode.Picking);
     private void DividingCategoryModeCeilingsMenuItem_Click(object sender, RoutedEventArgs e) => Service?.SetDividingCategoryMode(Enums.Modes.DividingCategoryMode.Ceilings);
     private void DividingCategoryModeFloorsMenuItem_Click(object sender, RoutedEventArgs e) => Service?.SetDividingCategoryMode(Enums.Modes.DividingCategoryMode.Floors);
     private void DividingCategoryModeRoofsMenuItem_Click(object sender, RoutedEventArgs e) => Service?.SetDividingCategoryMode(Enums.Modes.DividingCategoryMode.Roofs);
-    private void OverrideListButton_Click(object sender, RoutedEventArgs e) => Service?.RetrieveWalls(Enums.ListInteraction.Reset);
+    private void OverrideListButton_Click(object sender, RoutedEventArgs e) => Service?.RetrieveWalls(Enums.ListInteraction.Override);
     private void AddToListButton_Click(object sender, RoutedEventArgs e) => Service?.RetrieveWalls(Enums.ListInteraction.Add);
     private void RemoveFromListButton_Click(object sender, RoutedEventArgs e) => Service?.RetrieveWalls(Enums.ListInteraction.Remove);
     private void LevelTwoAddToListButton_Click(object sender, RoutedEventArgs e) => ((RequestingClass)Service)?.MakeRequest(() => Service.RetrieveWallsInLevelTwo(Enums.ListInteraction.Add));

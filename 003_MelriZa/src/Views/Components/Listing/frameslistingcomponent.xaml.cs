@@ -61,9 +61,9 @@ namespace MelriZa.Views.Components.Listing
 
         public override void Control_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Mode, filter and list shortcuts act only when the owner's tree list is at the main
-            // level. The clear shortcut below is checked at every level.
-            if ((OwnerListControl as IListControl)?.TreeList?.Level == ListLevel.Main)
+            // Mode, filter and list shortcuts act only when the owner's tree list is at level
+            // one. The clear shortcut below is checked at every level.
+            if ((OwnerListControl as IListControl)?.TreeList?.Level == ListLevel.One)
             {
                 // Ctrl+1 to Ctrl+3 need Control alone, from either the number row or the numpad.
                 // Holding Shift or Alt as well leaves the key unhandled.
@@ -82,7 +82,7 @@ namespace MelriZa.Views.Components.Listing
                 else if ((e.Key == Key.NumPad3 && Keyboard.Modifiers == ModifierKeys.Control) || (e.Key == Key.D3 && Keyboard.Modifiers == ModifierKeys.Control))
                 {
                     e.Handled = true;
-                    App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Vertical, false);
+                    App.StateManager?.FeaturesStorage?.LoadFeature<IFilterView<ElementItem>>(Direction.Right, false);
                 }
                 else if (e.Key == Key.Q && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control
                                           && (Keyboard.Modifiers & ModifierKeys.Shift)   == ModifierKeys.Shift)
@@ -90,7 +90,7 @@ namespace MelriZa.Views.Components.Listing
                     // The modifier tests are bit masks, so Ctrl+Shift+Q still matches with Alt
                     // held too. It replaces the list even when nothing is checked.
                     e.Handled = true;
-                    Service?.RetrieveFrames(ListInteraction.ESet);
+                    Service?.RetrieveFrames(ListInteraction.Override);
                 }
                 else if (OwnerListControl?.Data?.CheckedListedItems?.Count > 0 &&
                          e.Key == Key.A && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control
@@ -145,7 +145,7 @@ namespace MelriZa.Views.Components.Listing
         }
         private void OverrideListButton_Click(object sender, RoutedEventArgs e)
         {
-            Service?.RetrieveFrames(ListInteraction.ESet);
+            Service?.RetrieveFrames(ListInteraction.Override);
         }
         private void AddToListButton_Click(object sender, RoutedEventArgs e)
         {
