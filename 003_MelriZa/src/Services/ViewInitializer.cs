@@ -1,4 +1,5 @@
 using MelriZa.Abstractions.Interfaces.Application;
+using MelriZa.Abstractions.Interfaces.Auth;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI;
@@ -193,10 +194,13 @@ namespace MelriZa.Services
 			return default;
 		}
 
+		public T InitializeWindow<T>() where T : class, IWindow => InitializeWindow<T>(null);
+
 		/// <summary>
-		/// Only these three window interfaces are built. Any other IWindow type returns null.
+		/// Only these three window interfaces are built. Any other IWindow type returns null. The
+		/// hardware gate goes to the authorization window, which checks this machine against it.
 		/// </summary>
-		public T InitializeWindow<T>() where T : class, IWindow
+		public T InitializeWindow<T>(IHardwareGate hardwareGate) where T : class, IWindow
 		{
 			if (typeof(T) == typeof(IMainWindow))
 			{
@@ -204,7 +208,7 @@ namespace MelriZa.Services
 			}
 			if (typeof(T) == typeof(IAuthHardwareView))
 			{
-				return new AuthHardwareView(app) as T;
+				return new AuthHardwareView(app, hardwareGate) as T;
 			}
 			if (typeof(T) == typeof(IAboutView))
 			{

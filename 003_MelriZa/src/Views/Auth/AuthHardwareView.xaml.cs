@@ -6,6 +6,7 @@ using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Abstractions.Interfaces.UI.Auth;
 using MelriZa.Abstractions.Interfaces.UI.Windows;
 using MelriZa.Abstractions.Interfaces.Application;
+using MelriZa.Abstractions.Interfaces.Auth;
 using MelriZa.CustomControls.Windows;
 using MelriZa.Model.Dtos.UI;
 using MelriZa.Services.Auth;
@@ -19,12 +20,12 @@ public partial class AuthHardwareView : TLWindow, IAuthHardwareView
 
     public AuthHardwareViewCoreService Service { get; }
 
-    public AuthHardwareView(IApp app)
+    public AuthHardwareView(IApp app, IHardwareGate hardwareGate)
     {
         App = app;
         // Data is created before Service because Service is given this view.
         Data = new AuthHardwareViewData();
-        Service = new AuthHardwareViewCoreService(this, hardwareGate: null);
+        Service = new AuthHardwareViewCoreService(this, hardwareGate);
 
         Service.SetInitialValues();
         
