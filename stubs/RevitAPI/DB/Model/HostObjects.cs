@@ -117,7 +117,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>Faces: bottom, top, then the sides along the exterior, end 1, interior and end 0.</summary>
+        /// <summary>Faces: bottom, top, then the sides along the right of the curve, end 1, the left and end 0.</summary>
         internal override IEnumerable<GeometryObject> BuildGeometry()
         {
             double width = WallType?.Width ?? 0;
@@ -125,20 +125,21 @@ namespace Autodesk.Revit.DB
             Curve centre = CenterCurve();
             double z = BaseElevation;
             List<XYZ> Flat(Curve c) => c.Tessellate().Select(p => new XYZ(p.X, p.Y, z)).ToList();
-            // The exterior offset is to the left unless flipped; CreateOffset moves to the right.
-            List<XYZ> exterior = Flat(centre.CreateOffset((flipped ? 1 : -1) * width / 2, XYZ.BasisZ));
-            List<XYZ> interior = Flat(centre.CreateOffset((flipped ? -1 : 1) * width / 2, XYZ.BasisZ));
-            var loop = exterior.Concat(Enumerable.Reverse(interior)).ToList();
+            // CreateOffset moves a positive distance to the right: the loop runs along the right side and back
+            // along the left one, counter-clockwise.
+            List<XYZ> right = Flat(centre.CreateOffset(width / 2, XYZ.BasisZ));
+            List<XYZ> left = Flat(centre.CreateOffset(-width / 2, XYZ.BasisZ));
+            var loop = right.Concat(Enumerable.Reverse(left)).ToList();
             Solid box = Solid.Extrude(new List<List<XYZ>> { loop }, XYZ.BasisZ, Height);
             yield return box;
         }
 
-        /// <summary>Indexes of the faces on one side (see BuildGeometry).</summary>
+        /// <summary>Indexes of the faces on one side (see BuildGeometry); the exterior is on the left unless flipped.</summary>
         internal IEnumerable<int> SideFaceIndexes(bool exterior)
         {
             int pieces = CenterCurve().Tessellate().Count - 1;
-            int first = exterior ? 2 : 2 + pieces + 1;
-            return Enumerable.Range(first, pieces);
+            bool rightSide = exterior == flipped;
+            return Enumerable.Range(rightSide ? 2 : 2 + pieces + 1, pieces);
         }
 
         /// <summary>A wall on the same curve with the same type, level, flip and parameter values.</summary>
