@@ -29,7 +29,7 @@ namespace Autodesk.Revit.DB
         public bool IsLinked { get; internal set; }
         public bool IsFamilyDocument => false;
         public bool IsValidObject => true;
-        public bool IsModifiable => OpenScopes > 0;
+        public bool IsModifiable => OpenTransactions > 0;
 
         /// <summary>Host side sets the view the user works in.</summary>
         public View ActiveView
@@ -86,7 +86,7 @@ namespace Autodesk.Revit.DB
 
         // ---- transactions: each change records how to undo it while a transaction is open ----
 
-        internal int OpenScopes;
+        internal int OpenScopes, OpenTransactions;
         internal int JournalMark => journal.Count;
 
         internal void Record(Action undo)

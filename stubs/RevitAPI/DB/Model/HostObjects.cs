@@ -32,6 +32,7 @@ namespace Autodesk.Revit.DB
         private readonly LocationCurve location;
         private bool flipped;
         private double userHeight;
+        private WallLocationLine keyRef = WallLocationLine.WallCenterline;
         private WallCrossSection crossSection = WallCrossSection.Vertical;
 
         private Wall(Document document, Curve curve, ElementId wallTypeId, ElementId levelId, double height, double offset, bool structural)
@@ -46,7 +47,15 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.WALL_BASE_OFFSET, StorageType.Double, offset);
             AddParameter(BuiltInParameter.WALL_HEIGHT_TYPE, StorageType.ElementId, ElementId.InvalidElementId);
             AddParameter(BuiltInParameter.WALL_TOP_OFFSET, StorageType.Double, 0.0);
-            AddParameter(BuiltInParameter.WALL_KEY_REF_PARAM, StorageType.Integer, (int)WallLocationLine.WallCenterline);
+            // Another location line leaves the wall in place and moves its location curve onto that line.
+            AddComputed(BuiltInParameter.WALL_KEY_REF_PARAM, StorageType.Integer, () => (int)keyRef, v =>
+            {
+                Curve centre = CenterCurve();
+                Track(keyRef, o => keyRef = o);
+                keyRef = (WallLocationLine)(int)v;
+                double toLine = WallType?.GetCompoundStructure()?.GetOffsetForLocationLine(keyRef) ?? 0;
+                location.Curve = centre.CreateOffset(-(flipped ? -1 : 1) * toLine, XYZ.BasisZ);
+            });
             AddParameter(BuiltInParameter.WALL_ATTR_ROOM_BOUNDING, StorageType.Integer, 1);
             AddParameter(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, StorageType.Integer, structural ? 1 : 0);
             AddParameter(BuiltInParameter.WALL_SINGLE_SLANT_ANGLE_FROM_VERTICAL, StorageType.Double, 0.0);
@@ -98,8 +107,7 @@ namespace Autodesk.Revit.DB
         internal Curve CenterCurve()
         {
             CompoundStructure cs = WallType?.GetCompoundStructure();
-            var line = (WallLocationLine)get_Parameter(BuiltInParameter.WALL_KEY_REF_PARAM).AsInteger();
-            double toLine = cs?.GetOffsetForLocationLine(line) ?? 0;
+            double toLine = cs?.GetOffsetForLocationLine(keyRef) ?? 0;
             // CreateOffset moves a positive distance to the curve's right, the exterior once flipped.
             return Math.Abs(toLine) < 1e-12 ? location.Curve : location.Curve.CreateOffset((flipped ? -1 : 1) * toLine, XYZ.BasisZ);
         }

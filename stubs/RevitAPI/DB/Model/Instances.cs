@@ -47,7 +47,8 @@ namespace Autodesk.Revit.DB
             active = true;
         }
 
-        internal GeometryElement SymbolGeometry => new GeometryElement(geometry);
+        /// <summary>A fresh copy each time, so that each instance numbers its own faces.</summary>
+        internal GeometryElement SymbolGeometry => new GeometryElement(geometry).GetTransformed(Transform.Identity);
     }
 
     public class FamilyInstance : Instance

@@ -38,7 +38,7 @@ namespace Autodesk.Revit.DB
 
         internal override IEnumerable<GeometryObject> BuildGeometry()
         {
-            if (!excluded && !IsParent) yield return solid;
+            if (!excluded && !IsParent) yield return solid.Transformed(Transform.Identity);
         }
 
         internal Solid Shape => solid;
@@ -53,6 +53,7 @@ namespace Autodesk.Revit.DB
         {
             if (!CanOffsetFace(face)) throw new ArgumentException("The face cannot be offset.");
             var pf = (PlanarFace)face;
+            // The face given may come from any copy of the geometry: its vertices are what count.
             XYZ shift = pf.FaceNormal.Multiply(offset);
             var moved = pf.Loops.SelectMany(l => l).ToList();
             XYZ Move(XYZ p) => moved.Any(m => m.IsAlmostEqualTo(p, Curve.VertexTolerance)) ? p.Add(shift) : p;

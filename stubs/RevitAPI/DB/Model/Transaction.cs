@@ -8,20 +8,27 @@ namespace Autodesk.Revit.DB
 {
     public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
 
-    /// <summary>Shared by the three scopes: a mark in the document's undo journal.</summary>
+    internal enum ScopeKind { Group, Transaction, Sub }
+
+    /// <summary>Shared by the three scopes: a mark in the document's undo journal. A transaction cannot start inside
+    /// another, a group cannot start inside a transaction, and a sub-transaction needs an open transaction.</summary>
     internal sealed class ScopeCore
     {
         private readonly Document document;
+        private readonly ScopeKind kind;
         private int mark;
         internal TransactionStatus Status = TransactionStatus.Uninitialized;
 
-        internal ScopeCore(Document document) { this.document = document; }
+        internal ScopeCore(Document document, ScopeKind kind) { this.document = document; this.kind = kind; }
 
         internal TransactionStatus Begin()
         {
             if (Status == TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The scope has already started.");
+            if ((kind == ScopeKind.Sub) != (document.OpenTransactions > 0))
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException(kind == ScopeKind.Sub ? "A sub-transaction needs an open transaction." : "A transaction is already open.");
             mark = document.JournalMark;
             document.OpenScopes++;
+            if (kind == ScopeKind.Transaction) document.OpenTransactions++;
             return Status = TransactionStatus.Started;
         }
 
@@ -30,6 +37,7 @@ namespace Autodesk.Revit.DB
             if (Status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The scope has not started.");
             if (!keep) document.UndoTo(mark);
             document.OpenScopes--;
+            if (kind == ScopeKind.Transaction) document.OpenTransactions--;
             if (document.OpenScopes == 0) document.ForgetJournal();
             return Status = keep ? TransactionStatus.Committed : TransactionStatus.RolledBack;
         }
@@ -45,7 +53,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly ScopeCore core;
         private FailureHandlingOptions options = new FailureHandlingOptions();
-        public Transaction(Document document, string name) { core = new ScopeCore(document); }
+        public Transaction(Document document, string name) { core = new ScopeCore(document, ScopeKind.Transaction); }
 
         public TransactionStatus Start() => core.Begin();
         public TransactionStatus Start(string transactionName) => core.Begin();
@@ -60,7 +68,7 @@ namespace Autodesk.Revit.DB
     public class SubTransaction : IDisposable
     {
         private readonly ScopeCore core;
-        public SubTransaction(Document document) { core = new ScopeCore(document); }
+        public SubTransaction(Document document) { core = new ScopeCore(document, ScopeKind.Sub); }
 
         public TransactionStatus Start() => core.Begin();
         public TransactionStatus Commit() => core.End(true);
@@ -72,7 +80,7 @@ namespace Autodesk.Revit.DB
     public class TransactionGroup : IDisposable
     {
         private readonly ScopeCore core;
-        public TransactionGroup(Document document, string name) { core = new ScopeCore(document); }
+        public TransactionGroup(Document document, string name) { core = new ScopeCore(document, ScopeKind.Group); }
 
         public TransactionStatus Start() => core.Begin();
         /// <summary>Keeps the group's changes as one.</summary>
