@@ -49,7 +49,15 @@ namespace Autodesk.Revit.DB
 
     internal static class GeometryTransforms
     {
-        internal static GeometryObject Of(GeometryObject o, Transform t) => o switch
+        /// <summary>The object moved by the transform, keeping its graphics style.</summary>
+        internal static GeometryObject Of(GeometryObject o, Transform t)
+        {
+            GeometryObject moved = Move(o, t);
+            moved.GraphicsStyleId = o.GraphicsStyleId;
+            return moved;
+        }
+
+        private static GeometryObject Move(GeometryObject o, Transform t) => o switch
         {
             Solid s => s.Transformed(t),
             Curve c => c.CreateTransformed(t),

@@ -23,6 +23,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document document;
         private readonly BuiltInCategory key;
+        private readonly List<Category> subCategories;
 
         internal Category(Document document, BuiltInCategory key)
         {
@@ -33,6 +34,14 @@ namespace Autodesk.Revit.DB
             Name = Regex.Replace(key.ToString().Substring(4), "(?<=[a-z])(?=[A-Z])", " ");
         }
 
+        /// <summary>A category that is not built in (an imported file, or one of its layers).</summary>
+        internal Category(Document document, ElementId id, string name, List<Category> subCategories)
+        {
+            this.document = document;
+            key = BuiltInCategory.INVALID;
+            Id = id; Name = name; this.subCategories = subCategories;
+        }
+
         public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.Settings.Categories.Get(categoryId);
 
         public ElementId Id { get; }
@@ -41,9 +50,9 @@ namespace Autodesk.Revit.DB
         public bool AllowsBoundParameters => key != BuiltInCategory.OST_RoomSeparationLines;
         public bool get_AllowsVisibilityControl(View view) => true;
 
-        /// <summary>Room separation lines are a subcategory of lines.</summary>
+        /// <summary>Room separation lines are a subcategory of lines; an imported file's layers are its subcategories.</summary>
         public CategoryNameMap SubCategories =>
-            new CategoryNameMap(key == BuiltInCategory.OST_Lines ? new[] { document.Settings.Categories.Get(BuiltInCategory.OST_RoomSeparationLines) } : new Category[0]);
+            new CategoryNameMap(subCategories ?? (key == BuiltInCategory.OST_Lines ? new List<Category> { document.Settings.Categories.Get(BuiltInCategory.OST_RoomSeparationLines) } : new List<Category>()));
     }
 
     public class CategoryNameMap : IEnumerable

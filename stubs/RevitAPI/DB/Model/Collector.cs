@@ -24,7 +24,7 @@ namespace Autodesk.Revit.DB
         private FilteredElementCollector Where(Func<Element, bool> filter) { filters.Add(filter); return this; }
 
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
-        public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.CategoryKey == category);
+        public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.IsOfCategory(category));
         public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
         public FilteredElementCollector WhereElementIsNotElementType() => Where(e => e is not ElementType);
         public FilteredElementCollector WherePasses(ElementFilter filter) => Where(filter.PassesFilter);
@@ -53,14 +53,14 @@ namespace Autodesk.Revit.DB
     {
         private readonly BuiltInCategory category;
         public ElementCategoryFilter(BuiltInCategory category) { this.category = category; }
-        public override bool PassesFilter(Element element) => element.CategoryKey == category;
+        public override bool PassesFilter(Element element) => element.IsOfCategory(category);
     }
 
     public class ElementMulticategoryFilter : ElementFilter
     {
         private readonly HashSet<BuiltInCategory> categories;
         public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { this.categories = new HashSet<BuiltInCategory>(categories); }
-        public override bool PassesFilter(Element element) => categories.Contains(element.CategoryKey);
+        public override bool PassesFilter(Element element) => categories.Any(element.IsOfCategory);
     }
 
     /// <summary>Elements whose box meets the outline (widened by the tolerance).</summary>

@@ -117,7 +117,18 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document document;
         private readonly Dictionary<BuiltInCategory, Category> made = new Dictionary<BuiltInCategory, Category>();
+        private readonly List<Category> custom = new List<Category>();
+        private long nextCustomId = -3000001;
         internal Categories(Document document) { this.document = document; }
+
+        /// <summary>A new category that is not built in, with subcategories of the names given.</summary>
+        internal Category AddCustom(string name, IEnumerable<string> subCategoryNames)
+        {
+            var subs = subCategoryNames.Select(n => new Category(document, new ElementId(nextCustomId--), n, new List<Category>())).ToList();
+            var category = new Category(document, new ElementId(nextCustomId--), name, subs);
+            custom.Add(category);
+            return category;
+        }
 
         internal Category Get(BuiltInCategory key)
         {
@@ -128,6 +139,6 @@ namespace Autodesk.Revit.DB
 
         public IEnumerator GetEnumerator() =>
             Enum.GetValues(typeof(BuiltInCategory)).Cast<BuiltInCategory>().Concat(made.Keys).Distinct()
-                .Select(Get).Where(c => c is not null).ToList().GetEnumerator();
+                .Select(Get).Where(c => c is not null).Concat(custom).ToList().GetEnumerator();
     }
 }

@@ -27,7 +27,9 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; internal set; }
         public string UniqueId => $"stand-in-{Id.Value}";
         public bool IsValidObject => Document.Contains(this);
-        public Category Category => Document.Settings.Categories.Get(CategoryKey);
+        public Category Category => CustomCategory ?? Document.Settings.Categories.Get(CategoryKey);
+        internal Category CustomCategory;
+        internal bool IsOfCategory(BuiltInCategory category) => Category is Category c ? c.Id.Value == (long)category : category == BuiltInCategory.INVALID;
 
         public virtual string Name
         {

@@ -33,6 +33,7 @@ namespace Autodesk.Revit.DB
             Family = document.ElementsOf<Family>().FirstOrDefault(f => f.Name == familyName) ?? new Family(document, familyName);
             var box = new List<XYZ> { new XYZ(-width / 2, -depth / 2, 0), new XYZ(width / 2, -depth / 2, 0), new XYZ(width / 2, depth / 2, 0), new XYZ(-width / 2, depth / 2, 0) };
             geometry = new List<GeometryObject> { Solid.Extrude(new List<List<XYZ>> { box }, XYZ.BasisZ, height) };
+            Height = height;
             AddParameter(BuiltInParameter.FAMILY_WIDTH_PARAM, StorageType.Double, width);
             AddParameter(BuiltInParameter.GENERIC_WIDTH, StorageType.Double, width);
             if (category == BuiltInCategory.OST_Doors) AddParameter(BuiltInParameter.DOOR_WIDTH, StorageType.Double, width);
@@ -40,6 +41,7 @@ namespace Autodesk.Revit.DB
 
         public Family Family { get; }
         public bool IsActive => active;
+        internal double Height { get; }
 
         public void Activate()
         {
@@ -54,6 +56,7 @@ namespace Autodesk.Revit.DB
     public class FamilyInstance : Instance
     {
         private readonly LocationPoint location;
+        private readonly LocationCurve locationCurve;
         private XYZ facing, hand;
         private readonly bool[] framingJoinAllowed = { true, true };
 
@@ -77,13 +80,29 @@ namespace Autodesk.Revit.DB
             AddComputed(BuiltInParameter.ELEM_TYPE_PARAM, StorageType.ElementId, () => TypeId);
         }
 
-        public override Location Location => location;
+        /// <summary>Host side (examples and tests): a framing member along a line: the symbol's width across it and its
+        /// height hanging below it (the line is the member's top).</summary>
+        public FamilyInstance(Document document, Line curve, FamilySymbol symbol, Level level) : base(document, symbol.CategoryKey)
+        {
+            TypeId = symbol.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            locationCurve = new LocationCurve(this, curve);
+            facing = XYZ.BasisZ.CrossProduct(curve.Direction).Normalize();
+            hand = curve.Direction;
+            double LevelElevation() => (Document.GetElement(LevelId) as Level)?.Elevation ?? 0;
+            AddComputed(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, StorageType.ElementId, () => LevelId);
+            AddComputed(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION, StorageType.Double, () => locationCurve.Curve.GetEndPoint(0).Z - LevelElevation());
+            AddParameter(BuiltInParameter.Z_JUSTIFICATION, StorageType.Integer, 0);
+            AddComputed(BuiltInParameter.ELEM_TYPE_PARAM, StorageType.ElementId, () => TypeId);
+        }
+
+        public override Location Location => (Location)location ?? locationCurve;
         public FamilySymbol Symbol => Document.GetElement(TypeId) as FamilySymbol;
         public Element Host { get; }
         public Element SuperComponent { get; internal set; }
 
         /// <summary>The host curve's parameter at the instance's point.</summary>
-        public double HostParameter => Host?.Location is LocationCurve lc ? lc.Curve.ClampedParameter(location.Point) : 0;
+        public double HostParameter => Host?.Location is LocationCurve lc && location is not null ? lc.Curve.ClampedParameter(location.Point) : 0;
 
         public XYZ FacingOrientation => facing;
 
@@ -101,7 +120,8 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public override Transform GetTransform() => new Transform(location.Point, hand, facing, hand.CrossProduct(facing).Normalize());
+        public override Transform GetTransform() =>
+            new Transform(location?.Point ?? locationCurve.Curve.GetEndPoint(0), hand, facing, hand.CrossProduct(facing).Normalize());
 
         public ICollection<ElementId> GetSubComponentIds() =>
             Document.ElementsOf<FamilyInstance>().Where(f => f.SuperComponent == this).Select(f => f.Id).ToList();
@@ -111,7 +131,13 @@ namespace Autodesk.Revit.DB
 
         internal override IEnumerable<GeometryObject> BuildGeometry()
         {
-            if (Symbol is FamilySymbol s) yield return new GeometryInstance(s.SymbolGeometry, GetTransform());
+            if (Symbol is not FamilySymbol s) yield break;
+            if (locationCurve is null) { yield return new GeometryInstance(s.SymbolGeometry, GetTransform()); yield break; }
+            XYZ a = locationCurve.Curve.GetEndPoint(0), b = locationCurve.Curve.GetEndPoint(1);
+            XYZ across = XYZ.BasisZ.CrossProduct(b.Subtract(a)).Normalize().Multiply(s.get_Parameter(BuiltInParameter.FAMILY_WIDTH_PARAM).AsDouble() / 2);
+            XYZ down = XYZ.BasisZ.Multiply(-s.Height);
+            var section = new List<XYZ> { a.Subtract(across), a.Add(across), a.Add(across).Add(down), a.Subtract(across).Add(down) };
+            yield return Solid.Extrude(new List<List<XYZ>> { section }, b.Subtract(a), a.DistanceTo(b));
         }
 
         internal override bool DependsOn(Element other) => other == Host || other == SuperComponent;
@@ -140,24 +166,37 @@ namespace Autodesk.Revit.DB
         public override Transform GetTransform() => transform;
     }
 
-    /// <summary>An imported drawing: its geometry placed by a transform.</summary>
+    /// <summary>An imported drawing: its geometry placed by a transform. Its category is named after the file and
+    /// has one subcategory per layer; each piece of geometry carries its layer's graphics style.</summary>
     public class ImportInstance : Instance
     {
-        private readonly List<GeometryObject> geometry;
+        private readonly List<GeometryObject> geometry = new List<GeometryObject>();
         private readonly Transform transform;
 
-        /// <summary>Host side (examples and tests): an import of the geometry given, placed by the transform.</summary>
-        public ImportInstance(Document document, IEnumerable<GeometryObject> geometry, Transform transform) : base(document, BuiltInCategory.INVALID)
+        /// <summary>Host side (examples and tests): an import of a file ("plan.dwg") with its curves by layer name.</summary>
+        public ImportInstance(Document document, string fileName, IDictionary<string, IList<GeometryObject>> layers, Transform transform)
+            : base(document, BuiltInCategory.INVALID)
         {
-            this.geometry = geometry.ToList();
             this.transform = transform;
+            Name = fileName;
+            CustomCategory = document.Settings.Categories.AddCustom(fileName, layers.Keys);
+            foreach (Category layer in CustomCategory.SubCategories)
+            {
+                var style = new GraphicsStyle(document, layer);
+                foreach (GeometryObject o in layers[layer.Name])
+                {
+                    GeometryObject copy = GeometryTransforms.Of(o, Transform.Identity);
+                    copy.GraphicsStyleId = style.Id;
+                    geometry.Add(copy);
+                }
+            }
         }
 
         public override Transform GetTransform() => transform;
 
         internal override IEnumerable<GeometryObject> BuildGeometry()
         {
-            yield return new GeometryInstance(new GeometryElement(geometry), transform);
+            yield return new GeometryInstance(new GeometryElement(geometry).GetTransformed(Transform.Identity), transform);
         }
     }
 }
