@@ -31,7 +31,7 @@ namespace Autodesk.Revit.DB
             this.key = key;
             Id = new ElementId((long)key);
             // OST_StructuralFraming is shown as "Structural Framing".
-            Name = Regex.Replace(key.ToString().Substring(4), "(?<=[a-z])(?=[A-Z])", " ");
+            Name = System.Enum.IsDefined(key) ? Regex.Replace(key.ToString().Substring(4), "(?<=[a-z])(?=[A-Z])", " ") : key.ToString();
         }
 
         /// <summary>A category that is not built in (an imported file, or one of its layers).</summary>

@@ -197,7 +197,8 @@ namespace Autodesk.Revit.DB
             return CopyAs(name);
         }
 
-        internal virtual ElementType CopyAs(string name) => new ElementType(Document, CategoryKey, name, FamilyName);
+        /// <summary>The stand-in duplicates wall types.</summary>
+        internal virtual ElementType CopyAs(string name) => throw new System.ArgumentException("The stand-in cannot duplicate this type.");
     }
 
     public abstract class Location { }
