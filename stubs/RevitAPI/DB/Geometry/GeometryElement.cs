@@ -36,6 +36,17 @@ namespace Autodesk.Revit.DB
         public GeometryElement SymbolGeometry { get; }
         public Transform Transform { get; }
 
+        /// <summary>The solids of the symbol (nested instances' ones placed in the symbol), in the order of GetInstanceSolids.</summary>
+        internal IEnumerable<Solid> GetSymbolSolids()
+        {
+            foreach (GeometryObject o in SymbolGeometry)
+            {
+                if (o is Solid s) yield return s;
+                else if (o is GeometryInstance inner)
+                    foreach (Solid si in inner.GetInstanceSolids()) yield return si;
+            }
+        }
+
         internal IEnumerable<Solid> GetInstanceSolids()
         {
             foreach (GeometryObject o in SymbolGeometry)

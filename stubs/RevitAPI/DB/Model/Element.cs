@@ -97,21 +97,19 @@ namespace Autodesk.Revit.DB
         {
             var objects = BuildGeometry().ToList();
             if (objects.Count == 0) return null;
-            NumberFaces(objects, null);
+            NumberFaces(objects);
             return new GeometryElement(objects);
         }
 
         /// <summary>Gives every face a reference to this element, numbered in the order of the geometry.</summary>
-        internal void NumberFaces(IEnumerable<GeometryObject> objects, Transform transform)
+        private void NumberFaces(IEnumerable<GeometryObject> objects)
         {
             int index = 0;
             foreach (GeometryObject o in objects)
             {
-                if (o is Solid s)
-                    foreach (Face f in s.FaceList) f.Reference = new Reference(this, index++, f);
-                else if (o is GeometryInstance gi)
-                    foreach (Solid si in gi.SymbolGeometry.OfType<Solid>())
-                        foreach (Face f in si.FaceList) f.Reference = new Reference(this, index++, f);
+                var solids = o is Solid s ? new[] { s } : o is GeometryInstance gi ? gi.GetSymbolSolids() : Enumerable.Empty<Solid>();
+                foreach (Solid si in solids)
+                    foreach (Face f in si.FaceList) f.Reference = new Reference(this, index++);
             }
         }
 
@@ -127,7 +125,7 @@ namespace Autodesk.Revit.DB
                 else if (o is GeometryInstance gi)
                     foreach (Solid si in gi.GetInstanceSolids()) faces.AddRange(si.FaceList);
             }
-            for (int i = 0; i < faces.Count; i++) faces[i].Reference = new Reference(this, i, faces[i]);
+            for (int i = 0; i < faces.Count; i++) faces[i].Reference = new Reference(this, i);
             return faces;
         }
 

@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
             Document = document; ElementId = elementId; LinkedElementId = linkedElementId; FaceIndex = faceIndex; GlobalPoint = globalPoint;
         }
 
-        internal Reference(Element element, int faceIndex, Face face) : this(element.Document, element.Id, ElementId.InvalidElementId, faceIndex, null) { }
+        internal Reference(Element element, int faceIndex) : this(element.Document, element.Id, ElementId.InvalidElementId, faceIndex, null) { }
 
         /// <summary>Host side (examples and tests): the element as picked by the user, at a point if given.</summary>
         public Reference(Element element, XYZ globalPoint = null) : this(element.Document, element.Id, ElementId.InvalidElementId, -1, globalPoint) { }
