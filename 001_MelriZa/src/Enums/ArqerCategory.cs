@@ -28,6 +28,24 @@ namespace MelriZa.Enums
         ModelLines,
         SeparationLines,
         CADImport,
-        CADLayer
+        CADLayer,
+        Room = Rooms,
+        Wall = Walls,
+        BasicWall = BasicWalls,
+        CurtainWall = CurtainWalls,
+        StackedWall = StackedWalls,
+        Floor = Floors,
+        Ceiling = Ceilings,
+        Roof = Roofs,
+        Door = Doors,
+        Window = Windows,
+        Part = Parts,
+        Column = Columns,
+        StructuralColumn = StructuralColumns,
+        StructuralFraming = StructuralFramings,
+        Line = ModelLines,
+        RoomSeparationLine = SeparationLines,
+        DwgImportInstance = CADImport,
+        DwgCategory = CADLayer
     }
 }

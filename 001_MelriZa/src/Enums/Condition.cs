@@ -14,6 +14,8 @@ namespace MelriZa.Enums
         Greater,
         GreaterOrEqual,
         Less,
-        LessOrEqual
+        LessOrEqual,
+        EqualsText = EqualTo,
+        NotEqualsText = NotEqualTo
     }
 }

@@ -19,6 +19,8 @@ namespace MelriZa.Enums
         YesNo,
         Ok,
         ScrolledText,
-        Tip
+        Tip,
+        Error = Failure,
+        Information = Info
     }
 }

@@ -6,6 +6,8 @@ namespace MelriZa.Enums
     public enum LineType
     {
         ModelLine,
-        RoomSeparator
+        RoomSeparator,
+        Line = ModelLine,
+        AcessoryLine = RoomSeparator
     }
 }

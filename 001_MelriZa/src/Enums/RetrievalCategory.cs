@@ -65,6 +65,18 @@ namespace MelriZa.Enums
         Wall,
         WallFinish,
         Window,
-        WindowOpening
+        WindowOpening,
+        InstancedCeilingType = InstancedCeilingTypes,
+        InstancedFloorType = InstancedFloorTypes,
+        InstancedLocalPartMaterial = InstancedLocalPartsMaterials,
+        InstancedRoofType = InstancedRoofTypes,
+        InstancedWallType = InstancedWallTypes,
+        LocalCeilingType = LocalCeilingTypes,
+        LocalDoorType = LocalDoorTypes,
+        LocalFloorType = LocalFloorTypes,
+        LocalLevel = LocalLevels,
+        LocalMaterial = LocalMaterials,
+        LocalWallType = LocalWallTypes,
+        LocalWindowType = LocalWindowTypes
     }
 }

@@ -10,6 +10,7 @@ namespace MelriZa.Enums
         SwitchJoinOrder,
         AddCut,
         RemoveCut,
-        UnjoinAndRemoveCut
+        UnjoinAndRemoveCut,
+        Cut = AddCut
     }
 }

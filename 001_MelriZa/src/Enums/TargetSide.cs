@@ -13,6 +13,8 @@ namespace MelriZa.Enums
         StrictInside,
         Filled,
         left,
-        right
+        right,
+        External = Exterior,
+        Internal = Interior
     }
 }

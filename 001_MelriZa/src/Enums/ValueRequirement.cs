@@ -13,6 +13,7 @@ namespace MelriZa.Enums
         ZeroNegative,
         GreaterThan1,
         MustHaveValue,
-        RequiredButCleared
+        RequiredButCleared,
+        MustBePositive = Positive
     }
 }

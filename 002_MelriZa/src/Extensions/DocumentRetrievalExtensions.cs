@@ -66,7 +66,7 @@ namespace MelriZa.Extensions
         /// SetAllModelCategories must have run first, because the matching dictionary is read
         /// directly here.
         /// </summary>
-        public static BuiltInCategory GetBuiltInModelCategory(string selectedCategory, bool includeSubCategories = false)
+        public static BuiltInCategory GetBuiltInModelCategory(this string selectedCategory, bool includeSubCategories = false)
         {
             long categoryId;
 

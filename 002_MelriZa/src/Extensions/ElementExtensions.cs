@@ -169,6 +169,13 @@ public static class ElementExtensions
 
         return wall.WallType;
     }
+
+    /// <summary>
+    /// Gets the element's type from its own document; null when it has none or it is of another kind.
+    /// </summary>
+    public static TType GetElementType<TType>(this Element element) where TType : ElementType
+        => element?.Document?.GetElement(element.GetTypeId()) as TType;
+
     /// <summary>
     /// Only floors and walls are filtered; other elements always pass. Setting both flags rejects
     /// all floors and walls.

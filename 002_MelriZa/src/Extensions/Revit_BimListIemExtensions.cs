@@ -108,6 +108,12 @@ public static class Revit_BimListIemExtensions
         => new ElementData<T1>(bimItem?.IdValue ?? -1, activeDocument, bimItem?.LinkInstanceIdValue ?? -1);
 
     /// <summary>
+    /// The same as GetElementData&lt;T, Element&gt;, for callers that need no narrower element type.
+    /// </summary>
+    public static ElementData<Element>? GetElementData<T>(this T? bimItem, Document? activeDocument) where T : BimListItem<T>, IListItem<T>, new()
+        => bimItem.GetElementData<T, Element>(activeDocument);
+
+    /// <summary>
     /// Names come from the element itself when it is a type, and otherwise from its type. Only when
     /// no type is found does the code pick names by element kind.
     /// </summary>

@@ -219,21 +219,21 @@ public class CrossingWallsInfo
         if (CrossingWallAt0 is not null && crossingWallEndAt0 is not null)
         {
             // Both walls at the shared corner get the same join type, each at its own matched end.
-            WallLocationCurve?.set_JoinType(0, joinType);
-            CrossingWallAt0.WallLocationCurve?.set_JoinType(crossingWallEndAt0.Value, joinType);
+            WallLocationCurve?.set_JoinType(0, (JoinType)joinType);
+            CrossingWallAt0.WallLocationCurve?.set_JoinType(crossingWallEndAt0.Value, (JoinType)joinType);
         }
         else if (WallLocationCurve?.get_ElementsAtJoin(0).OfType<Wall>().Count() is 2)
         {
-            WallLocationCurve?.set_JoinType(0, joinType);
+            WallLocationCurve?.set_JoinType(0, (JoinType)joinType);
         }
         if (CrossingWallAt1 is not null && crossingWallEndAt1 is not null)
         {
-            WallLocationCurve?.set_JoinType(1, joinType);
-            CrossingWallAt1.WallLocationCurve?.set_JoinType(crossingWallEndAt1.Value, joinType);
+            WallLocationCurve?.set_JoinType(1, (JoinType)joinType);
+            CrossingWallAt1.WallLocationCurve?.set_JoinType(crossingWallEndAt1.Value, (JoinType)joinType);
         }
         else if (WallLocationCurve?.get_ElementsAtJoin(1).OfType<Wall>().Count() is 2)
         {
-            WallLocationCurve?.set_JoinType(1, joinType);
+            WallLocationCurve?.set_JoinType(1, (JoinType)joinType);
         }
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelriZa.Extensions;
-using MelriZa.Helpers;
 using MelriZa.Model.Data;
 using Autodesk.Revit.DB;
 using MelriZa.Resources.Strings;

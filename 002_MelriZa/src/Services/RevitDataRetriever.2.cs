@@ -7,7 +7,6 @@ using MelriZa.Abstractions.Interfaces.Services.Host;
 using MelriZa.Enums;
 using MelriZa.Extensions;
 using MelriZa.Model.Data;
-using MelriZa.Utilities;
 
 namespace MelriZa.Services;
 public partial class RevitDataRetriever : IDataRetriever

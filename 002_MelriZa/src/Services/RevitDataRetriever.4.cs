@@ -283,7 +283,7 @@ namespace MelriZa.Services
 
             // Only the key of each pair produced by GetFamilyAndTypeNamesForElementTypes is kept.
             // Any pairs sharing a key produce one entry in the set.
-            var types = this.GetFamilyAndTypeNamesForElementTypes(storage.LocalWallTypesData.Select(d => d.WallType)).Select(t => t.Key);
+            var types = GetFamilyAndTypeNamesForElementTypes(storage.LocalWallTypesData.Select(d => d.WallType)).Select(t => t.Key);
             foreach (var t in types)
             {
                 semiFinalCollection.Add(t);

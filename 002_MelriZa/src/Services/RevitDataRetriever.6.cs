@@ -352,9 +352,9 @@ namespace MelriZa.Services
                         }));
                     if (!includeCurtainWalls)
                     {
-                        // FaceWall instances are matched on the family name of their symbol, not a
+                        // FaceWall instances are matched on the family name of their type, not a
                         // type name.
-                        elements.AddRange(faceWallsDataList.Where(d => d.Element.Symbol.Family.Name == familyAndTypeName)
+                        elements.AddRange(faceWallsDataList.Where(d => d.Element.GetWallType()?.FamilyName == familyAndTypeName)
                         .Select(d => {
                             var e = d.Element;
                             var linkInstId = d.LinkInstanceId;

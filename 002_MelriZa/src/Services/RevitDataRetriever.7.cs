@@ -110,11 +110,11 @@ public partial class RevitDataRetriever : IDataRetriever
 
         // get elements
         if (familyAndTypeName == GeneralStrings.Type_AllTypes)
-            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence(r, includeLinkedModels))
+            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
                 .Where(d => d.Element is Wall || (!includeCurtainWalls && d.Element is FaceWall))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));
         else
-            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence(r, includeLinkedModels))
+            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
                 .Where(d => d.Element.Name == familyAndTypeName.GetTypeNameMinusFamilyName() &&
                             (d.Element is Wall || (!includeCurtainWalls && d.Element is FaceWall)))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));

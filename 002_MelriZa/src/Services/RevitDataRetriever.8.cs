@@ -5,6 +5,7 @@ using Autodesk.Revit.UI;
 using MelriZa.Extensions;
 using MelriZa.Filters;
 using MelriZa.Model.Data;
+using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Enums.Modes;
@@ -27,7 +28,7 @@ public partial class RevitDataRetriever : IDataRetriever
     /// Retrieves walls, columns and framing from the current selection or by mouse picking, filtered by family and type name.
     /// </summary>
     /// <param name="familyAndTypeName">A string showing "Family name" and "Family type name": "Wall: Interior - 90 mm Partition (1-hr)"</param>
-    public List<T> BasicWallBeamColumnItemsByPicking<T>(string familyAndTypeName, ListInteraction listInteraction, bool includeLinkedModels = false) where T : BimListItem<T>, new()
+    public List<T> BasicWallBeamColumnItemsByPicking<T>(string familyAndTypeName, ListInteraction listInteraction, bool includeLinkedModels = false) where T : BimListItem<T>, IListItem<T>, new()
     {
         // Only walls, face walls, columns, structural columns and structural framing are kept from
         // the selection; other selected elements are skipped without error.
@@ -150,7 +151,7 @@ public partial class RevitDataRetriever : IDataRetriever
     /// Retrieves doors or windows by filtering, by family and type name and optionally limited to the active view.
     /// </summary>
     /// <param name="familyAndTypeName">A string showing "Family name" and "Family type name": "Wall: Interior - 90 mm Partition (1-hr)"</param>
-    public List<T> FrameItemsByFiltering<T>(string familyAndTypeName, bool isDoorsRetrieval, bool includeLinkedModels = false) where T : BimListItem<T>, new()
+    public List<T> FrameItemsByFiltering<T>(string familyAndTypeName, bool isDoorsRetrieval, bool includeLinkedModels = false) where T : BimListItem<T>, IListItem<T>, new()
     {
         var items = new List<T>();
         var revitDocument = app.GetDocument();
@@ -192,7 +193,7 @@ public partial class RevitDataRetriever : IDataRetriever
     /// Retrieves doors or windows from the current selection or by mouse picking, filtered by family and type name.
     /// </summary>
     /// <param name="familyAndTypeName">A string showing "Family name" and "Family type name": "Wall: Interior - 90 mm Partition (1-hr)"</param>
-    public List<T> FrameItemsByPicking<T>(string familyAndTypeName, ListInteraction listInteraction, bool isDoorsRetrieval, bool includeLinkedModels = false) where T : BimListItem<T>, new()
+    public List<T> FrameItemsByPicking<T>(string familyAndTypeName, ListInteraction listInteraction, bool isDoorsRetrieval, bool includeLinkedModels = false) where T : BimListItem<T>, IListItem<T>, new()
     {
 
         var items = new List<T>();
@@ -303,7 +304,7 @@ public partial class RevitDataRetriever : IDataRetriever
     /// <param name="familyAndTypeName">The family and type name.</param>
     /// <param name="dividingCategoryMode">The DividingCategoryMode to be retrieved (floor, roof or ceiling).</param>
     /// <param name="includeLinkedModels">if set to <c>true</c> [include linked models].</param>
-    public List<T> DividingElementItemsByFiltering<T>(string familyAndTypeName, DividingCategoryMode dividingCategoryMode, bool includeLinkedModels = false) where T : BimListItem<T>, new()
+    public List<T> DividingElementItemsByFiltering<T>(string familyAndTypeName, DividingCategoryMode dividingCategoryMode, bool includeLinkedModels = false) where T : BimListItem<T>, IListItem<T>, new()
     {
 
         var items = new List<T>();

@@ -85,7 +85,7 @@ namespace MelriZa.Services
                     // be traced back to the link.
                     pickedReferences = uiDocument.Selection.PickObjects(
                         ObjectType.LinkedElement,
-                        new LinkedElementsSelectionFilter(uiDocument.Document, category, allowCurtains: false),
+                        new LinkedElementsSelectionFilter(uiDocument.Document, category, onlyBasicWalls: true),
                         selectMessage);
                 }
                 else
@@ -93,7 +93,7 @@ namespace MelriZa.Services
                     app.StateManager?.FocusOnHostViewport(selectMessage);
                     pickedReferences = uiDocument.Selection.PickObjects(
                         ObjectType.Element,
-                        new ElementsSelectionFilter(category, allowCurtains: true),
+                        new ElementsSelectionFilter(category, onlyBasicWalls: false),
                         selectMessage);
                 }
             }
@@ -224,7 +224,7 @@ namespace MelriZa.Services
                 app.StateManager?.FocusOnHostViewport(MessageStrings.SelectParts);
                 pickedReferences = uiDocument.Selection.PickObjects(
                     ObjectType.Element,
-                    new ElementsSelectionFilter(BuiltInCategory.OST_Parts, allowCurtains: false),
+                    new ElementsSelectionFilter(BuiltInCategory.OST_Parts, onlyBasicWalls: true),
                     MessageStrings.SelectParts);
             }
             catch (Exception)
@@ -355,7 +355,7 @@ namespace MelriZa.Services
                     app.StateManager?.FocusOnHostViewport(MessageStrings.SelectLinkedFloors);
                     pickedReferences = uiDocument.Selection.PickObjects(
                         ObjectType.LinkedElement,
-                        new LinkedElementsSelectionFilter(uiDocument.Document, BuiltInCategory.OST_Floors, allowCurtains: false),
+                        new LinkedElementsSelectionFilter(uiDocument.Document, BuiltInCategory.OST_Floors, onlyBasicWalls: true),
                         MessageStrings.SelectLinkedFloors);
                 }
                 else
@@ -363,7 +363,7 @@ namespace MelriZa.Services
                     app.StateManager?.FocusOnHostViewport(MessageStrings.SelectFloors);
                     pickedReferences = uiDocument.Selection.PickObjects(
                         ObjectType.Element,
-                        new ElementsSelectionFilter(BuiltInCategory.OST_Floors, allowCurtains: true),
+                        new ElementsSelectionFilter(BuiltInCategory.OST_Floors, onlyBasicWalls: false),
                         MessageStrings.SelectFloors);
                 }
             }

@@ -943,6 +943,30 @@ namespace MelriZa.Utils
 			return null;
 		}
 
+		/// <summary>
+		/// The element's first solid, moved into the host model when the element is linked.
+		/// </summary>
+		public static Solid GetFirstSolidFromElement<T>(this ElementData<T> elementData, in Options gOptions) where T : Element
+		{
+			var solid = elementData?.Element.GetFirstSolidFromElement(gOptions);
+
+			return solid is not null && elementData.Transform is not null
+				? SolidUtils.CreateTransformed(solid, elementData.Transform)
+				: solid;
+		}
+
+		/// <summary>
+		/// The element's biggest solid, moved into the host model when the element is linked.
+		/// </summary>
+		public static Solid GetBiggestSolidFromElement<T>(this ElementData<T> elementData) where T : Element
+		{
+			var solid = elementData?.Element.GetBiggestSolid();
+
+			return solid is not null && elementData.Transform is not null
+				? SolidUtils.CreateTransformed(solid, elementData.Transform)
+				: solid;
+		}
+
 		public static Solid GetSolidsUnion(this Element element, bool excludeElementChain = false)
 		{
 			Solid mainSolid = null;

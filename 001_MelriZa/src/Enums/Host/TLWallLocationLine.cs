@@ -19,6 +19,9 @@ namespace MelriZa.Enums.Host
         CoreExteriorAlign,
         CoreInteriorAlign,
         FinishFaceExteriorAlign,
-        FinishFaceInteriorAlign
+        FinishFaceInteriorAlign,
+        WallCenterLine = WallCenterline,
+        CoreExterior = CoreFaceExterior,
+        CoreInterior = CoreFaceInterior
     }
 }

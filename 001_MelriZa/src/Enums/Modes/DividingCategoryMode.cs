@@ -7,6 +7,9 @@ namespace MelriZa.Enums.Modes
     {
         Floors,
         Ceilings,
-        Roofs
+        Roofs,
+        Floor = Floors,
+        Ceiling = Ceilings,
+        Roof = Roofs
     }
 }

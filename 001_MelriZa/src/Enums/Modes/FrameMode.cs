@@ -6,6 +6,7 @@ namespace MelriZa.Enums.Modes
     public enum FrameMode
     {
         Doors,
-        Windows
+        Windows,
+        Door = Doors
     }
 }

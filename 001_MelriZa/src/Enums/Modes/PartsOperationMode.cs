@@ -11,6 +11,7 @@ namespace MelriZa.Enums.Modes
         Offset,
         Mergence,
         Create,
-        OffsetOnly
+        OffsetOnly,
+        Replace = Replacement
     }
 }

@@ -6,6 +6,7 @@ namespace MelriZa.Enums.Modes
     public enum PlacementMode
     {
         Addition,
-        Substitution
+        Substitution,
+        Replace = Substitution
     }
 }

@@ -6,6 +6,7 @@ namespace MelriZa.Enums.Modes
     public enum WallFinishMode
     {
         Compound,
-        MultipleWalls
+        MultipleWalls,
+        Composites = Compound
     }
 }

@@ -20,7 +20,7 @@ namespace MelriZa.Model.Data
         {
             SetData(elementIdValue, activeDocument, linkInstanceIdValue);           
         }
-        public ElementData(T element, Transform transform, RevitLinkInstance linkInstance)
+        public ElementData(T element, Transform transform = null, RevitLinkInstance linkInstance = null)
         {
             SetData(element, transform, linkInstance);
         }

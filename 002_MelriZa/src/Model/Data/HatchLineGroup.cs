@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
-using MelriZa.Model.BuiltInFamilies;
-using MelriZa.Model.Enums;
 using Document = Autodesk.Revit.DB.Document;
 
 namespace MelriZa.Model.Data

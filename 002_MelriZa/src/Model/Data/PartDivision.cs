@@ -151,7 +151,7 @@ namespace MelriZa.Model.Data
             ElementData<HostObject> hostWallData = new ElementData<HostObject>(hostWall);
 
             Curve wallLocationCurve = hostWall is FaceWall
-                ? hostWallData.GetLocationCurve(OriginalPart.Document, isFinishingPart: true)
+                ? hostWallData.GetLocationCurve(OriginalPart.Document, getStraightLine: true)
                 : hostWallData.GetLocationCurve(OriginalPart.Document);
 
             WallType wallType = hostWall.GetWallType();
@@ -224,7 +224,7 @@ namespace MelriZa.Model.Data
             ElementData<HostObject> hostWallData = new ElementData<HostObject>(hostWall);
 
             Curve wallLocationCurve = hostWall is FaceWall 
-                ? hostWallData.GetLocationCurve(OriginalPart.Document, isFinishingPart: true) 
+                ? hostWallData.GetLocationCurve(OriginalPart.Document, getStraightLine: true) 
                 : hostWallData.GetLocationCurve(OriginalPart.Document);
 
             XYZ elevationOffsetPoint = null;

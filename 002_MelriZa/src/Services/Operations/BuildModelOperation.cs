@@ -143,7 +143,7 @@ namespace MelriZa.Services.Operations
                     // skips Assimilate. The group then ends without being assimilated.
                     if (roomItemsWithWalls == null || roomItemsWithWalls.Count <= 0) return;
 
-                    roomItemsWithWalls = wallsOperation.SetWallFunctionsForRooms(roomItemsWithWalls, operationData.GetWallTypeAdjustmentData(), listService);
+                    roomItemsWithWalls = wallsOperation.SetWallFunctionsForRooms(roomItemsWithWalls, operationData.GetWallTypeAdjustmentData(null), listService);
 
                     listService?.SetOperationsCount(roomItemsWithWalls.Count);
 
@@ -277,7 +277,7 @@ namespace MelriZa.Services.Operations
 
                 try
                 {
-                    createdFloorItems = horizontalElemsOperation.CreateHorizontalElementsForRooms(roomItems, operationData.GetHorizontalElemsCreationData(), listService);
+                    createdFloorItems = horizontalElemsOperation.CreateHorizontalElementsForRooms(roomItems, operationData.GetHorizontalElemsCreationData(false), listService);
                 }
                 catch (Exception ex)
                 {

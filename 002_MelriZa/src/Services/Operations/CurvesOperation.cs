@@ -504,11 +504,11 @@ namespace MelriZa.Services.Operations
                             }
                             continue;
                         }
-                        catch (OperationCanceledException)
+                        catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                         {
                             break;
                         }
-                        catch (InvalidOperationException)
+                        catch (Autodesk.Revit.Exceptions.InvalidOperationException)
                         {
                             break;
                         }

@@ -95,7 +95,7 @@ namespace MelriZa.Services.Operations
                     // Room items carry their own creation data, which provides the room used later
                     // to correct facing. Any other wall item uses the shared data.
                     var data = item is RoomItem roomItem ? revitData.GetFramesCreationData(roomItem, retriever) : revitData;
-                    creationDataList.Add(CreateSingleCreationData(data, wall));
+                    creationDataList.Add(data.CreateSingleCreationData(wall));
                 }
             }
 
@@ -121,7 +121,7 @@ namespace MelriZa.Services.Operations
 
                 if (wall is Wall || wall is FaceWall)
                 {
-                    var data = CreateSingleCreationData(revitData, wall);
+                    var data = revitData.CreateSingleCreationData(wall);
                     creationDataList.Add(data);
                 }
             }
@@ -179,7 +179,7 @@ namespace MelriZa.Services.Operations
                     horizontalOffset = -revitData.HorizontalOffset;
                 }
 
-                var data = CreateSingleCreationData(revitData, selectedWall, horizontalOffset);
+                var data = revitData.CreateSingleCreationData(selectedWall, horizontalOffset);
                 creationDataList.Add(data);
             }
 

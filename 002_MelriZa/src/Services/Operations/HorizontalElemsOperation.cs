@@ -6,10 +6,6 @@ using Autodesk.Revit.DB.Architecture;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Enums;
 using MelriZa.Enums.Host;
-using MelriZa.Exceptions;
-using MelriZa.Exceptions.Data;
-using MelriZa.Exceptions.Revit;
-using MelriZa.Exceptions.Services;
 using MelriZa.Extensions;
 using MelriZa.Extensions.Data;
 using MelriZa.Model;
@@ -440,7 +436,7 @@ namespace MelriZa.Services.Operations
                         frameData.LinkInstanceId?.GetValue() ?? -1);
 
                         Curve wallCurve = hostWall is FaceWall ?
-                            hostWallData.GetLocationCurve(document, isFace: true) :
+                            hostWallData.GetLocationCurve(document, getStraightLine: true) :
                             hostWallData.GetLocationCurve(document);
 
 
@@ -1117,7 +1113,7 @@ namespace MelriZa.Services.Operations
                     frameData.LinkInstanceId?.GetValue() ?? -1);
 
                 Curve wallCurve = hostWall is FaceWall ?
-                        hostWallData.GetLocationCurve(document, isFace: true) :
+                        hostWallData.GetLocationCurve(document, getStraightLine: true) :
                         hostWallData.GetLocationCurve(document);
 
                 Face internalFace = HostObjectUtils

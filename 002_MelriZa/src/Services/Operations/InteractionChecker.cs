@@ -4,7 +4,6 @@ using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Model.Tree;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
-using MelriZa.Abstractions.Interfaces.Utils;
 using MelriZa.Enums;
 using MelriZa.Extensions;
 using MelriZa.Model.Data;

@@ -10,6 +10,7 @@ using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
 using MelriZa.Extensions;
 using MelriZa.Filters;
 using MelriZa.Model.Data;
+using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Lists;
@@ -19,7 +20,7 @@ using IdExtensions = MelriZa.Extensions.IdExtensions;
 namespace MelriZa.Services.Operations;
 
 public class PatternsOperation<T> : IPatternsOperation<T>
-    where T : BimListItem<T>, new()
+    where T : BimListItem<T>, IListItem<T>, new()
 {
     private readonly IRevitApp app;
 

@@ -6,20 +6,12 @@ using System.Linq;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
-using MelriZa.Abstractions.Interfaces.Services.Host.Elements;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
-using MelriZa.Abstractions.Interfaces.Services.Host.Setters;
-using MelriZa.Attributes;
 using MelriZa.Enums;
 using MelriZa.Extensions;
-using MelriZa.Messages;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Lists;
-using MelriZa.Services.Revit.Setters;
-using MelriZa.Services.Storages;
-using MelriZa.Settings;
-using MelriZa.Structs;
 using MelriZa.Utils;
 
 namespace MelriZa.Services.Operations

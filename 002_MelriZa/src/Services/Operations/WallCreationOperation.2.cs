@@ -226,7 +226,7 @@ namespace MelriZa.Services.Operations
                         {
                             if (overlappingDisposableWallsIds.Contains(newlyCreatedWall.Id))
                             {
-                                roomItemsWithWallsInBoundaries.RemoveItemsFromCollectionByPropertyValue(nameof(BaseObject.IdValue), newlyCreatedWall.Id.GetValue());
+                                roomItemsWithWallsInBoundaries.RemoveItemsFromCollectionByPropertyValue(nameof(BaseObject.IdValue), newlyCreatedWall.Id.GetValue(), false, false, 1);
                                 newlyCreatedDisposableWallsRemoved.Add(newlyCreatedWall);
                             }
                         }
@@ -294,7 +294,7 @@ namespace MelriZa.Services.Operations
                 var wallFinishesCreationData = new WallFinishesCreationData()
                 {
                     TargetSide = operationData.TargetSide,
-                    ComputationHeightParam = ParamsFactory.CreateMillimeterParam(ref dataRetriever)
+                    ComputationHeightParam = ParamsFactory.CreateMillimeterParam(ref dataRetriever, 0)
                 };
                 // Finishes are applied to all input rooms, not only those that got walls, once the
                 // group has been assimilated.

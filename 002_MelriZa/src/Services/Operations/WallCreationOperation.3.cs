@@ -10,28 +10,17 @@ using MelriZa.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Utils;
 using MelriZa.Resources.Strings;
-using MelriZa.Model.Data.Revit;
-using MelriZa.Model.Data.Revit.Retrievers;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Services.Lists;
 using MelriZa.Enums;
 using MelriZa.Enums.Host;
-using MelriZa.Model.Data.Operation.Base;
 using System.Collections;
 using Autodesk.Revit.DB.Architecture;
-using MelriZa.Abstractions.Model.Data.Operation.FailureHandling;
-using MelriZa.Services.Operations.Base;
 using MelriZa.Resources.Constants;
-using MelriZa.Services.Application;
 using System.Collections.ObjectModel;
-using MelriZa.Abstractions.Interfaces.Application.Retrievers;
-using MelriZa.Utils.Schema.Base;
-using MelriZa.Abstractions.Exceptions;
 using Autodesk.Revit.DB.Structure;
-using MelriZa.Model.Dtos.Features.WallFinishes;
-using MelriZa.Model.Data.Operation.WallFinishes;
 
 namespace MelriZa.Services.Operations
 {
@@ -307,7 +296,7 @@ namespace MelriZa.Services.Operations
                 {
                     // Walls are grouped by the room id they were created for, so each room item
                     // lists only its own walls.
-                    var groupedHostIdsDictionary = groupedTuples.GroupBy(t => t.hostElementId).ToList();
+                    var groupedHostIdsDictionary = groupedTuples.GroupBy(t => t.idValue).ToList();
 
                     foreach (var group in groupedHostIdsDictionary)
                     {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using MelriZa.Abstractions.Data.Structures.ComparisonStructure;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
@@ -144,7 +143,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                                             alignmentHeight = boundLevel?.Elevation ?? 0.0;
                                         }
 
-                                        boundGeometryCurve = elemData.GetLongitudinalCurve(doc, alignmentHeight, referencePoint: alignmentPoint, createInfiniteLine: false);
+                                        boundGeometryCurve = elemData.GetLongitudinalCurve(doc, alignmentHeight, referencePoint: alignmentPoint);
                                     }
 
                                     // Gets a point on the chosen side face, or null when the wall
@@ -206,7 +205,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                                 if (elemData.Transform != null)
                                     referenceXYZ = elemData.GetPoint(referenceXYZ);
 
-                                boundGeometryCurve = elemData.GetLongitudinalCurve(doc, createInfiniteLine: false, referencePoint: referenceXYZ);
+                                boundGeometryCurve = elemData.GetLongitudinalCurve(doc, referencePoint: referenceXYZ);
                                 curves.Add(boundGeometryCurve);
                             }
                             else if (isFloorCategory)
@@ -220,12 +219,12 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                             }
                             else
                             {
-                                var originalCurve = elemData.GetLongitudinalCurve(doc, createInfiniteLine: false, referencePoint: XYZ.Zero);
+                                var originalCurve = elemData.GetLongitudinalCurve(doc, referencePoint: XYZ.Zero);
                                 curves.Add(originalCurve);
 
                                 // With no side reference the beam axis is used in both directions,
                                 // giving two candidate walls, one on each side of the beam.
-                                var originalCurveFlipped = elemData.GetLongitudinalCurve(doc, createInfiniteLine: false, referencePoint: XYZ.Zero, flipped: true);
+                                var originalCurveFlipped = elemData.GetLongitudinalCurve(doc, referencePoint: XYZ.Zero, takeOpposite: true);
                                 curves.Add(originalCurveFlipped);
                             }
                         }
@@ -252,7 +251,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                                 innerCurve = normalCurve;
                             }
 
-                            var wallCreationMapping = operationRevitData.CreateSingleCreationData(innerCurve, operationRevitData.WallType, boundLevel, elemData, associatedIds: singleTypeId);
+                            var wallCreationMapping = operationRevitData.CreateSingleCreationData(innerCurve, operationRevitData.WallType, boundLevel, elemData, originalBoundaryIdValues: singleTypeId);
                             wallsCreationSettingsData.Add(wallCreationMapping);
                         }
                     }

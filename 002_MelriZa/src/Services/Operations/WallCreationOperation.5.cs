@@ -445,14 +445,13 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                 }
 
                 // The wall is split across the pieces currently known to make up the reference
-                // wall. noException means a failed split returns null and the entry is skipped
+                // wall. A failed split returns null and the entry is skipped
                 // without being marked as processed.
                 Wall splittedWall = GeometryUtils.SplitWallAtPoint([.. extensionData.ComposingReferenceWallIds
                             .Select(i => document.GetElement(i.NewElementId()) as Wall)],
                             extensionData.ProjectedPoint,
                             out Wall intersectedWall,
-                            handler,
-                            noException: true);
+                            handler);
 
                 if (splittedWall is not null)
                 {
@@ -498,7 +497,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
             {
                 // Runs after the splits so that every end reaches its projected point on the split
                 // wall. Joins are ignored while extending.
-                extendData.WallToExtend.ExtendEndToPoint(extendData.ProjectedPoint, extendData.EndToExtend, forceMaintainRegular: false, tryToIgnoreJoins: true);
+                extendData.WallToExtend.ExtendEndToPoint(extendData.ProjectedPoint, extendData.EndToExtend);
             }
         }
     }

@@ -24,7 +24,6 @@ using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Constants;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Lists;
-using MelriZa.Services.Operations.DataCollectionExtractor;
 using MelriZa.Utils;
 namespace MelriZa.Services.Operations
 {
@@ -345,7 +344,7 @@ namespace MelriZa.Services.Operations
 
                     var finalWallTuple = P_CreateWall(creationData, failureHandler, associatedWallGroup, out WallAssociation finalWallAssociation);
 
-                    if (finalWallTuple.wall != null)
+                    if (finalWallTuple.newWall != null)
                     {
                         wallAssociations.Add(finalWallTuple);
                         associatedWallGroup.Add(finalWallAssociation);
@@ -482,7 +481,7 @@ namespace MelriZa.Services.Operations
 
                     var failOptions = transaction.GetFailureHandlingOptions();
 
-                    FailureHandler failureHandler = new(joinHandlingWarnings: [FailureIds.JoiningDisjointWarn]);
+                    FailureHandler failureHandler = new(exceptionalDescriptionIds: [FailureIds.JoiningDisjointWarn]);
                     failureHandlers.Add(failureHandler);
                     failOptions.SetFailuresPreprocessor(failureHandler);
                     transaction.SetFailureHandlingOptions(failOptions);
@@ -526,7 +525,7 @@ namespace MelriZa.Services.Operations
 
                 var failOptions = transaction.GetFailureHandlingOptions();
 
-                FailureHandler failureHandler = new(joinHandlingWarnings: [FailureIds.JoiningDisjointWarn, FailureIds.CantKeepElementsJoined]);
+                FailureHandler failureHandler = new(exceptionalDescriptionIds: [FailureIds.JoiningDisjointWarn, FailureIds.CantKeepElementsJoined]);
                 failureHandlers.Add(failureHandler);
                 // Keeps this transaction from rolling back on errors, so successful joins survive
                 // a failed one.
@@ -594,8 +593,8 @@ namespace MelriZa.Services.Operations
                                 wallsToTest.Add(association.CrossingWallsInfo.CrossingWallAt1.Wall);
                         }
 
-                        if (association.AssociatedIdValues?.Select(document.GetElement)?.Count() > 0)
-                            wallsToTest.AddRange(association.AssociatedIdValues.Select(document.GetElement));
+                        if (association.AssociatedIdValues?.Select(i => document.GetElement(i.NewElementId()))?.Count() > 0)
+                            wallsToTest.AddRange(association.AssociatedIdValues.Select(i => document.GetElement(i.NewElementId())));
 
                         foreach (var executedWall in wallsToTest)
                         {

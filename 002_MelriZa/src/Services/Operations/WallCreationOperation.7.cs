@@ -71,7 +71,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                     if (connectedToStart.Count == 2)
                     {
                         locationCurve = (LocationCurve)wall.Location;
-                        locationCurve.set_JoinType(0, joinType);
+                        locationCurve.set_JoinType(0, (JoinType)joinType);
                     }
                     else if (changeOrder && connectedToStart.Count() > 2)
                     {
@@ -83,7 +83,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                         // there is nothing to reorder, so the wall is not marked as edited.
                         if (wallsToChange.Count > 2)
                         {
-                            locationCurve.set_JoinType(0, joinType);
+                            locationCurve.set_JoinType(0, (JoinType)joinType);
                             foreach (var info in wallsToChange)
                             {
                                 info.SetConnectingWalls(wallsToChange);
@@ -116,14 +116,14 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                     if (connectedToEnd.Count == 2)
                     {
                         locationCurve = (LocationCurve)wall.Location;
-                        locationCurve.set_JoinType(1, joinType);
+                        locationCurve.set_JoinType(1, (JoinType)joinType);
                     }
                     else if(changeOrder && connectedToEnd.Count() > 2)
                     {
                         var wallsToChange = connectedToEnd.Where(w => !editedWalls.Contains(w)).Select(w => new WallConnectionInfo(w, endPoint)).ToList();
                         if (wallsToChange.Count > 2)
                         {
-                            locationCurve.set_JoinType(1, joinType);
+                            locationCurve.set_JoinType(1, (JoinType)joinType);
                             foreach (var info in wallsToChange)
                             {
                                 info.SetConnectingWalls(wallsToChange);

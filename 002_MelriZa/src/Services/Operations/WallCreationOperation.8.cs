@@ -299,7 +299,7 @@ namespace MelriZa.Services.Operations
         /// dividing walls, Exterior for all others. Types are looked up by name and reused when
         /// they already exist.
         /// </summary>
-        void ChangeWallTypeByFunction(ICollection<Wall> walls, bool preventChangeIfFunctionIsAccurate)
+        void ChangeWallTypeByFunction(ICollection<Wall> walls, bool preventChangeIfFunctionIsAccurate = false)
         {
             Document doc = app.GetDocument();
 

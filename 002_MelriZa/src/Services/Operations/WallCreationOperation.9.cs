@@ -5,9 +5,7 @@ using Autodesk.Revit.DB;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Extensions;
-using MelriZa.Model.Data.Geometry;
 using MelriZa.Model.Data.Operation;
-using MelriZa.Model.Settings;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Utils;
 

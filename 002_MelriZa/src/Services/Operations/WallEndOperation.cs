@@ -11,6 +11,7 @@ using MelriZa.Extensions;
 using MelriZa.Extensions.ContinuationExtensions;
 using MelriZa.Filters;
 using MelriZa.Model.Data;
+using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Constants;
 using MelriZa.Resources.Strings;
@@ -19,7 +20,7 @@ using MelriZa.Utils;
 
 namespace MelriZa.Services.Operations
 {
-	public class WallEndOperation<T> : IWallEndOperation<T> where T : BimListItem<T>, new()
+	public class WallEndOperation<T> : IWallEndOperation<T> where T : BimListItem<T>, IListItem<T>, new()
 	{
 		readonly IRevitApp app;
 		readonly double tolerance;
@@ -106,9 +107,9 @@ namespace MelriZa.Services.Operations
 
 			List<Wall> newWalls = new();
 
-			// Overlap warnings from the new walls are gathered by this handler and reported
-			// afterwards through the list service.
-			FailureHandler failureHandler = new(failureIds: new List<string>(2) { FailureIds.WallsOverlap,
+			// Overlap warnings from the new walls are expected: this handler deletes them and
+			// leaves them out of the failure text reported afterwards through the list service.
+			FailureHandler failureHandler = new(exceptionalDescriptionIds: new List<string>(2) { FailureIds.WallsOverlap,
 														 						  FailureIds.WallRoomSeparationOverlap });
 
 			var wallType = doc.GetFirstElementOfType<WallType>(selectedRevestWallTypeName.GetTypeNameMinusFamilyName());
@@ -326,7 +327,7 @@ namespace MelriZa.Services.Operations
 
 			List<Wall> newWalls = new();		
 
-			FailureHandler failureHandler = new(failureIds: new List<string>(2) { FailureIds.WallsOverlap,
+			FailureHandler failureHandler = new(exceptionalDescriptionIds: new List<string>(2) { FailureIds.WallsOverlap,
 																				  FailureIds.WallRoomSeparationOverlap });
 
 			var wallType = doc.GetFirstElementOfType<WallType>(selectedRevestWallTypeName.GetTypeNameMinusFamilyName());

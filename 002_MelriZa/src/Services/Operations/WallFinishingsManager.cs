@@ -10,8 +10,6 @@ using MelriZa.Enums;
 using MelriZa.Enums.Host;
 using MelriZa.Extensions;
 using MelriZa.Extensions.Data;
-using MelriZa.Extensions.Revit;
-using MelriZa.Handlers;
 using MelriZa.Model;
 using MelriZa.Model.Data;
 using MelriZa.Model.Data.Operation;

@@ -14,6 +14,7 @@ using MelriZa.Model;
 using MelriZa.Model.Data;
 using MelriZa.Model.Data.Operation;
 using MelriZa.Model.Dtos.Features.Listing;
+using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Resources.Constants;
 using MelriZa.Resources.Strings;
@@ -23,7 +24,7 @@ using MelriZa.Utils;
 namespace MelriZa.Services.Operations
 {
     public class WallsOperation<T> : IWallsOperation<T>
-    where T : BimListItem<T>, new()
+    where T : BimListItem<T>, IListItem<T>, new()
     {
         private readonly IRevitApp app;
         private readonly ICollection<DivisionGroup<T>> groups;
@@ -996,7 +997,7 @@ namespace MelriZa.Services.Operations
                     
                     List<Wall> filteredWalls = ((RevitDataRetriever)app.Retriever).BasicWallsAndCurtainByFiltering(operationData.TypeName);
 
-                    _ = group.SetWallsIntersections(filteredWalls, dividingData.Transform, considerElementsWidth, out string curveErrorMessage);
+                    group.SetWallsIntersections(filteredWalls, dividingData.Transform, considerElementsWidth, out string curveErrorMessage);
                     app.ExceptionHandler.AppendToExceptionMessage(curveErrorMessage);
 
                     // group was just constructed, so this null check never holds here; an empty
@@ -1018,8 +1019,8 @@ namespace MelriZa.Services.Operations
                     // In addition mode, walls already claimed by an earlier group are filtered
                     // out. The group is stored only if at least one new child wall remains.
                     IEnumerable<T> children = isAdditionOperation ? 
-                    [.. group.WallDivisions.Where(d => !alreadyIncludedWallIds.Contains(d.IntersectingWallIdValue)).Select(d => d.IntersectingWall.CreateItem<T>(elementCategoryId: -1))] : 
-                    [.. group.WallDivisions.Select(d => d.IntersectingWall.CreateItem<T>(elementCategoryId: -1))];
+                    [.. group.WallDivisions.Where(d => !alreadyIncludedWallIds.Contains(d.IntersectingWallIdValue)).Select(d => d.IntersectingWall.CreateItem<T>())] : 
+                    [.. group.WallDivisions.Select(d => d.IntersectingWall.CreateItem<T>())];
 
                     if (children is not null && children.Count() > 0)
                     {

@@ -47,10 +47,11 @@ namespace Autodesk.Revit.DB
 
         public ElementId GetTypeId() => TypeId;
 
-        public void ChangeTypeId(ElementId typeId)
+        public ElementId ChangeTypeId(ElementId typeId)
         {
             Track(TypeId, v => TypeId = v);
             TypeId = typeId;
+            return Id;
         }
 
         /// <summary>Records how to undo a change, for the transaction that is open.</summary>

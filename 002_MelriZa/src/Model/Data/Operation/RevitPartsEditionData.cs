@@ -1,4 +1,3 @@
-using MelriZa.Enums.Entities;
 using MelriZa.Model.Dtos.Features.EditionOperation;
 using MelriZa.Model.Dtos.Storage;
 

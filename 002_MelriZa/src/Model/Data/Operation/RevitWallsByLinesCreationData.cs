@@ -1,4 +1,3 @@
-using MelriZa.Enums.Chases.Basewall_Subtype;
 using MelriZa.Enums.Host;
 using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Dtos.Storage;

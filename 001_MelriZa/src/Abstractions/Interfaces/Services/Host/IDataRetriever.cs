@@ -54,7 +54,7 @@ namespace MelriZa.Abstractions.Interfaces.Services.Host
         /// refresh on change.
         /// </summary>
         ObservableCollection<string> GetTypeNamesByFamily(string familyName, bool includeLinkedModels = false);
-        (List<ParameterData<double>>, List<ParameterData<int>>) GetAllLengthAndIntGlobalParamaters();
+        (List<ParameterData<double>> DoubleParams, List<ParameterData<int>> IntParams) GetAllLengthAndIntGlobalParamaters();
         void UpdateImportInstances(string extension, bool includeLinkedModels = false);
         void UpdateLocalLevels();
         void UpdateRoomLevels(bool includeLinkedModels = false);
