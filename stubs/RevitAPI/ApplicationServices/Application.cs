@@ -7,5 +7,8 @@ namespace Autodesk.Revit.ApplicationServices
         internal const double ShortCurveToleranceValue = 0.00256;
 
         public double ShortCurveTolerance => ShortCurveToleranceValue;
+
+        /// <summary>The host's release year.</summary>
+        public string VersionNumber => "2026";
     }
 }

@@ -18,6 +18,8 @@ namespace Autodesk.Revit.UI
 
         public UIDocument ActiveUIDocument { get; }
 
+        public ApplicationServices.Application Application => ActiveUIDocument.Document.Application;
+
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Registered(id);
     }
 

@@ -10,5 +10,8 @@ namespace MelriZa.Resources.Strings
         public const string LorrenoLinkedIn = "https://www.example.com/linkedin";
         public const string LorvovelTikTok = "https://www.example.com/tiktok";
         public const string LorvovelInstagram = "https://www.example.com/instagram";
+        public const string Documentation = "https://www.example.com/documentation";
+        public const string GuidesAndTutorials = "https://www.example.com/guides";
+        public const string PrivacyPolicy = "https://www.example.com/privacy";
     }
 }

@@ -54,6 +54,9 @@ namespace Autodesk.Revit.DB
             setJoins[end] = elements;
         }
 
+        /// <summary>Host side (examples and tests): the join type at an end.</summary>
+        public JoinType get_JoinType(int end) => joinTypes[end];
+
         public void set_JoinType(int end, JoinType type)
         {
             owner.Track(joinTypes[end], v => joinTypes[end] = v);
