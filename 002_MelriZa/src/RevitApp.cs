@@ -28,15 +28,22 @@ namespace MelriZa
     public class RevitApp : IRevitApp
     {
         public RevitApp(UIApplication uiApplication, LocalDataHandler localDataHandler, Func<IApp, IAppStateManager> createStateManager)
+            : this(new HostInfo { VersionNumber = int.Parse(uiApplication.Application.VersionNumber) }, localDataHandler, createStateManager)
         {
             UIApplication = uiApplication;
+        }
 
+        /// <summary>
+        /// The form made at the host's start-up, before there is a UIApplication (the commands set it).
+        /// </summary>
+        public RevitApp(HostInfo hostInfo, LocalDataHandler localDataHandler, Func<IApp, IAppStateManager> createStateManager)
+        {
             Name = "MelriZa";
             ShortName = "MelriZa";
             Version = "1.0.0";
             ReleaseNotes = "1.0.0";
             Edition = AppEdition.None;
-            HostInfo = new HostInfo { VersionNumber = int.Parse(uiApplication.Application.VersionNumber) };
+            HostInfo = hostInfo;
 
             LocalDataHandler = localDataHandler;
             ExceptionHandler = new ExceptionHandler(LocalDataHandler);

@@ -11,6 +11,8 @@ namespace Autodesk.Revit.UI
         /// <summary>Host side (examples and tests): the application handed to OnStartup.</summary>
         public UIControlledApplication() { }
 
+        public ApplicationServices.ControlledApplication ControlledApplication { get; } = new ApplicationServices.ControlledApplication();
+
         /// <summary>Host side: the tabs made, with their panels.</summary>
         public Dictionary<string, List<RibbonPanel>> Tabs { get; } = new Dictionary<string, List<RibbonPanel>>();
 
