@@ -38,7 +38,12 @@ public static class Revit_EnumsExtensions
         { RetrievalCategory.Part, BuiltInCategory.OST_Parts },
         { RetrievalCategory.Opening, (BuiltInCategory)(-2000181) },
         { RetrievalCategory.Shaft, (BuiltInCategory)(-2000182) },
-        { RetrievalCategory.Material, (BuiltInCategory)(-2000700) }
+        { RetrievalCategory.Material, (BuiltInCategory)(-2000700) },
+        { RetrievalCategory.LocalLevels, BuiltInCategory.OST_Levels },
+        { RetrievalCategory.LocalWallTypes, BuiltInCategory.OST_Walls },
+        { RetrievalCategory.LocalMaterials, (BuiltInCategory)(-2000700) },
+        { RetrievalCategory.LocalCornices, BuiltInCategory.OST_Cornices },
+        { RetrievalCategory.LocalReveals, BuiltInCategory.OST_Reveals }
     };
 
     /// <summary>

@@ -317,6 +317,12 @@ public partial class RevitDataRetriever : IDataRetriever
                 storage.LocalProfileTypes.AddRange(
                     GetOrderedTypes<ElementType>(profileTypes));
             }
+            else if (retrievalCategory is RetrievalCategory.LocalCornices or RetrievalCategory.LocalReveals)
+            {
+                // Sweep and reveal types share LocalProfileTypes, appended like the profiles above.
+                storage.LocalProfileTypes.AddRange(GetOrderedTypes<ElementType>(elementsCollection?.LocalElementTypes?.Where(t =>
+                    t.IsElementFromCategory(Revit_EnumsExtensions.CategoryToRevitCategory[retrievalCategory]))));
+            }
             else if (retrievalCategory == RetrievalCategory.LocalMaterial)
             {
                 // Materials are looked for among LocalElements instead of LocalElementTypes, since

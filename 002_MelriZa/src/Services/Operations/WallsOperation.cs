@@ -706,9 +706,9 @@ namespace MelriZa.Services.Operations
                     if (selectedWallItems is not { Count: > 0 })
                         return;
 
-                    // Here an Interior target maps to WallSide.Exterior and any other target maps
-                    // to Interior.
-                    wallSweepInfo.WallSide = profilesCreationData.TargetSide is TargetSide.Interior ? WallSide.Exterior : WallSide.Interior;
+                    // An Interior target maps to WallSide.Interior and any other target to Exterior,
+                    // as the rooms branch maps each finishing's side.
+                    wallSweepInfo.WallSide = profilesCreationData.TargetSide is TargetSide.Interior ? WallSide.Interior : WallSide.Exterior;
                     
                     foreach (T wallItem in selectedWallItems)
                     {

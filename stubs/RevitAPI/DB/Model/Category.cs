@@ -14,7 +14,7 @@ namespace Autodesk.Revit.DB
         OST_RoomSeparationLines = -2000066,
         OST_ArcWallRectProfile = -2001001, OST_BeamCutProfiles, OST_Ceilings, OST_ColumnCutProfiles, OST_Columns,
         OST_CornerWallRectProfile, OST_Doors, OST_Floors, OST_Levels, OST_Parts, OST_Reveals, OST_Roofs, OST_Rooms,
-        OST_StructuralColumns, OST_StructuralFoundation, OST_StructuralFraming, OST_Walls, OST_Windows,
+        OST_StructuralColumns, OST_StructuralFoundation, OST_StructuralFraming, OST_Walls, OST_Windows, OST_Cornices,
     }
 
     public enum CategoryType { Model }

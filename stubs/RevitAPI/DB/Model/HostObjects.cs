@@ -418,6 +418,9 @@ namespace Autodesk.Revit.DB
         internal Wall HostWall { get; }
         internal ElementId ProfileId { get; }
         internal WallSweepInfo Info { get; }
+        /// <summary>Host side (tests): the settings the sweep was made with, and the wall it runs along.</summary>
+        public WallSweepInfo GetWallSweepInfo() => Info;
+        public IList<ElementId> GetHostIds() => new List<ElementId> { HostWall.Id };
         internal override bool DependsOn(Element other) => other == HostWall;
     }
 }
