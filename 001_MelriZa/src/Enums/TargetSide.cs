@@ -8,13 +8,13 @@ namespace MelriZa.Enums
         Interior,
         Exterior,
         Center,
-        Inside,
-        Outside,
         StrictInside,
         Filled,
         left,
         right,
         External = Exterior,
-        Internal = Interior
+        Internal = Interior,
+        Inside = Interior,
+        Outside = Exterior
     }
 }
