@@ -161,8 +161,8 @@ namespace MelriZa.Extensions
                 HorizontalOffset = individualOffset ?? operationData.HorizontalOffset,
                 ElevationGlobalParamId = operationData.ElevationGlobalParamId,
                 HorizontalOffsetGlobalParamId = operationData.HorizontalOffsetGlobalParamId,
-                IsFromWallEndPoints = operationData.PlacementMode == FramePlacementMode.MiddleOfWall ||
-                    operationData.PlacementMode == FramePlacementMode.EndPoints,
+                IsFromWallEndPoints = operationData.PlacementMode == FramePlacementMode.FromStartToEnd ||
+                    operationData.PlacementMode == FramePlacementMode.FromEndToStart,
                 IsInteriorFacingExternal = operationData.IsInteriorFacingExternal,
                 IsInsertionDimensionLocked = operationData.IsInsertionDimensionLocked,
                 NumberOfFrames = operationData.NumberOfFrames,

@@ -9,10 +9,6 @@ namespace MelriZa.Enums.Modes
         FromCenterToEnd,
         FromCenterToStart,
         FromStartToEnd,
-        FromEndToStart,
-        ByEndPoint,
-        EndPoints,
-        Flexible,
-        MiddleOfWall
+        FromEndToStart
     }
 }

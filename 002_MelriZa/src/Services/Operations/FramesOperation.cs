@@ -138,7 +138,7 @@ namespace MelriZa.Services.Operations
             RevitDataRetriever? retriever = _app.Retriever as RevitDataRetriever;
 
             var revitData = operationData.GetRevitClass(retriever);
-            var isFromWallEndPoints = revitData.PlacementMode == FramePlacementMode.ByEndPoint || revitData.PlacementMode == FramePlacementMode.Flexible;
+            var isFromWallEndPoints = revitData.PlacementMode == FramePlacementMode.FromStartToEnd || revitData.PlacementMode == FramePlacementMode.FromEndToStart;
 
             _app.StateManager.FocusOnHostViewport(MessageStrings.SelectWalls);
 

@@ -965,10 +965,10 @@ namespace MelriZa.Services.Operations
 
             double normalizedCurvePos = wallCurve.ComputeNormalizedParameter(frame.HostParameter);
 
-            // halfWidth is half the frame width divided by the wall width, then used as an offset
-            // along the normalized wall curve. For example, a 3 ft frame in a 0.5 ft wall gives
-            // 1.5 / 0.5 = 3.
-            double halfWidth = (familyWidthInches / 2) / wallWidthInches;
+            // halfWidth is half the frame width divided by the wall length, used as an offset
+            // along the normalized wall curve. For example, a 3 ft frame in a 10 ft wall gives
+            // 1.5 / 10 = 0.15.
+            double halfWidth = (familyWidthInches / 2) / wallCurve.Length;
             var lcL = wallCurve.Evaluate(normalizedCurvePos - halfWidth, true);
             var lcR = wallCurve.Evaluate(normalizedCurvePos + halfWidth, true);
             Face internalFace = HostObjectUtils
@@ -1258,9 +1258,9 @@ namespace MelriZa.Services.Operations
                     double normalizedCurvePos = wallCurve.ComputeNormalizedParameter(frame.HostParameter);
 
                     // halfWidth is a fraction of the normalized wall curve, made by dividing half
-                    // the frame width by the wall width parameter. For example, a 3 ft frame in a
-                    // 0.5 ft wall gives 1.5 / 0.5 = 3.
-                    double halfWidth = (familyWidthInches / 2) / wallWidthInches;
+                    // the frame width by the wall length. For example, a 3 ft frame in a 10 ft
+                    // wall gives 1.5 / 10 = 0.15.
+                    double halfWidth = (familyWidthInches / 2) / wallCurve.Length;
                     var lcL = frameData.GetPoint(wallCurve.Evaluate(normalizedCurvePos - halfWidth, true));
                     var lcR = frameData.GetPoint(wallCurve.Evaluate(normalizedCurvePos + halfWidth, true));
                     // The frame edge points are pushed 0.03280839895013123 feet (1 cm) toward each
