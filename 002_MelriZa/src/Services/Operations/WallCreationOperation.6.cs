@@ -190,8 +190,9 @@ namespace MelriZa.Services.Operations
             {
                 transactionGroup.Start();
 
-                // For the external function, all selected walls are registered as dividing walls.
-                if (requiredFunction == TargetSide.External)
+                // For the internal function, all selected walls are registered as dividing walls,
+                // which ChangeWallTypeByFunction gives the Interior function.
+                if (requiredFunction == TargetSide.Internal)
                 {
                     finishingsManager?.DividingWallIds?.AddRange(wallIdsValue);
                 }

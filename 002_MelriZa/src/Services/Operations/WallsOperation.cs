@@ -952,7 +952,8 @@ namespace MelriZa.Services.Operations
             Document doc = app.GetDocument();
             List<T> dividingItemsToRemove = [];
             
-            bool considerElementsWidth = operationData.DividingEdgeMode is DividingEdgeMode.BottomEdge or DividingEdgeMode.TopEdge;
+            // The component's Superior mode (the dividing element's upper face) is read here too.
+            bool considerElementsWidth = operationData.DividingEdgeMode is DividingEdgeMode.BottomEdge or DividingEdgeMode.TopEdge or DividingEdgeMode.Superior;
             
             List<long> alreadyIncludedWallIds = [];
             // A fresh run discards the earlier groups. An addition run keeps them and records
@@ -1135,12 +1136,10 @@ namespace MelriZa.Services.Operations
                                         double offsetValue = hostParameter != null ? hostParameter.AsDouble() : 0;
                                         
                                         // wBEE is the wall base as an absolute elevation: level
-                                        // elevation plus base offset. wHAWOEE adds the top offset
-                                        // to that base, not the wall height, so it is a wall top
-                                        // only when the wall is constrained to the same level it
-                                        // sits on.
+                                        // elevation plus base offset. wHAWOEE is the wall top:
+                                        // that base plus the wall height.
                                         var wBEE = refElevation + baseElevationValue;
-                                        var wHAWOEE = wBEE + offsetValue;
+                                        var wHAWOEE = wBEE + heightParameter.AsDouble();
                                         
                                         // Only walls that straddle the division are changed; a
                                         // wall lying wholly above or below it, or touching it

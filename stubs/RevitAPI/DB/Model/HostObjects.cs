@@ -161,6 +161,9 @@ namespace Autodesk.Revit.DB
             }
             return copy;
         }
+
+        /// <summary>Deleting a wall type deletes the walls of that type.</summary>
+        internal override bool DependsOn(Element other) => other.Id == TypeId;
     }
 
     public class FaceWall : HostObject
