@@ -482,7 +482,7 @@ namespace MelriZa.Services.Operations
             listService?.ProgressIncrement();
 
             
-                if (revitOperationData.CreationByRetrievalMode == CreationByRetrievalMode.ByLines)
+                if (revitOperationData.CreationByRetrievalMode == CreationByRetrievalMode.Picking)
                 {
                     string messageToUser = revitOperationData.IsByAxis ? MessageStrings.PickLinesforWalls : MessageStrings.ClickParallelLinesforWall;
                     app?.StateManager?.FocusOnHostViewport(messageToUser);

@@ -278,7 +278,7 @@ namespace MelriZa.Services.Operations
                 // Wall types are swapped by function unless the data is lines data with
                 // AdjustWallTypeToFunction turned off; any other creation data always gets the
                 // swap.
-                if (!(revitWallsCreationData is IWallsByLinesCreationData linesData) || linesData.AdjustWallTypeToFunction)
+                if (!(operationData is IWallsByLinesCreationData linesData) || linesData.AdjustWallTypeToFunction)
                 {
                     // Changing the wall type according to the wall function if any.
                     ChangeWallTypeByFunction(newlyCreatedWalls);

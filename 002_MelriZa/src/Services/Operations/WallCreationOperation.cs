@@ -152,14 +152,14 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                 Curve workingCurve;
                 switch (creationData.Goal)
                 {
-                    case TargetSide.left:
+                    case TargetSide.Interior:
                         // Reversing before the positive offset keeps the face on the input curve
-                        // while the wall body lies to the left; the right case keeps the direction
+                        // while the wall body lies to the left; the exterior (right) case keeps the direction
                         // and offsets by the negative half width instead.
                         workingCurve = creationData.Curve.CreateReversed();
                         workingCurve = workingCurve.CreateOffset(creationData.WallType.Width / 2, XYZ.BasisZ);
                         break;
-                    case TargetSide.right:
+                    case TargetSide.Exterior:
                         // Offsetting by minus half the type width puts the wall's centre line half
                         // a wall away, so one face falls on the input curve. For a 200 mm type the
                         // centre line moves 100 mm.

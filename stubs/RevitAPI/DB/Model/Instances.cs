@@ -182,7 +182,7 @@ namespace Autodesk.Revit.DB
             CustomCategory = document.Settings.Categories.AddCustom(fileName, layers.Keys);
             foreach (Category layer in CustomCategory.SubCategories)
             {
-                var style = new GraphicsStyle(document, layer);
+                var style = new GraphicsStyle(document, layer, fileName);
                 foreach (GeometryObject o in layers[layer.Name])
                 {
                     GeometryObject copy = GeometryTransforms.Of(o, Transform.Identity);
