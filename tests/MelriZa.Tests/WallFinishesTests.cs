@@ -129,8 +129,14 @@ public class WallFinishesTests
         var finishes = new FilteredElementCollector(model.Document).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Id == finishType.Id).ToList();
         Assert.Equal(3, finishes.Count);
         Assert.All(finishes, w => Assert.Equal(2500 * Mm, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6));
-        // Each finish wall runs along the room's boundary where a checked wall bounds it.
-        Assert.Equal(new[] { 0, 1, 2 }.Select(i => room.GetBoundarySegments(new SpatialElementBoundaryOptions())[0][i].GetCurve().Evaluate(0.5, true).ToString()).OrderBy(p => p),
-            finishes.Select(w => ((LocationCurve)w.Location).Curve.Evaluate(0.5, true).ToString()).OrderBy(p => p));
+        // Each finish wall runs inside the room along its boundary where a checked wall bounds it, its face on the boundary.
+        var centre = new XYZ(2500 * Mm, 2000 * Mm, 0);
+        var boundary = room.GetBoundarySegments(new SpatialElementBoundaryOptions())[0];
+        foreach (int i in new[] { 0, 1, 2 })
+        {
+            XYZ onBoundary = boundary[i].GetCurve().Evaluate(0.5, true);
+            XYZ expected = onBoundary + (centre - onBoundary).Normalize() * (10 * Mm);
+            Assert.Single(finishes, w => ((LocationCurve)w.Location).Curve.Project(expected).Distance < 1e-6);
+        }
     }
 }

@@ -1,7 +1,7 @@
 namespace MelriZa.Enums
 {
     /// <summary>
-    /// Side of a wall (or of a curve: left, right) that an operation heads on.
+    /// Side of a wall that an operation heads on.
     /// </summary>
     public enum TargetSide
     {
@@ -10,8 +10,6 @@ namespace MelriZa.Enums
         Center,
         StrictInside,
         Filled,
-        left,
-        right,
         External = Exterior,
         Internal = Interior,
         Inside = Interior,
