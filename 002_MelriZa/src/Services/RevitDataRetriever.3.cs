@@ -106,6 +106,7 @@ public partial class RevitDataRetriever : IDataRetriever
 
     public ObservableCollection<string> GetModelCategoriesNames(bool includeSubCategories = false)
     {
+        app.GetDocument()?.SetAllModelCategories();
         return DocumentRetrievalExtensions.ModelCategoriesList(includeSubCategories);
     }
 

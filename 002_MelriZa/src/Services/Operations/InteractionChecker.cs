@@ -149,7 +149,7 @@ namespace MelriZa.Services.Operations
                                             // In adjacency mode and in the cut modes, the
                                             // bounding-box hit is enough. The cut modes are
                                             // checked again with the cut utilities below.
-                                            if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.CuttingItems || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CuttingItem || operationData.Interaction == SolidsInteraction.CuttingItemOrCanBeCutBy)
+                                            if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.Cut || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CanCut || operationData.Interaction == SolidsInteraction.BeingCut)
                                             {
                                                 intersected.AddRange(categoryCollector);
                                             }
@@ -185,7 +185,7 @@ namespace MelriZa.Services.Operations
                                             .ToList();
                                         if (categoryCollector?.Count > 0)
                                         {
-                                            if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.CuttingItems || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CuttingItem || operationData.Interaction == SolidsInteraction.CuttingItemOrCanBeCutBy)
+                                            if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.Cut || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CanCut || operationData.Interaction == SolidsInteraction.BeingCut)
                                             {
                                                 intersected.AddRange(categoryCollector);
                                             }
@@ -222,12 +222,12 @@ namespace MelriZa.Services.Operations
                         {
                             foreach (Element newElement in intersected)
                             {
-                                // In CuttingItem mode, a candidate is kept if it can cut the item,
+                                // In CanCut mode, a candidate is kept if it can cut the item,
                                 // or if the item can take a void cut. In CanBeCut mode, a
                                 // candidate is kept if the item can cut it, or if the candidate
                                 // can take a void cut. All other modes keep every candidate.
-                                if ((operationData.Interaction != SolidsInteraction.CuttingItem && operationData.Interaction != SolidsInteraction.CanBeCut)
-                                    || (operationData.Interaction == SolidsInteraction.CuttingItem && (SolidSolidCutUtils.CanElementCutElement(newElement, itemElement, out _) || InstanceVoidCutUtils.CanBeCutWithVoid(itemElement)))
+                                if ((operationData.Interaction != SolidsInteraction.CanCut && operationData.Interaction != SolidsInteraction.CanBeCut)
+                                    || (operationData.Interaction == SolidsInteraction.CanCut && (SolidSolidCutUtils.CanElementCutElement(newElement, itemElement, out _) || InstanceVoidCutUtils.CanBeCutWithVoid(itemElement)))
                                     || (operationData.Interaction == SolidsInteraction.CanBeCut && (SolidSolidCutUtils.CanElementCutElement(itemElement, newElement, out _) || InstanceVoidCutUtils.CanBeCutWithVoid(newElement))))
                                 {
                                     if (newElement.IsValidByStructuralCondition(operationData.ExcludeStructural, operationData.ExcludeNonStructural))
@@ -300,15 +300,15 @@ namespace MelriZa.Services.Operations
                     List<ElementId> cutList = [];
                     try
                     {
-                        // CuttingItem and CuttingItems collect what cuts the item. CanBeCut and
-                        // CuttingItemOrCanBeCutBy collect what the item cuts. Every other mode
+                        // CanCut and Cut collect what cuts the item. CanBeCut and
+                        // BeingCut collect what the item cuts. Every other mode
                         // lists the elements joined to the item.
-                        if (operationData.Interaction == SolidsInteraction.CuttingItem || operationData.Interaction == SolidsInteraction.CuttingItems)
+                        if (operationData.Interaction == SolidsInteraction.CanCut || operationData.Interaction == SolidsInteraction.Cut)
                         {
                             cutList.AddRange(SolidSolidCutUtils.GetCuttingSolids(itemElement));
                             cutList.AddRange(InstanceVoidCutUtils.GetCuttingVoidInstances(itemElement));
                         }
-                        else if (operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CuttingItemOrCanBeCutBy)
+                        else if (operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.BeingCut)
                         {
                             cutList.AddRange(SolidSolidCutUtils.GetSolidsBeingCut(itemElement));
                             cutList.AddRange(InstanceVoidCutUtils.GetElementsBeingCut(itemElement));

@@ -113,7 +113,8 @@ namespace MelriZa.Services.Operations
                         // UnjoinAndRemoveCut also runs the unjoin above. The success of that
                         // unjoin is overwritten here, so only the cut removal result decides the
                         // warning.
-                        if (operationData.Operation == SolidsOperation.UnjoinAndRemoveCut)
+                        if (operationData.Operation == SolidsOperation.RemoveCut ||
+                            operationData.Operation == SolidsOperation.UnjoinAndRemoveCut)
                         {
                             success = RemoveCutBetweenElements(document, item, operationData.Interaction, alreadyProcessedInteractions);
                         }
@@ -440,9 +441,9 @@ namespace MelriZa.Services.Operations
 
                 Element cuttingElement;
                 Element cuttedElement;
-                // With ElementCutsOneChild or ElementCutsOneParent, the checked item is the cutter
+                // With CanBeCut or BeingCut, the checked item is the cutter
                 // and each child is cut. Any other interaction reverses the roles.
-                if (solidsInteraction is SolidsInteraction.ElementCutsOneChild or SolidsInteraction.ElementCutsOneParent)
+                if (solidsInteraction is SolidsInteraction.CanBeCut or SolidsInteraction.BeingCut)
                 {
                     cuttingElement = itemElement;
                     cuttedElement = childElement;
@@ -528,7 +529,7 @@ namespace MelriZa.Services.Operations
                 Element cuttedElement;
                 // This uses the same role mapping as adding a cut, so a cut made with one
                 // interaction is looked up with the same one.
-                if (solidsInteraction is SolidsInteraction.ElementCutsOneParent or SolidsInteraction.ElementCutsOneChild)
+                if (solidsInteraction is SolidsInteraction.BeingCut or SolidsInteraction.CanBeCut)
                 {
                     cuttingElement = itemElement;
                     cuttedElement = childElement;

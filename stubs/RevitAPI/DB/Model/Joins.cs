@@ -124,6 +124,10 @@ namespace Autodesk.Revit.DB
         public static ICollection<ElementId> GetJoinedElements(Document document, Element element) =>
             document.Joins.Joined.Where(p => p.first == element.Id || p.second == element.Id).Select(p => p.first == element.Id ? p.second : p.first).ToList();
 
+        /// <summary>Host side (examples and tests): whether the first element is the one that cuts in their join.</summary>
+        public static bool IsCuttingElementInJoin(Document document, Element firstElement, Element secondElement) =>
+            document.Joins.Joined.Contains((firstElement.Id, secondElement.Id));
+
         /// <summary>The other element now cuts.</summary>
         public static void SwitchJoinOrder(Document document, Element firstElement, Element secondElement)
         {
