@@ -49,11 +49,12 @@ internal static class RevitPartsEditionDataExtensions
     }
 
     /// <summary>
-    /// Both flags come only from the two modes. OffsetFromBaseByFractionUnits sets both flags.
+    /// Both flags come only from the location and edge modes. OffsetFromBaseByFractionUnits sets both flags.
     /// </summary>
     internal static void SetLocationBasedStatusProperties(this RevitPartsEditionData operationData)
     {
         operationData.IsPartOperationByBase =
+            operationData.LocationMode == LocationMode.Base ||
             operationData.DividingEdgeMode == DividingEdgeMode.ReferenceAndCustomPlaneBased ||
             operationData.DividingEdgeMode == DividingEdgeMode.CustomPlaneBased ||
             operationData.LocationMode == LocationMode.OffsetFromBaseByVectorUnits ||

@@ -327,7 +327,7 @@ namespace MelriZa.Services.Operations
             var documentParts = document.GetElementsOfClass<Part>().ToList();
 
             // Exclude Parts.
-            if (revitOperationData.OperationMode == PartsOperationMode.Create)
+            if (revitOperationData.OperationMode == PartsOperationMode.Division)
             {
                 // Get all parts resulting from previous divide operation.
                 foreach (var divisionGroup in groups)
@@ -447,7 +447,7 @@ namespace MelriZa.Services.Operations
             transactionGroup.Start();
 
             /* Parts are first divided in all cases. 
-             * Then, if "Create" mode is active, original and part divided are splitted.
+             * Then, if "Division" mode is active, original and part divided are splitted.
              * If "Replace" mode, new parts replace original ones at parent walls.
              */
             using (var trans = new Transaction(document, "Divide Parts"))
@@ -508,7 +508,7 @@ namespace MelriZa.Services.Operations
             var documentParts = document.GetElementsOfClass<Part>().ToList();
 
             // Offset sub parts.
-            if (revitOperationData.OperationMode == PartsOperationMode.Create)
+            if (revitOperationData.OperationMode == PartsOperationMode.Division)
             {
                 // Get all parts resulting from previous divide operation.
                 foreach (var divisionGroup in groups)
@@ -731,7 +731,7 @@ namespace MelriZa.Services.Operations
             var documentParts = document.GetElementsOfClass<Part>().ToList();
 
             // Offset or Exclude sub parts.
-            if (revitOperationData.OperationMode == PartsOperationMode.Create)
+            if (revitOperationData.OperationMode == PartsOperationMode.Division)
             {
                 // Get all parts resulting from previous divide operation.
                 foreach (var divisionGroup in groups)
@@ -1401,7 +1401,7 @@ namespace MelriZa.Services.Operations
                             var partsToChangeOrExclude = new List<Element>();
 
                             // Exclude there remainder parts of dividing process.
-                            if (operationData.SelectionMode == RetrievalMode.All)
+                            if (operationData.SelectionMode == RetrievalMode.Filtering)
                             {
                                 if (alsoExcludeReplaceInMainWall)
                                 {

@@ -139,6 +139,11 @@ namespace Autodesk.Revit.DB
             List<XYZ> left = Flat(centre.CreateOffset(-width / 2, XYZ.BasisZ));
             var loop = right.Concat(Enumerable.Reverse(left)).ToList();
             Solid box = Solid.Extrude(new List<List<XYZ>> { loop }, XYZ.BasisZ, Height);
+            // Each side face shows the material of the outer layer on its side.
+            IList<CompoundStructureLayer> layers = WallType?.GetCompoundStructure()?.GetLayers();
+            if (layers?.Count > 0)
+                foreach (bool exterior in new[] { true, false })
+                    foreach (int i in SideFaceIndexes(exterior)) box.FaceList[i].MaterialElementId = (exterior ? layers[0] : layers[^1]).MaterialId;
             yield return box;
         }
 

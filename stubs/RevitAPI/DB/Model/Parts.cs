@@ -21,6 +21,8 @@ namespace Autodesk.Revit.DB
             AddComputed(BuiltInParameter.DPART_MATERIAL_ID_PARAM, StorageType.ElementId, () => own, v => { Track(own, o => own = o); own = (ElementId)v ?? ElementId.InvalidElementId; });
             AddComputed(BuiltInParameter.MATERIAL_ID_PARAM, StorageType.ElementId, () => GetMaterialId());
             AddComputed(BuiltInParameter.MATERIAL_NAME, StorageType.String, () => Material?.Name);
+            // A part's finish is its own material.
+            AddComputed(BuiltInParameter.HOST_FINISH_EXT_PARAM, StorageType.ElementId, () => GetMaterialId());
             AddComputed(BuiltInParameter.HOST_HEIGHT_PARAM, StorageType.Double, () => solid.GetBoundingBox() is BoundingBoxXYZ b ? b.Max.Z - b.Min.Z : 0.0);
         }
 
