@@ -88,19 +88,38 @@ namespace Autodesk.Revit.DB
             Track((BubbleEnd, FreeEnd), v => (BubbleEnd, FreeEnd) = v);
             BubbleEnd = BubbleEnd.Add(translation);
             FreeEnd = FreeEnd.Add(translation);
+            // The patterns aligned to this plane follow it across their lines.
+            XYZ across = FreeEnd.Subtract(BubbleEnd).CrossProduct(CutVector).Normalize();
+            foreach (Dimension d in Document.ElementsOf<Dimension>())
+            {
+                var refs = Enumerable.Range(0, d.References.Size).Select(i => d.References[i]).ToList();
+                if (refs.Any(r => r.ElementId == Id))
+                    foreach (Reference hatch in refs.Where(r => r.HatchGrid >= 0))
+                        Hatches.Shift(Document.GetElement(hatch.ElementId), hatch.FaceIndex, across.Multiply(translation.DotProduct(across)));
+            }
         }
     }
 
     /// <summary>A dimension along a line over references; its value is the span of the referenced points along the
-    /// line (null when the references carry no point: the host would measure the referenced geometry).</summary>
+    /// line (null when the references carry no point: the host would measure the referenced geometry). Between two
+    /// parallel lines (hatch lines) it runs across them, from the first, starting by the given line's start.</summary>
     public class Dimension : Element
     {
         private Line line;
+        private readonly bool acrossLines;
 
         internal Dimension(Document document, View view, Line line, ReferenceArray references) : base(document, BuiltInCategory.INVALID, "")
         {
             this.line = line;
             References = references;
+            if (references.Size == 2 && references[0].LineDirection is XYZ d && references[1].LineDirection is not null)
+            {
+                XYZ p0 = references[0].GlobalPoint, gap = references[1].GlobalPoint.Subtract(p0);
+                XYZ across = gap.Subtract(d.Multiply(gap.DotProduct(d)));
+                XYZ start = p0.Add(d.Multiply(line.GetEndPoint(0).Subtract(p0).DotProduct(d)));
+                this.line = Line.CreateBound(start, start.Add(across));
+                acrossLines = true;
+            }
         }
 
         public ReferenceArray References { get; }
@@ -120,6 +139,8 @@ namespace Autodesk.Revit.DB
 
         internal override void MoveBy(XYZ translation)
         {
+            // Across lines it stays on its references.
+            if (acrossLines) translation = translation.Subtract(line.Direction.Multiply(translation.DotProduct(line.Direction)));
             Track(line, v => line = v);
             line = (Line)line.CreateTransformed(Transform.CreateTranslation(translation));
         }

@@ -22,6 +22,9 @@ namespace Autodesk.Revit.DB
 
         internal Document Document { get; }
         internal int FaceIndex { get; }
+        /// <summary>For a hatch line of a face's pattern: its grid and its direction.</summary>
+        internal int HatchGrid { get; init; } = -1;
+        internal XYZ LineDirection { get; init; }
         public ElementId ElementId { get; }
         public ElementId LinkedElementId { get; }
         public XYZ GlobalPoint { get; }
@@ -39,7 +42,8 @@ namespace Autodesk.Revit.DB
             return new Reference(link.GetLinkDocument(), LinkedElementId, ElementId.InvalidElementId, FaceIndex, GlobalPoint);
         }
 
-        /// <summary>"uniqueId", "uniqueId:face:SURFACE", and for a link "linkUniqueId:0:RVTLINK/linkedUniqueId[:face:SURFACE]".</summary>
+        /// <summary>"uniqueId", "uniqueId:face:SURFACE", and for a link "linkUniqueId:0:RVTLINK/linkedUniqueId[:face:SURFACE]";
+        /// parsing also takes a hatch line of a face, "uniqueId:face:SURFACE/n" (see Hatches.LineReference).</summary>
         public string ConvertToStableRepresentation(Document document)
         {
             string own = FaceIndex >= 0 ? $":{FaceIndex}:SURFACE" : "";
@@ -54,9 +58,12 @@ namespace Autodesk.Revit.DB
             Element Find(Document d, string uid) =>
                 d.Elements.FirstOrDefault(e => e.UniqueId == uid) ?? throw new ArgumentException("No element has this unique id.");
             string[] parts = representation.Split(':');
+            int hatch = parts[^1].StartsWith("SURFACE/") ? int.Parse(parts[^1].Substring(8)) : -1;
+            if (hatch >= 0) parts[^1] = "SURFACE";
             int face = -1;
             if (parts.Length >= 3 && parts[^1] == "SURFACE") { face = int.Parse(parts[^2]); parts = parts[..^2]; }
             Element element = Find(document, parts[0]);
+            if (hatch >= 0) return Hatches.LineReference(element, face, hatch);
             if (parts.Length >= 3 && parts[2].StartsWith("RVTLINK/") && element is RevitLinkInstance link)
                 return new Reference(document, link.Id, Find(link.GetLinkDocument(), parts[2].Substring(8)).Id, face, null);
             return new Reference(document, element.Id, ElementId.InvalidElementId, face, null);

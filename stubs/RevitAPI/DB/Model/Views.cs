@@ -175,15 +175,28 @@ namespace Autodesk.Revit.DB
         public Category GraphicsStyleCategory { get; }
     }
 
-    public enum FillPatternTarget { Drafting }
+    public enum FillPatternTarget { Drafting, Model }
 
     public class FillPattern
     {
         /// <summary>Host side (examples and tests): a pattern (solid, or of grids of lines).</summary>
         public FillPattern(FillPatternTarget target, bool isSolidFill, int gridCount) { Target = target; IsSolidFill = isSolidFill; GridCount = gridCount; }
+        /// <summary>Host side (examples and tests): a pattern of the grids of lines given.</summary>
+        public FillPattern(FillPatternTarget target, IList<FillGrid> grids) : this(target, false, grids.Count) { Grids = grids.ToList(); }
         public bool IsSolidFill { get; }
         public FillPatternTarget Target { get; }
         public int GridCount { get; }
+        internal List<FillGrid> Grids { get; } = new List<FillGrid>();
+    }
+
+    /// <summary>Host side (examples and tests): parallel lines at an angle (radians) from the face's first axis, Offset apart,
+    /// one of them through Origin (in the face's axes).</summary>
+    public class FillGrid
+    {
+        public FillGrid() { }
+        public double Angle { get; set; }
+        public double Offset { get; set; }
+        public UV Origin { get; set; } = new UV();
     }
 
     public class FillPatternElement : Element
