@@ -5,21 +5,10 @@ namespace MelriZa.Enums
     /// </summary>
     public enum RetrievalCategory
     {
-        All,
-        ImportInstances,
-        InstancedBasicWallTypes,
         InstancedCeilingTypes,
-        InstancedColumnTypes,
         InstancedFloorTypes,
-        InstancedLocalDoorTypes,
-        InstancedLocalFloorTypes,
         InstancedLocalPartsMaterials,
-        InstancedLocalWindowTypes,
         InstancedRoofTypes,
-        InstancedRoomsLevels,
-        InstancedStructuralColumnTypes,
-        InstancedStructuralFramingTypes,
-        InstancedWallAndCurtainTypes,
         InstancedWallTypes,
         LocalCeilingTypes,
         LocalCornices,
@@ -77,6 +66,18 @@ namespace MelriZa.Enums
         LocalLevel = LocalLevels,
         LocalMaterial = LocalMaterials,
         LocalWallType = LocalWallTypes,
-        LocalWindowType = LocalWindowTypes
+        LocalWindowType = LocalWindowTypes,
+        // The listing components ask under these names for what the retriever fills under the ones named here.
+        All = Category,
+        ImportInstances = LocalView,
+        InstancedBasicWallTypes = InstancedBoundaryType,
+        InstancedColumnTypes = InstancedBoundaryType_Column,
+        InstancedStructuralColumnTypes = InstancedBoundaryType_StructuralColumn,
+        InstancedStructuralFramingTypes = InstancedBoundaryType_StructuralFraming,
+        InstancedLocalDoorTypes = InstancedDoorType,
+        InstancedLocalWindowTypes = InstancedWindowType,
+        InstancedLocalFloorTypes = InstancedFloorTypes,
+        InstancedRoomsLevels = RoomLevel,
+        InstancedWallAndCurtainTypes = InstancedWallTypes
     }
 }

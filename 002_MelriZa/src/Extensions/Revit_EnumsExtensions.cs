@@ -38,7 +38,32 @@ public static class Revit_EnumsExtensions
         { RetrievalCategory.Part, BuiltInCategory.OST_Parts },
         { RetrievalCategory.Opening, (BuiltInCategory)(-2000181) },
         { RetrievalCategory.Shaft, (BuiltInCategory)(-2000182) },
-        { RetrievalCategory.Material, (BuiltInCategory)(-2000700) }
+        { RetrievalCategory.Material, (BuiltInCategory)(-2000700) },
+        // The categories UpdateCollectionsByCategories fills its collections from.
+        { RetrievalCategory.Category, BuiltInCategory.INVALID },
+        { RetrievalCategory.LocalView, BuiltInCategory.INVALID },
+        { RetrievalCategory.LocalLevel, BuiltInCategory.OST_Levels },
+        { RetrievalCategory.RoomLevel, BuiltInCategory.OST_Rooms },
+        { RetrievalCategory.LocalWallType, BuiltInCategory.OST_Walls },
+        { RetrievalCategory.InstancedWallType, BuiltInCategory.OST_Walls },
+        { RetrievalCategory.InstancedBoundaryType, BuiltInCategory.OST_Walls },
+        { RetrievalCategory.InstancedBoundaryType_Column, BuiltInCategory.OST_Columns },
+        { RetrievalCategory.InstancedBoundaryType_StructuralColumn, BuiltInCategory.OST_StructuralColumns },
+        { RetrievalCategory.InstancedBoundaryType_StructuralFraming, BuiltInCategory.OST_StructuralFraming },
+        { RetrievalCategory.LocalFloorType, BuiltInCategory.OST_Floors },
+        { RetrievalCategory.LocalFamilyFloorType, BuiltInCategory.OST_Floors },
+        { RetrievalCategory.InstancedFloorType, BuiltInCategory.OST_Floors },
+        { RetrievalCategory.LocalCeilingType, BuiltInCategory.OST_Ceilings },
+        { RetrievalCategory.InstancedCeilingType, BuiltInCategory.OST_Ceilings },
+        { RetrievalCategory.InstancedRoofType, BuiltInCategory.OST_Roofs },
+        { RetrievalCategory.LocalDoorType, BuiltInCategory.OST_Doors },
+        { RetrievalCategory.InstancedDoorType, BuiltInCategory.OST_Doors },
+        { RetrievalCategory.LocalWindowType, BuiltInCategory.OST_Windows },
+        { RetrievalCategory.InstancedWindowType, BuiltInCategory.OST_Windows },
+        { RetrievalCategory.InstancedLocalPartMaterial, BuiltInCategory.OST_Parts },
+        { RetrievalCategory.LocalArcProfile, BuiltInCategory.OST_ArcWallRectProfile },
+        { RetrievalCategory.LocalCornerProfile, BuiltInCategory.OST_CornerWallRectProfile },
+        { RetrievalCategory.LocalMaterial, (BuiltInCategory)(-2000700) }
     };
 
     /// <summary>

@@ -106,6 +106,8 @@ public partial class RevitDataRetriever : IDataRetriever
 
     public ObservableCollection<string> GetModelCategoriesNames(bool includeSubCategories = false)
     {
+        // The category dictionaries are read from the open document each time the names are asked for.
+        app.GetDocument()?.SetAllModelCategories();
         return DocumentRetrievalExtensions.ModelCategoriesList(includeSubCategories);
     }
 

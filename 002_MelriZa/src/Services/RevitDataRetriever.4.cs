@@ -133,12 +133,11 @@ namespace MelriZa.Services
             var frameInstances = app.GetDocument()?.GetElementsOfClass<
                 Autodesk.Revit.DB.FamilyInstance>().Where(s => s.IsElementFromCategory(frameCategory));
 
-            // This writes the same storage properties as UpdateFrameTypes. Whichever of the two
-            // methods runs last decides the door or window type list.
+            // The instanced sets are the ones GetInstancedFamilyPlusFrameTypeNames reads.
             if (isDoorsMode)
-                storage.LocalDoorTypes = GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.FamilyInstance>(frameInstances);
+                storage.InstancedDoorTypes = GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.FamilyInstance>(frameInstances);
             else
-                storage.LocalWindowTypes = GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.FamilyInstance>(frameInstances);
+                storage.InstancedWindowTypes = GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.FamilyInstance>(frameInstances);
         }
 
         /// <summary>
@@ -192,7 +191,7 @@ namespace MelriZa.Services
                 return;
             }
 
-            if (divindingCategoryMode == DividingCategoryMode.Ceiling)
+            if (divindingCategoryMode == DividingCategoryMode.Roofs)
             {
                 var elementInstancesBoundaries = app.GetDocument()?.GetElementsOfClass<Autodesk.Revit.DB.RoofBase>(includeLinkedModels);
                 storage.InstancedRoofTypes = GetOrderedInstancedTypes<Autodesk.Revit.DB.RoofType, Autodesk.Revit.DB.RoofBase>(elementInstancesBoundaries);

@@ -135,8 +135,7 @@ public partial class RevitDataRetriever : IDataRetriever
         DividingCategoryMode divindingCategoryMode
         )
     {
-        // Only the Ceiling and Floor modes return non-empty sets; any other mode falls through to
-        // an empty set.
+        // Each mode returns the names of its own cached types.
         if (divindingCategoryMode == DividingCategoryMode.Ceiling)
         {
             var names = new HashSet<string>();
@@ -159,9 +158,7 @@ public partial class RevitDataRetriever : IDataRetriever
             return names;
         }
         
-        // This branch tests the same Ceiling value as the first branch, so it is reached only when
-        // that mode is not Ceiling and never runs.
-        if (divindingCategoryMode == DividingCategoryMode.Ceiling)
+        if (divindingCategoryMode == DividingCategoryMode.Roofs)
         {
             var names = new HashSet<string>();
             foreach (var roofType in

@@ -291,10 +291,10 @@ namespace MelriZa.Services
             {
                 return elements;
             }
-            // Resolved curves are also kept only when their category name equals the room category
-            // string.
+            // Resolved curves are also kept only when they are room separation lines, as in the
+            // selection above.
             elements.AddRange(refs.Select(r => uIDocument.Document.GetElementDataFromRerence<ModelCurve>(r, includeLinkedModels))
-                .Where(d => d != null && d.Element.Category.Name == GeneralStrings.RoomCategoryName)
+                .Where(d => d != null && d.Element.Category.Id.GetValue() == (long)BuiltInCategory.OST_RoomSeparationLines)
                 .Select(d => {
                     var e = d!.Element;
                     var linkInstId = d.LinkInstanceId;
@@ -343,8 +343,8 @@ namespace MelriZa.Services
                 }
                 else
                 {
-                    // Wall instances are matched on the WallType name.
-                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Name == GeneralStrings.WallCategoryName && d.Element.WallType.Name == familyAndTypeName)
+                    // Wall instances are matched on the WallType name, the type part of the family and type name.
+                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Name == GeneralStrings.WallCategoryName && d.Element.WallType.Name == familyAndTypeName.GetTypeNameMinusFamilyName())
                         .Select(d => {
                             var e = d.Element;
                             var linkInstId = d.LinkInstanceId;

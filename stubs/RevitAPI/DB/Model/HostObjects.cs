@@ -238,6 +238,13 @@ namespace Autodesk.Revit.DB
     public class RoofBase : HostObject
     {
         internal RoofBase(Document document) : base(document, BuiltInCategory.OST_Roofs) { }
+
+        /// <summary>Host side (examples and tests): a roof of the type on the level (with no geometry in the stand-in).</summary>
+        public RoofBase(Document document, RoofType roofType, Level level) : this(document)
+        {
+            TypeId = roofType.Id;
+            LevelId = level.Id;
+        }
     }
 
     public class HostObjAttributes : ElementType
@@ -305,7 +312,8 @@ namespace Autodesk.Revit.DB
 
     public class RoofType : HostObjAttributes
     {
-        internal RoofType(Document document, string name) : base(document, BuiltInCategory.OST_Roofs, name, "Basic Roof", null) { }
+        /// <summary>Host side (examples and tests): a roof type.</summary>
+        public RoofType(Document document, string name) : base(document, BuiltInCategory.OST_Roofs, name, "Basic Roof", null) { }
     }
 
     public enum ShellLayerType { Exterior, Interior }

@@ -98,6 +98,8 @@ namespace Autodesk.Revit.DB
 
         public override Location Location => (Location)location ?? locationCurve;
         public FamilySymbol Symbol => Document.GetElement(TypeId) as FamilySymbol;
+        /// <summary>An instance is named after its type.</summary>
+        public override string Name { get => Symbol?.Name ?? base.Name; set => base.Name = value; }
         public Element Host { get; }
         public Element SuperComponent { get; internal set; }
 
@@ -167,7 +169,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>An imported drawing: its geometry placed by a transform. Its category is named after the file and
-    /// has one subcategory per layer; each piece of geometry carries its layer's graphics style.</summary>
+    /// has one subcategory per layer; each piece of geometry carries its layer's graphics style (named after the file).</summary>
     public class ImportInstance : Instance
     {
         private readonly List<GeometryObject> geometry = new List<GeometryObject>();
@@ -182,7 +184,8 @@ namespace Autodesk.Revit.DB
             CustomCategory = document.Settings.Categories.AddCustom(fileName, layers.Keys);
             foreach (Category layer in CustomCategory.SubCategories)
             {
-                var style = new GraphicsStyle(document, layer);
+                // A layer's style is named after the drawing; its category is the layer.
+                var style = new GraphicsStyle(document, layer, fileName);
                 foreach (GeometryObject o in layers[layer.Name])
                 {
                     GeometryObject copy = GeometryTransforms.Of(o, Transform.Identity);

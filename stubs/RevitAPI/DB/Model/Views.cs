@@ -171,7 +171,7 @@ namespace Autodesk.Revit.DB
 
     public class GraphicsStyle : Element
     {
-        internal GraphicsStyle(Document document, Category category) : base(document, BuiltInCategory.INVALID, category.Name) { GraphicsStyleCategory = category; }
+        internal GraphicsStyle(Document document, Category category, string name = null) : base(document, BuiltInCategory.INVALID, name ?? category.Name) { GraphicsStyleCategory = category; }
         public Category GraphicsStyleCategory { get; }
     }
 

@@ -156,7 +156,7 @@ namespace MelriZa.Services.Features.Listing
                     listControl?.Service?.PickItemsAndEditList(
                         statusStrings,
                         () => App.Retriever.DividingElementItemsByPicking<T>(
-                            component.Data.PartMaterialName,
+                            component.Data.DividingElementTypeName,
                             listInteraction, 
                             component.Data.DividingCategoryMode,
                             component.Data.IncludeLinkedModels),
