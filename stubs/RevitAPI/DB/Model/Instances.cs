@@ -98,6 +98,8 @@ namespace Autodesk.Revit.DB
 
         public override Location Location => (Location)location ?? locationCurve;
         public FamilySymbol Symbol => Document.GetElement(TypeId) as FamilySymbol;
+        /// <summary>An instance is named after its type.</summary>
+        public override string Name { get => Symbol?.Name ?? base.Name; set => base.Name = value; }
         public Element Host { get; }
         public Element SuperComponent { get; internal set; }
 
@@ -167,7 +169,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>An imported drawing: its geometry placed by a transform. Its category is named after the file and
-    /// has one subcategory per layer; each piece of geometry carries its layer's graphics style.</summary>
+    /// has one subcategory per layer; each piece of geometry carries its layer's graphics style (named after the file).</summary>
     public class ImportInstance : Instance
     {
         private readonly List<GeometryObject> geometry = new List<GeometryObject>();
