@@ -57,7 +57,6 @@ namespace MelriZa.Enums
         Part,
         Roof,
         Room,
-        RoomLevel,
         Shaft,
         Slab,
         StructuralColumn,
@@ -77,6 +76,7 @@ namespace MelriZa.Enums
         LocalLevel = LocalLevels,
         LocalMaterial = LocalMaterials,
         LocalWallType = LocalWallTypes,
-        LocalWindowType = LocalWindowTypes
+        LocalWindowType = LocalWindowTypes,
+        RoomLevel = InstancedRoomsLevels
     }
 }

@@ -19,6 +19,7 @@ public static class Revit_EnumsExtensions
         { RetrievalCategory.Level, BuiltInCategory.OST_Levels },
         { RetrievalCategory.Area, BuiltInCategory.INVALID },
         { RetrievalCategory.Room, BuiltInCategory.OST_Rooms },
+        { RetrievalCategory.InstancedRoomsLevels, BuiltInCategory.OST_Rooms },
         { RetrievalCategory.Wall, BuiltInCategory.OST_Walls },
         { RetrievalCategory.CurtainWall, BuiltInCategory.OST_Walls },
         { RetrievalCategory.WallFinish, BuiltInCategory.OST_Walls },

@@ -26,6 +26,9 @@ public partial class RevitDataRetriever : IDataRetriever
         // so without it a second call would add the same types again.
         ClearAllCollections();
 
+        // The model's category names and ids, which the category lists and name lookups read.
+        app.GetDocument()?.SetAllModelCategories();
+
         var revitCategories = retrievalCategories.GetRevitCategories();
 
         // One collection is fetched for all requested categories so the model is read once; if

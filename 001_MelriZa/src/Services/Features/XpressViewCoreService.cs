@@ -158,7 +158,7 @@ namespace MelriZa.Services.Features
             var exportResult = App.LocalDataHandler.SerializeFileInFolderStructure(false, data);
             // A cancelled save closes silently; success and failure both show the handler's
             // message.
-            if (exportResult.Result == OpResult.Cancel)
+            if (exportResult.Result == OpResult.Aborted)
             {
                 return;
             }

@@ -159,7 +159,9 @@ namespace MelriZa.Services.Operations
                         // collected as core wall items.
                         roomItem.TransferOperationPropertyValuesToChildren();
 
-                        coreWallItems.AddRange(roomItem.Children);
+                        // A wall dividing two rooms is a child of both, and is collected once: the joins
+                        // and parts take each wall once.
+                        coreWallItems.AddRange(roomItem.Children.Where(c => !coreWallItems.Any(w => w.IdValue == c.IdValue)));
                     }
                 }
                 catch (Exception ex)

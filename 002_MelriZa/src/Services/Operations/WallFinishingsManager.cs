@@ -2066,7 +2066,7 @@ namespace MelriZa.Services.Operations
 								floorElevation = roomListItem.FloorElevationParam.InternalValue;
 							}
 							double ceilingElevation = roomListItem.CeilingElevationParam.InternalValue;
-							double finishThickness = roomListItem.FinishThicknessParam.InternalValue;
+							double finishThickness = roomListItem.FinishThicknessParam.Value;
 							WallType finishWallType = roomListItem.GetWallType(retriever);
 							Material finishMaterial = roomDocument.GetFirstElementByClassAndName<Material>(roomListItem.InnerFinishMaterialName, false, null);
 							finishing = new BoundaryFinishing(boundaryData, isReversed, roomData.Element, roomCurves, group.SlantAngle, externalCurves, group.BoundaryWidth, finishMaterial, finishThickness, finishWallType, floorElevation, floorElevationGlobalId, ceilingElevation - floorElevation, true);

@@ -1,0 +1,228 @@
+using System.Reflection;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+using MelriZa.Abstractions.Interfaces.Services;
+using MelriZa.Abstractions.Interfaces.UI.Controls;
+using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
+using MelriZa.Abstractions.Interfaces.UI.Features;
+using MelriZa.Enums;
+using MelriZa.Enums.Host;
+using MelriZa.Enums.MainStructure;
+using MelriZa.Enums.Modes;
+using MelriZa.Model.Dtos.Features;
+using MelriZa.Model.Dtos.UI;
+using MelriZa.Model.Tree.Items;
+using MelriZa.Resources.Strings;
+using MelriZa.Services.Features;
+using MelriZa.Services.Lists;
+using Xunit;
+
+namespace MelriZa.Tests;
+
+public class XpressTests
+{
+    [Fact]
+    public void RoomsAreListedByFilteringOnTheChosenLevel()
+    {
+        var model = new TestModel();
+        var rooms = XpressHarness.AddRooms(model, 2);
+        XpressHarness.AddRooms(model, 1, XpressHarness.AddLevel(model, "Level 2", 3500));
+        var xpress = new XpressHarness(model);
+
+        xpress.Data.RoomLevelName = model.Level.Name;
+        xpress.Service.RetrieveRooms(ListInteraction.Override);
+
+        Assert.Equal(rooms.Select(r => r.Id.Value), xpress.List.ListedItems.Select(i => i.IdValue).OrderBy(i => i));
+        Assert.Equal(rooms.Select(r => r.Id.Value), xpress.List.CheckedListedIds.OrderBy(i => i));
+    }
+
+    [Fact]
+    public void PickedRoomsAreListedAndOtherPickedElementsAreLeftOut()
+    {
+        var model = new TestModel();
+        var rooms = XpressHarness.AddRooms(model, 3);
+        var wall = model.AddRectangleOfWalls()[0];
+        var xpress = new XpressHarness(model);
+
+        xpress.Service.SetRetrievalMode(RetrievalMode.Picking);
+        model.UIApplication.ActiveUIDocument.Selection.Picks.Enqueue(new List<Reference> { new Reference(rooms[0]), new Reference(wall), new Reference(rooms[2]) });
+        xpress.Service.RetrieveRooms(ListInteraction.Override);
+
+        Assert.Equal(new[] { rooms[0].Id.Value, rooms[2].Id.Value }, xpress.List.ListedItems.Select(i => i.IdValue).OrderBy(i => i));
+        Assert.Equal(1, ((TestStateManager)model.App.StateManager).FocusRequests);
+    }
+}
+
+public class XpressBuildTests
+{
+    [Fact]
+    public void ARoomShellIsBuiltInOneGo()
+    {
+        var model = new TestModel();
+        var rooms = XpressHarness.AddRooms(model, 2);
+        var xpress = ReadyToBuild(model);
+        xpress.Service.SetCeilingOutlineLimit(TLWallLocationLine.CoreFaceInterior);
+
+        xpress.Service.MakeRequest(xpress.Service.BuildArchitecture);
+
+        var document = model.Document;
+        List<T> All<T>() => new FilteredElementCollector(document).OfClass(typeof(T)).Cast<T>().ToList();
+        var walls = All<Wall>();
+        var shared = rooms[0].GetBoundarySegments(new SpatialElementBoundaryOptions()).SelectMany(l => l).Select(b => b.ElementId.Value)
+            .Intersect(rooms[1].GetBoundarySegments(new SpatialElementBoundaryOptions()).SelectMany(l => l).Select(b => b.ElementId.Value)).Single();
+        var instances = All<FamilyInstance>();
+        Assert.Equal("", model.App.ExceptionHandler.ExceptionMessage);
+        Assert.Equal(DialogType.Success, model.User.Dialogs.Single().DialogType);
+        Assert.Equal(7, walls.Count);
+        Assert.Empty(All<ModelCurve>());
+        Assert.All(walls, w => Assert.Equal(new[] { "Plaster", "Plaster" }, new[] { w.WallType.GetCompoundStructure().GetLayers().First(), w.WallType.GetCompoundStructure().GetLayers().Last() }
+            .Select(l => Math.Abs(l.Width * 304.8 - 10) < 1e-6 ? document.GetElement(l.MaterialId)?.Name : null)));
+        Assert.All(rooms, r => Assert.Single(All<Floor>(), f => f.FloorType.Name == "Floor 150" && Contains(f.get_BoundingBox(null), ((LocationPoint)r.Location).Point)));
+        Assert.Equal(2, All<Ceiling>().Count);
+        Assert.All(All<Ceiling>(), c => Assert.Equal(4, walls.Count(w => JoinGeometryUtils.AreElementsJoined(document, c, w))));
+        Assert.Equal(shared, instances.Single(i => i.Category.Id.Value == (long)BuiltInCategory.OST_Doors).Host.Id.Value);
+        var windowWalls = instances.Where(i => i.Category.Id.Value == (long)BuiltInCategory.OST_Windows).Select(i => i.Host.Id.Value).ToList();
+        Assert.All(rooms, r => Assert.Single(r.GetBoundarySegments(new SpatialElementBoundaryOptions()).SelectMany(l => l), b => windowWalls.Contains(b.ElementId.Value) && b.ElementId.Value != shared));
+        Assert.All(walls, w => Assert.NotEmpty(PartUtils.GetAssociatedParts(document, w.Id, false, false)));
+    }
+
+    [Fact]
+    public void WithNoRoomCheckedNothingIsBuiltAndTheUserIsTold()
+    {
+        var model = new TestModel();
+        XpressHarness.AddRooms(model, 2);
+        var xpress = ReadyToBuild(model);
+        xpress.ListControl.Service.SetListedCheckAllPropertyValue(false);
+
+        xpress.Service.MakeRequest(xpress.Service.BuildArchitecture);
+
+        Assert.Empty(new FilteredElementCollector(model.Document).OfClass(typeof(Wall)).Cast<Wall>());
+        Assert.Equal(5, new FilteredElementCollector(model.Document).OfClass(typeof(ModelCurve)).Cast<ModelCurve>().Count());
+        Assert.Equal((DialogType.Failure, MessageStrings.NoPossibleArchitectureToBuild), (model.User.Dialogs.Single().DialogType, model.User.Dialogs.Single().DialogText));
+    }
+
+    /// <summary>The model's types, the rooms listed, and each choice made from the lists the view offers.</summary>
+    private static XpressHarness ReadyToBuild(TestModel model)
+    {
+        var document = model.Document;
+        using (var transaction = new Transaction(document, "Types"))
+        {
+            transaction.Start();
+            new Material(document, "Plaster");
+            new FloorType(document, "Floor 150", 150 / 304.8);
+            new CeilingType(document, "Ceiling 20", 20 / 304.8);
+            new FamilySymbol(document, BuiltInCategory.OST_Doors, "Door", "900x2100", 900 / 304.8, 100 / 304.8, 2100 / 304.8);
+            new FamilySymbol(document, BuiltInCategory.OST_Windows, "Window", "1200x1200", 1200 / 304.8, 100 / 304.8, 1200 / 304.8);
+            transaction.Commit();
+        }
+        var xpress = new XpressHarness(model);
+        xpress.Service.RetrieveRooms(ListInteraction.Override);
+        var storage = model.App.ParametersManager.Storage;
+        string Pick(IEnumerable<string> names, string name) => names.Single(n => n.EndsWith(name));
+        xpress.Data.WallTypeName = Pick(storage.LocalWallTypeNames, "Basic 200");
+        xpress.Data.ExternalMaterialName = Pick(storage.LocalMaterialNames, "Plaster");
+        foreach (var room in xpress.List.ListedItems)
+        {
+            room.WallTypeName = xpress.Data.WallTypeName;
+            room.InnerFinishMaterialName = xpress.Data.ExternalMaterialName;
+            room.FloorTypeName = Pick(storage.LocalFloorTypeNames, "Floor 150");
+            room.CeilingTypeName = Pick(storage.LocalCeilingTypeNames, "Ceiling 20");
+            room.DoorTypeName = Pick(storage.LocalDoorTypeNames, "900x2100");
+            room.WindowTypeName = Pick(storage.LocalWindowTypeNames, "1200x1200");
+        }
+        model.User.Dialogs.Clear();
+        return xpress;
+    }
+
+    private static bool Contains(BoundingBoxXYZ box, XYZ point) => box.Min.X < point.X && point.X < box.Max.X && box.Min.Y < point.Y && point.Y < box.Max.Y;
+}
+
+/// <summary>Answers an interface's calls from a property bag: setters store, getters give back what was stored (or the default),
+/// a method runs the delegate stored under its name.</summary>
+public class Fake : DispatchProxy
+{
+    private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+    public static T Of<T>(params (string name, object value)[] values)
+    {
+        T proxy = Create<T, Fake>();
+        foreach (var (name, value) in values) ((Fake)(object)proxy).values[name] = value;
+        return proxy;
+    }
+
+    public static void Set(object proxy, string name, object value) => ((Fake)proxy).values[name] = value;
+
+    protected override object Invoke(MethodInfo method, object[] args)
+    {
+        if (method.Name.StartsWith("set_")) { values[method.Name[4..]] = args[0]; return null; }
+        if (method.Name.StartsWith("get_") && values.TryGetValue(method.Name[4..], out object value)) return value;
+        if (values.TryGetValue(method.Name, out object action) && action is Delegate d) return d.DynamicInvoke(args);
+        return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+    }
+}
+
+/// <summary>The Xpress view as the WPF one joins it: its data, a room list with its list service, and the core service over both.</summary>
+internal sealed class XpressHarness
+{
+    public XpressHarness(TestModel model)
+    {
+        model.App.EventDispatcher ??= Fake.Of<IDispatcher>();
+        List = new ListControlData<RoomItem>();
+        Data = new XpressData { SourceElements = SourceElements.Rooms };
+        ListControl = Fake.Of<IListControl<RoomItem>>(("Data", List), ("App", model.App), ("TreeList", Fake.Of<ITreeList>(("Level", ListLevel.Zero))));
+        var listService = new ListControlCoreService<RoomItem>(ListControl, model.App.VisualizationService);
+        Fake.Set(ListControl, "Service", listService);
+        // As the list view sets its initial values (ListControlBase.SetListInitialValues).
+        Fake.Set(ListControl, "SetListInitialValues", (Action<string, bool>)((message, fireUpdate) =>
+        {
+            List.DefaultDisplayMessage = message;
+            List.IsListedSelectAll = true;
+            listService.EmptyList(fireUpdate);
+            listService.SetListedCheckAllPropertyValue(false);
+        }));
+        View = Fake.Of<IXpressView<RoomItem>>(("Data", Data), ("ListControl", ListControl), ("App", model.App));
+        Fake.Set(ListControl, "OwnerView", View);
+        Service = new XpressViewCoreService<RoomItem>(model.App, View);
+        Fake.Set(View, "Service", Service);
+        Service.SetInitialValues();
+        Service.SetCollections();
+    }
+
+    public ListControlData<RoomItem> List { get; }
+    public XpressData Data { get; }
+    public IListControl<RoomItem> ListControl { get; }
+    public IXpressView<RoomItem> View { get; }
+    public XpressViewCoreService<RoomItem> Service { get; }
+
+    public static Level AddLevel(TestModel model, string name, double elevationMm)
+    {
+        using var transaction = new Transaction(model.Document, "Level");
+        transaction.Start();
+        var level = new Level(model.Document, name, elevationMm / 304.8);
+        transaction.Commit();
+        return level;
+    }
+
+    /// <summary>Rooms side by side along X, each 4 m by 3 m, bounded by room separation lines on the model's level.</summary>
+    public static List<Room> AddRooms(TestModel model, int count, Level level = null)
+    {
+        level ??= model.Level;
+        var document = model.Document;
+        using var transaction = new Transaction(document, "Rooms");
+        transaction.Start();
+        double w = 4000 / 304.8, d = 3000 / 304.8, z = level.Elevation;
+        var curves = new CurveArray();
+        for (int i = 0; i <= count; i++) curves.Append(Line.CreateBound(new XYZ(i * w, 0, z), new XYZ(i * w, d, z)));
+        curves.Append(Line.CreateBound(new XYZ(0, 0, z), new XYZ(count * w, 0, z)));
+        curves.Append(Line.CreateBound(new XYZ(0, d, z), new XYZ(count * w, d, z)));
+        var sketchPlane = SketchPlane.Create(document, Plane.CreateByNormalAndOrigin(XYZ.BasisZ, new XYZ(0, 0, z)));
+        var view = document.ActiveView.GenLevel?.Id == level.Id ? document.ActiveView : null;
+        document.Create.NewRoomBoundaryLines(sketchPlane, curves, view);
+        var rooms = new List<Room>();
+        foreach (PlanCircuit circuit in document.get_PlanTopology(level).Circuits) rooms.Add(document.Create.NewRoom(null, circuit));
+        rooms = rooms.OrderBy(r => ((LocationPoint)r.Location).Point.X).ToList();
+        for (int i = 0; i < rooms.Count; i++) rooms[i].Name = level.Name + " room " + (i + 1);
+        transaction.Commit();
+        return rooms;
+    }
+}
