@@ -1,11 +1,6 @@
-using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using MelriZa.Abstractions.Interfaces.Services;
-using MelriZa.Abstractions.Interfaces.UI.Controls;
-using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
-using MelriZa.Model.Dtos.UI;
-using MelriZa.Services.Lists;
 using MelriZa.Enums;
 using MelriZa.Enums.Modes;
 using MelriZa.Model.Tree.Items;
@@ -17,48 +12,6 @@ using MelriZa.Services.Features.Listing;
 using Xunit;
 
 namespace MelriZa.Tests;
-
-/// <summary>The WPF views the core services are given: each core interface's properties keep what is set on them
-/// (or given here, with methods by name), and everything else does nothing.</summary>
-public class FakeView : DispatchProxy
-{
-    private Dictionary<string, object> values = new();
-
-    public static T Of<T>(params (string Name, object Value)[] members) where T : class
-    {
-        T view = Create<T, FakeView>();
-        ((FakeView)(object)view).values = members.ToDictionary(m => m.Name, m => m.Value);
-        return view;
-    }
-
-    protected override object Invoke(MethodInfo method, object[] args)
-    {
-        if (method.Name.StartsWith("set_")) { values[method.Name[4..]] = args[0]; return null; }
-        string name = method.Name.StartsWith("get_") ? method.Name[4..] : method.Name;
-        if (values.TryGetValue(name, out object value)) return value is Delegate d && !method.Name.StartsWith("get_") ? d.DynamicInvoke(args) : value;
-        return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-    }
-
-    /// <summary>A list control at level one with the core's list data and service, as ElementListView makes them.</summary>
-    public static IListControl<ElementItem> List(TestModel model)
-    {
-        model.App.EventDispatcher ??= Of<IDispatcher>();
-        var data = new ListControlData<ElementItem>();
-        IListControl<ElementItem> list = null;
-        // As ListControlBase sets a list up: everything listed checked, and the list empty.
-        Action<string, bool> setUp = (message, fireUpdate) => { data.IsListedSelectAll = true; list.Service.EmptyList(fireUpdate); };
-        list = Of<IListControl<ElementItem>>(("App", model.App), ("Data", data), ("TreeList", Of<ITreeList>(("Level", ListLevel.One))), ("SetListInitialValues", setUp));
-        ((FakeView)(object)list).values["Service"] = new ListControlCoreService<ElementItem>(list, model.App.VisualizationService);
-        return list;
-    }
-
-    /// <summary>A listing component of the feature that owns the list.</summary>
-    public static T Component<T>(IListControl<ElementItem> list, object data, params (string, object)[] more) where T : class
-    {
-        var owner = Of<IMainListOwnerUserControl<ElementItem>>(("ListControl", list), ("GetListControls", (Func<IEnumerable<IListControl>>)(() => new[] { list })));
-        return Of<T>(more.Append(("Data", data)).Append(("ListOwner", owner)).ToArray());
-    }
-}
 
 /// <summary>The listing components' retrievals: the names their SetCollections offers, then by filtering and by picking.</summary>
 public class ListingTests

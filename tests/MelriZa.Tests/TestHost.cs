@@ -1,25 +1,27 @@
 // Test helpers: a small model on the Revit stand-in, and the add-in's app class over it with a state manager
 // that holds its data in memory (the add-in's own one needs WPF, which tests cannot load).
+using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MelriZa;
 using MelriZa.Abstractions.Interfaces.Application;
 using MelriZa.Abstractions.Interfaces.Services;
-using MelriZa.Abstractions.Interfaces.Events;
 using MelriZa.Abstractions.Interfaces.Model.Tree.Generic;
 using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Abstractions.Interfaces.UI.Controls;
+using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
 using MelriZa.Abstractions.Interfaces.UI.Pages;
 using MelriZa.Abstractions.Interfaces.UI.Windows;
 using MelriZa.Enums;
-using MelriZa.Enums.Host;
 using MelriZa.Model.Dtos.UI;
+using MelriZa.Model.Tree.Items;
 using MelriZa.Model.Tree.Items.Generic;
 using MelriZa.Model.Dtos.IO;
 using MelriZa.Model.Dtos.Settings;
 using MelriZa.Services;
+using MelriZa.Services.Lists;
 using MelriZa.Storage;
 
 namespace MelriZa.Tests;
@@ -117,42 +119,52 @@ public sealed class TestViewInitializer : IViewInitializer
     public ICustomDialog InitializeCustomDialog(CustomDialogData dialogData)
     {
         Dialogs.Add(dialogData);
-        return new TestDialog(this, dialogData);
+        return FakeView.Of<ICustomDialog>(("Data", dialogData), ("ShowDialogAndGetResponse", (Func<DialogResponse>)(() => Response)),
+            ("ShowDialog", (Func<bool?>)(() => Response is DialogResponse.Ok or DialogResponse.Yes)));
+    }
+}
+
+/// <summary>The WPF views the core services are given: each core interface's properties keep what is set on them
+/// (or given here, with methods by name), and everything else does nothing.</summary>
+public class FakeView : DispatchProxy
+{
+    private Dictionary<string, object> values = new();
+
+    public static T Of<T>(params (string Name, object Value)[] members) where T : class
+    {
+        T view = Create<T, FakeView>();
+        ((FakeView)(object)view).values = members.ToDictionary(m => m.Name, m => m.Value);
+        return view;
     }
 
-    private sealed class TestDialog(TestViewInitializer user, CustomDialogData data) : ICustomDialog
+    /// <summary>Gives a member of a view made here what it answers from now on (for what refers back to the view).</summary>
+    public static void Set(object view, string name, object value) => ((FakeView)view).values[name] = value;
+
+    protected override object Invoke(MethodInfo method, object[] args)
     {
-        public IApp App => null;
-        public CustomDialogData Data => data;
-        public DialogResponse ShowDialogAndGetResponse() => user.Response;
-        public bool IsActive => false;
-        public bool IsBusy { get; set; }
-        public bool Topmost { get; set; }
-        public bool? ShowDialog() => user.Response is DialogResponse.Ok or DialogResponse.Yes;
-        public void Show() { }
-        public void Close() { }
-        public void Minimize() { }
-        public void Maximize() { }
-        public void Restore() { }
-        public void Disable() { }
-        public void Enable() { }
-        public void SetWindowStartupLocation(TLWindowStartupLocation location, double top = 0, double left = 0) { }
-        public void AdjustMargins(double left, double top, double right, double bottom) { }
-        public string Title { get; set; }
-        public double Height { get; set; }
-        public double Width { get; set; }
-        public double MinWidth { get; set; }
-        public double MinHeight { get; set; }
-        public bool PreventUIEvents { get; set; }
-        public IEventEmitter<Event> EventEmitter => null;
-        public IEventListener<Event> EventListener => null;
-        public void SetResources(IApp app) { }
-        public object GetDataContext() => data;
-        public void SetDataContext(object newDataContextObj) { }
-        public void SetWidthAndHeight(double? width, double? height) { }
-        public void SetMinWidthAndMinHeight(double? minWidth, double? minHeight) { }
-        public object FindName(string uIElement) => null;
-        public void SetFocusOnMainElement() { }
-        public void ApplyMenuItemTemplateToDropDownButton(string menuItemTag, string dropDownButtonTag) { }
+        if (method.Name.StartsWith("set_")) { values[method.Name[4..]] = args[0]; return null; }
+        string name = method.Name.StartsWith("get_") ? method.Name[4..] : method.Name;
+        if (values.TryGetValue(name, out object value)) return value is Delegate d && !method.Name.StartsWith("get_") ? d.DynamicInvoke(args) : value;
+        return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+    }
+
+    /// <summary>A list control at level one with the core's list data and service, as ElementListView makes them.</summary>
+    public static IListControl<ElementItem> List(TestModel model)
+    {
+        model.App.EventDispatcher ??= Of<IDispatcher>();
+        var data = new ListControlData<ElementItem>();
+        IListControl<ElementItem> list = null;
+        // As ListControlBase sets a list up: everything listed checked, and the list empty.
+        Action<string, bool> setUp = (message, fireUpdate) => { data.IsListedSelectAll = true; list.Service.EmptyList(fireUpdate); };
+        list = Of<IListControl<ElementItem>>(("App", model.App), ("Data", data), ("TreeList", Of<ITreeList>(("Level", ListLevel.One))), ("SetListInitialValues", setUp));
+        Set(list, "Service", new ListControlCoreService<ElementItem>(list, model.App.VisualizationService));
+        return list;
+    }
+
+    /// <summary>A listing component of the feature that owns the list.</summary>
+    public static T Component<T>(IListControl<ElementItem> list, object data, params (string, object)[] more) where T : class
+    {
+        var owner = Of<IMainListOwnerUserControl<ElementItem>>(("ListControl", list), ("GetListControls", (Func<IEnumerable<IListControl>>)(() => new[] { list })));
+        return Of<T>(more.Append(("Data", data)).Append(("ListOwner", owner)).ToArray());
     }
 }

@@ -1,16 +1,9 @@
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB;
-using MelriZa.Abstractions.Interfaces.Application;
-using MelriZa.Abstractions.Interfaces.Events;
-using MelriZa.Abstractions.Interfaces.Model.Data.List;
-using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
-using MelriZa.Abstractions.Interfaces.Services.Lists;
 using MelriZa.Abstractions.Interfaces.Services;
 using MelriZa.Abstractions.Interfaces.UI.Components.EditionOperation;
 using MelriZa.Abstractions.Interfaces.UI.Controls.Generic;
-using MelriZa.Abstractions.Interfaces.UI.Controls;
-using MelriZa.Abstractions.Interfaces.UI;
 using MelriZa.Enums.Host;
 using MelriZa.Enums.Modes;
 using MelriZa.Enums;
@@ -183,9 +176,13 @@ public class WallsEditionTests
             kept = new WallType(model.Document, "Basic 300", WallKind.Basic, 300 / 304.8);
             transaction.Commit();
         }
-        model.App.EventDispatcher = new Dispatcher();
-        var list = new ListControl(model.App);
-        var service = new WallTypesExclusionComponentCoreService<ElementItem>(model.App, new Component(list));
+        model.App.EventDispatcher = FakeView.Of<IDispatcher>();
+        // A list control over the list's own core service (the tree view is WPF), which keeps the default message it is set up with.
+        IListControl<ElementItem> list = null;
+        list = FakeView.Of<IListControl<ElementItem>>(("App", model.App), ("Data", new ListControlData<ElementItem>()),
+            ("SetListInitialValues", (Action<string, bool>)((message, fireUpdate) => list.Data.DefaultDisplayMessage = message)));
+        FakeView.Set(list, "Service", new ListControlCoreService<ElementItem>(list, null));
+        var service = new WallTypesExclusionComponentCoreService<ElementItem>(model.App, FakeView.Of<IWallTypesExclusionComponent<ElementItem>>(("OwnerListControl", list)));
         service.SetCollections();
         CheckAllBut(list, kept);
 
@@ -206,7 +203,7 @@ public class WallsEditionTests
     }
 
     /// <summary>As the user ticks the items in the tree, which then has the list store what is checked.</summary>
-    private static void CheckAllBut(ListControl list, Element type)
+    private static void CheckAllBut(IListControl<ElementItem> list, Element type)
     {
         list.Data.ListedItems.Where(i => i.IdValue != type.Id.Value).ToList().ForEach(i => i.IsChecked = true);
         list.Service.SetCheckedListsAndStoreUsable();
@@ -231,58 +228,5 @@ public class WallsEditionTests
             Line.CreateBound(new XYZ(s.x0 / 304.8, s.y0 / 304.8, 0), new XYZ(s.x1 / 304.8, s.y1 / 304.8, 0)), s.by.Id)).ToList() });
         transaction.Commit();
         return room;
-    }
-
-    /// <summary>The parts of a view the core services reach; the list and the component below are made of it.</summary>
-    private class View : IView
-    {
-        public string Title { get; set; }
-        public double Height { get; set; }
-        public double Width { get; set; }
-        public double MinWidth { get; set; }
-        public double MinHeight { get; set; }
-        public bool PreventUIEvents { get; set; }
-        public IEventEmitter<Event> EventEmitter => null;
-        public IEventListener<Event> EventListener => null;
-        public void SetResources(IApp app) { }
-        public object GetDataContext() => null;
-        public void SetDataContext(object newDataContextObj) { }
-        public void SetWidthAndHeight(double? width, double? height) { }
-        public void SetMinWidthAndMinHeight(double? minWidth, double? minHeight) { }
-        public object FindName(string uIElement) => null;
-        public void SetFocusOnMainElement() { }
-        public void ApplyMenuItemTemplateToDropDownButton(string menuItemTag, string dropDownButtonTag) { }
-    }
-
-    /// <summary>A list control over the list's own core service (the tree view is WPF).</summary>
-    private sealed class ListControl : View, IListControl<ElementItem>
-    {
-        public ListControl(IApp app) { App = app; Service = new ListControlCoreService<ElementItem>(this, null); }
-        public IApp App { get; }
-        public ListControlData<ElementItem> Data { get; set; } = new ListControlData<ElementItem>();
-        public ListControlCoreService<ElementItem> Service { get; }
-        public IListOwnerView OwnerView { get; set; }
-        public ITreeList TreeList { get; set; }
-        public void SetListInitialValues(string defaultDisplayMessage, bool fireUpdate = true) => Data.DefaultDisplayMessage = defaultDisplayMessage;
-        public IListControlData GetData() => Data;
-        public IListControlService GetService() => Service;
-        public void UnselectItems() { }
-    }
-
-    /// <summary>The WPF dispatcher's part: there are no UI events to pump here.</summary>
-    private sealed class Dispatcher : IDispatcher
-    {
-        public void DoEvents() { }
-        public void DispatchAction(Action action, bool toBackground = false) => action();
-    }
-
-    private sealed class Component(ListControl list) : View, IWallTypesExclusionComponent<ElementItem>
-    {
-        public WallTypesExclusionComponentCoreService<ElementItem> Service => null;
-        public IListControl<ElementItem> OwnerListControl => list;
-        public IListOwnerView ListOwner => null;
-        public IOperationData GetData() => null;
-        public IOperationComponentCoreService GetService() => null;
-        public void OnListUpdate() { }
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using MelriZa.Abstractions.Interfaces.Services;
@@ -137,53 +136,29 @@ public class XpressBuildTests
     private static bool Contains(BoundingBoxXYZ box, XYZ point) => box.Min.X < point.X && point.X < box.Max.X && box.Min.Y < point.Y && point.Y < box.Max.Y;
 }
 
-/// <summary>Answers an interface's calls from a property bag: setters store, getters give back what was stored (or the default),
-/// a method runs the delegate stored under its name.</summary>
-public class Fake : DispatchProxy
-{
-    private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-    public static T Of<T>(params (string name, object value)[] values)
-    {
-        T proxy = Create<T, Fake>();
-        foreach (var (name, value) in values) ((Fake)(object)proxy).values[name] = value;
-        return proxy;
-    }
-
-    public static void Set(object proxy, string name, object value) => ((Fake)proxy).values[name] = value;
-
-    protected override object Invoke(MethodInfo method, object[] args)
-    {
-        if (method.Name.StartsWith("set_")) { values[method.Name[4..]] = args[0]; return null; }
-        if (method.Name.StartsWith("get_") && values.TryGetValue(method.Name[4..], out object value)) return value;
-        if (values.TryGetValue(method.Name, out object action) && action is Delegate d) return d.DynamicInvoke(args);
-        return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-    }
-}
-
 /// <summary>The Xpress view as the WPF one joins it: its data, a room list with its list service, and the core service over both.</summary>
 internal sealed class XpressHarness
 {
     public XpressHarness(TestModel model)
     {
-        model.App.EventDispatcher ??= Fake.Of<IDispatcher>();
+        model.App.EventDispatcher ??= FakeView.Of<IDispatcher>();
         List = new ListControlData<RoomItem>();
         Data = new XpressData { SourceElements = SourceElements.Rooms };
-        ListControl = Fake.Of<IListControl<RoomItem>>(("Data", List), ("App", model.App), ("TreeList", Fake.Of<ITreeList>(("Level", ListLevel.Zero))));
+        ListControl = FakeView.Of<IListControl<RoomItem>>(("Data", List), ("App", model.App), ("TreeList", FakeView.Of<ITreeList>(("Level", ListLevel.Zero))));
         var listService = new ListControlCoreService<RoomItem>(ListControl, model.App.VisualizationService);
-        Fake.Set(ListControl, "Service", listService);
+        FakeView.Set(ListControl, "Service", listService);
         // As the list view sets its initial values (ListControlBase.SetListInitialValues).
-        Fake.Set(ListControl, "SetListInitialValues", (Action<string, bool>)((message, fireUpdate) =>
+        FakeView.Set(ListControl, "SetListInitialValues", (Action<string, bool>)((message, fireUpdate) =>
         {
             List.DefaultDisplayMessage = message;
             List.IsListedSelectAll = true;
             listService.EmptyList(fireUpdate);
             listService.SetListedCheckAllPropertyValue(false);
         }));
-        View = Fake.Of<IXpressView<RoomItem>>(("Data", Data), ("ListControl", ListControl), ("App", model.App));
-        Fake.Set(ListControl, "OwnerView", View);
+        View = FakeView.Of<IXpressView<RoomItem>>(("Data", Data), ("ListControl", ListControl), ("App", model.App));
+        FakeView.Set(ListControl, "OwnerView", View);
         Service = new XpressViewCoreService<RoomItem>(model.App, View);
-        Fake.Set(View, "Service", Service);
+        FakeView.Set(View, "Service", Service);
         Service.SetInitialValues();
         Service.SetCollections();
     }
