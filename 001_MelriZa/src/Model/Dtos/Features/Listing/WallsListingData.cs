@@ -1,8 +1,6 @@
 namespace MelriZa.Model.Dtos.Features.Listing
 {
     using System;
-    using System.ComponentModel;
-    using MelriZa.Abstractions.Interfaces.Model.Data;
     using MelriZa.Enums.MainStructure;
     using MelriZa.Enums.Modes;
 
@@ -10,17 +8,8 @@ namespace MelriZa.Model.Dtos.Features.Listing
     /// Settings of the walls listing.
     /// </summary>
     [Serializable]
-    public class WallsListingData : IListingData,
-                                    INotifyPropertyChanged
+    public class WallsListingData : ListingData
     {
-        private SourceElements _sourceElements;
-
-        private RetrievalMode _retrievalMode;
-
-        private bool _makeLinkedModelsOptionAvailable;
-
-        private bool _includeLinkedModels;
-
         private DividingCategoryMode _dividingCategoryMode;
 
         private string _dividingElementTypeName;
@@ -30,58 +19,6 @@ namespace MelriZa.Model.Dtos.Features.Listing
         private Edition _edition;
 
         private bool _isLooseByLowerOrHigherWalls;
-
-        public SourceElements SourceElements
-        {
-            get => this._sourceElements;
-            set
-            {
-                if (this._sourceElements == value)
-                    return;
-
-                this._sourceElements = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.SourceElements);
-            }
-        }
-
-        public RetrievalMode RetrievalMode
-        {
-            get => this._retrievalMode;
-            set
-            {
-                if (this._retrievalMode == value)
-                    return;
-
-                this._retrievalMode = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.RetrievalMode);
-            }
-        }
-
-        public bool MakeLinkedModelsOptionAvailable
-        {
-            get => this._makeLinkedModelsOptionAvailable;
-            set
-            {
-                if (this._makeLinkedModelsOptionAvailable == value)
-                    return;
-
-                this._makeLinkedModelsOptionAvailable = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.MakeLinkedModelsOptionAvailable);
-            }
-        }
-
-        public bool IncludeLinkedModels
-        {
-            get => this._includeLinkedModels;
-            set
-            {
-                if (this._includeLinkedModels == value)
-                    return;
-
-                this._includeLinkedModels = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.IncludeLinkedModels);
-            }
-        }
 
         public DividingCategoryMode DividingCategoryMode
         {
@@ -146,21 +83,6 @@ namespace MelriZa.Model.Dtos.Features.Listing
                 this._isLooseByLowerOrHigherWalls = value;
                 this.OnPropertyChanged(PropertyChangedEventArgsCache.IsLooseByLowerOrHigherWalls);
             }
-        }
-
-        /// <summary>
-        /// The event is not serialized, so a deserialized instance starts with no handlers.
-        /// </summary>
-        [field: NonSerialized]
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
-        {
-            PropertyChangedEventHandler propertyChangedEventHandler = this.PropertyChanged;
-            if (propertyChangedEventHandler == null)
-                return;
-
-            propertyChangedEventHandler(this, eventArgs);
         }
     }
 }
