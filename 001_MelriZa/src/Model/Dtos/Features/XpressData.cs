@@ -1,11 +1,10 @@
 namespace MelriZa.Model.Dtos.Features
 {
     using System;
-    using System.ComponentModel;
     using MelriZa.Abstractions.Interfaces.Model.Data;
     using MelriZa.Enums.Host;
-    using MelriZa.Enums.MainStructure;
     using MelriZa.Enums.Modes;
+    using MelriZa.Model.Dtos.Features.Listing;
     using MelriZa.Model.Dtos.Storage;
 
     /// <summary>
@@ -13,18 +12,9 @@ namespace MelriZa.Model.Dtos.Features
     /// in one go.
     /// </summary>
     [Serializable]
-    public class XpressData : IListingData,
-                              IMainControlData,
-                              INotifyPropertyChanged
+    public class XpressData : ListingData,
+                              IMainControlData
     {
-        private SourceElements _sourceElements;
-
-        private RetrievalMode _retrievalMode;
-
-        private bool _makeLinkedModelsOptionAvailable;
-
-        private bool _includeLinkedModels;
-
         private WallFinishMode _wallFinishMode;
 
         private TLWallLocationLine _ceilingOutlineLimit;
@@ -54,58 +44,6 @@ namespace MelriZa.Model.Dtos.Features
         private ParameterData<double> _wallElevationParam;
 
         private LockToLevelParameterData<double> _wallHeightParam;
-
-        public SourceElements SourceElements
-        {
-            get => this._sourceElements;
-            set
-            {
-                if (this._sourceElements == value)
-                    return;
-
-                this._sourceElements = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.SourceElements);
-            }
-        }
-
-        public RetrievalMode RetrievalMode
-        {
-            get => this._retrievalMode;
-            set
-            {
-                if (this._retrievalMode == value)
-                    return;
-
-                this._retrievalMode = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.RetrievalMode);
-            }
-        }
-
-        public bool MakeLinkedModelsOptionAvailable
-        {
-            get => this._makeLinkedModelsOptionAvailable;
-            set
-            {
-                if (this._makeLinkedModelsOptionAvailable == value)
-                    return;
-
-                this._makeLinkedModelsOptionAvailable = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.MakeLinkedModelsOptionAvailable);
-            }
-        }
-
-        public bool IncludeLinkedModels
-        {
-            get => this._includeLinkedModels;
-            set
-            {
-                if (this._includeLinkedModels == value)
-                    return;
-
-                this._includeLinkedModels = value;
-                this.OnPropertyChanged(PropertyChangedEventArgsCache.IncludeLinkedModels);
-            }
-        }
 
         public WallFinishMode WallFinishMode
         {
@@ -300,21 +238,6 @@ namespace MelriZa.Model.Dtos.Features
                 this._wallHeightParam = value;
                 this.OnPropertyChanged(PropertyChangedEventArgsCache.WallHeightParam);
             }
-        }
-
-        /// <summary>
-        /// The event is not serialized, so a deserialized instance starts with no handlers.
-        /// </summary>
-        [field: NonSerialized]
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
-        {
-            PropertyChangedEventHandler propertyChangedEventHandler = this.PropertyChanged;
-            if (propertyChangedEventHandler == null)
-                return;
-
-            propertyChangedEventHandler(this, eventArgs);
         }
     }
 }
