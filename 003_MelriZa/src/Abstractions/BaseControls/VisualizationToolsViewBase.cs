@@ -86,7 +86,7 @@ namespace MelriZa.Abstractions.BaseControls
         {
             visualization.RequestHideElements(listOwner.GetListControls().SelectMany(c => c.GetData().CheckedListedIds));
         }
-        private void UnhideButton_Click(object sender, RoutedEventArgs e)
+        protected void UnhideButton_Click(object sender, RoutedEventArgs e)
         {
             visualization.RequestUnhideElements(listOwner.GetListControls().SelectMany(c => c.GetData().CheckedListedIds));
         }

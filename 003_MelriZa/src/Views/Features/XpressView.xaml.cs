@@ -112,7 +112,7 @@ namespace MelriZa.Views.Features
         private void SetDataContextOfLockToPropertiesOptionsPopup(Popup popup)
         {
             // Para o PopUp do botão de opções do 'Lock To Length' conseguir alterar 
-            // a propriedade 'IsLocked' de 'LockToLevelData' corretamente.
+            // a propriedade 'IsLockedToLevel' de 'LockToLevelParameterData' corretamente.
             VectorButton button = popup.PlacementTarget as VectorButton;
 
             if (button != null)
@@ -201,7 +201,7 @@ namespace MelriZa.Views.Features
             LockToPropertiesOptionsPopup.PlacementTarget = sender as FrameworkElement;
             LockToPropertiesOptionsPopup.IsOpen = !LockToPropertiesOptionsPopup.IsOpen;
 
-            // The DataContext is copied after PlacementTarget is set, so the popup's IsLocked
+            // The DataContext is copied after PlacementTarget is set, so the popup's IsLockedToLevel
             // binding points at the parameter of the button that was just clicked. This also runs
             // when the click closes the popup.
             SetDataContextOfLockToPropertiesOptionsPopup(LockToPropertiesOptionsPopup);

@@ -127,7 +127,6 @@ public partial class MainWindowView: TLFullWindow, IMainWindow
         if (App?.StateManager is not null)
         {
             App.StateManager.MainWindow = this;
-            App.StateManager.IsMainWindowOpen = true;
 
             if (App.StateManager.MustRefresh)
             {
@@ -175,6 +174,8 @@ public partial class MainWindowView: TLFullWindow, IMainWindow
     protected override void WindowBase_Loaded(object sender, RoutedEventArgs e)
     {
         base.WindowBase_Loaded(sender, e);
+        // Open from the first showing until WindowBase_Closed, so a second ribbon click reuses this window.
+        if (App?.StateManager is not null) App.StateManager.IsMainWindowOpen = true;
         SetMenuControl();
     }
 

@@ -21,13 +21,13 @@ namespace MelriZa.Model.Dtos.Features
         /// </summary>
         public SourceElements SourceElements { get; set; }
 
-        private List<CategoryItem<T>> _categoryItems;
+        private ObservableCollection<CategoryItem<T>> _categoryItems;
 
-        private List<FamilyItem<T>> _familyItems;
+        private ObservableCollection<FamilyItem<T>> _familyItems;
 
-        private List<TypeItem<T>> _typeItems;
+        private ObservableCollection<TypeItem<T>> _typeItems;
 
-        private List<ParameterItem> _parameterItems;
+        private ObservableCollection<ParameterItem> _parameterItems;
 
         private ObservableCollection<string> _categoryNames;
 
@@ -47,7 +47,7 @@ namespace MelriZa.Model.Dtos.Features
 
         private string _sendItemsToolTip;
 
-        public List<CategoryItem<T>> CategoryItems
+        public ObservableCollection<CategoryItem<T>> CategoryItems
         {
             get => this._categoryItems;
             set
@@ -60,7 +60,7 @@ namespace MelriZa.Model.Dtos.Features
             }
         }
 
-        public List<FamilyItem<T>> FamilyItems
+        public ObservableCollection<FamilyItem<T>> FamilyItems
         {
             get => this._familyItems;
             set
@@ -73,7 +73,7 @@ namespace MelriZa.Model.Dtos.Features
             }
         }
 
-        public List<TypeItem<T>> TypeItems
+        public ObservableCollection<TypeItem<T>> TypeItems
         {
             get => this._typeItems;
             set
@@ -86,7 +86,7 @@ namespace MelriZa.Model.Dtos.Features
             }
         }
 
-        public List<ParameterItem> ParameterItems
+        public ObservableCollection<ParameterItem> ParameterItems
         {
             get => this._parameterItems;
             set
