@@ -210,6 +210,12 @@ public partial class SolidsElementsListingComponent
         Service?.RemoveInteractingElementsByPicking();
     }
 
+    private void BackToLevelOneButton_Click(object sender, System.Windows.RoutedEventArgs e)
+    {
+        // Returns to level one and keeps the listed items, unlike the clear button.
+        ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.ChangeListLevel(ListLevel.One);
+    }
+
     private void ClearListButton_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // This clears the list by returning to level one. Unlike Ctrl+Shift+X, it does not need
