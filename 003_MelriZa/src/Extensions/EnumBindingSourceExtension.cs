@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Markup;
 
 namespace MelriZa.Extensions
@@ -45,7 +46,8 @@ namespace MelriZa.Extensions
                 throw new System.InvalidOperationException("The EnumType must be specified.");
 
             System.Type actualEnumType = System.Nullable.GetUnderlyingType(enumType) ?? enumType;
-            System.Array enumValues = System.Enum.GetValues(actualEnumType);
+            // Aliases (names that share a value) are listed once.
+            System.Array enumValues = System.Enum.GetValues(actualEnumType).Cast<object>().Distinct().ToArray();
 
             if (actualEnumType == enumType)
                 return enumValues;

@@ -127,6 +127,7 @@ public partial class MainWindowView: TLFullWindow, IMainWindow
         if (App?.StateManager is not null)
         {
             App.StateManager.MainWindow = this;
+            App.StateManager.IsMainWindowOpen = true;
 
             if (App.StateManager.MustRefresh)
             {
