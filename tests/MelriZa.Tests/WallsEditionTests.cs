@@ -14,6 +14,9 @@ using MelriZa.Model.Dtos.UI;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.EditionOperation;
+using MelriZa.Services.Features.Listing;
+using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
+using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Services.Lists;
 using MelriZa.Services;
 using MelriZa.Utils;
@@ -106,7 +109,7 @@ public class WallsEditionTests
     }
 
     [Fact]
-    public void AdjustTypeToFunctionForWallsGivesThemTheFunctionAsked()
+    public void AdjustTypeToFunctionForWallsGivesTheCheckedOnesTheFunctionAsked()
     {
         var model = new TestModel();
         using (var transaction = new Transaction(model.Document, "Function"))
@@ -116,13 +119,24 @@ public class WallsEditionTests
             transaction.Commit();
         }
         List<Wall> walls = model.AddRectangleOfWalls();
-        var items = ((RevitDataRetriever)model.App.Retriever).BasicWallItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes);
+        // The walls listed by the walls listing (each checked), then one unticked.
+        var list = FakeView.List(model);
+        var listing = new WallsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<IWallsListingComponent<ElementItem>>(list, new WallsListingData { WallTypeName = GeneralStrings.Type_AllTypes }));
+        listing.SetInitialValues();
+        listing.RetrieveWalls(ListInteraction.Override);
+        list.Data.ListedItems.Single(i => i.IdValue == walls[0].Id.Value).IsChecked = false;
+        list.Service.SetCheckedListsAndStoreUsable();
+        // The component with walls as its source, Exterior as it starts.
+        var component = FakeView.Of<IWallTypeAdjustmentComponent<ElementItem>>(("OwnerListControl", list), ("Data", new WallTypeAdjustmentData { SourceElements = Enums.MainStructure.SourceElements.Walls }));
+        var service = new WallTypeAdjustmentComponentCoreService<ElementItem>(model.App, component);
+        service.SetInitialValues();
 
-        // The walls path passes only the target side, Exterior as the component starts it.
-        Operation(model).SetWallFunctionsByDemand(items, TargetSide.Exterior, null);
+        service.MakeRequest(service.AdjustWallsTypeToFunction);
 
-        Assert.All(walls, w => Assert.Equal(WallFunction.Exterior, w.WallType.Function));
-        Assert.All(walls, w => Assert.Equal("Basic 200-EXT+", w.WallType.Name));
+        Assert.Equal(WallFunction.Interior, walls[0].WallType.Function);
+        Assert.All(walls.Skip(1), w => Assert.Equal(WallFunction.Exterior, w.WallType.Function));
+        Assert.All(walls.Skip(1), w => Assert.Equal("Basic 200-EXT+", w.WallType.Name));
+        Assert.DoesNotContain(model.User.Dialogs, d => d.DialogText == MessageStrings.NoPossibleWallTypeToAdjust);
     }
 
     [Theory]

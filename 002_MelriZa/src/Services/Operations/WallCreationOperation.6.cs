@@ -200,7 +200,10 @@ namespace MelriZa.Services.Operations
                 var revitWallItems = targetTypes.ToList();
 
                 if (revitWallItems?.Count > 0)
+                {
                     ChangeWallTypeByFunction(revitWallItems, true);
+                    listService?.SetOperationsCount(revitWallItems.Count);
+                }
 
                 listService?.ProgressIncrement(1);
 

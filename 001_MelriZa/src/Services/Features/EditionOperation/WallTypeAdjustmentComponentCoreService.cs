@@ -78,11 +78,11 @@ namespace MelriZa.Services.Features.EditionOperation
         {
             if (this.component.Data.SourceElements == SourceElements.Walls)
             {
-                this.wallsOperation.SetWallFunctionsByDemand(this.listControl.Data.ListedItems, this.component.Data.TargetSide, this.listControl.Service);
+                this.wallsOperation.SetWallFunctionsByDemand(this.listControl.Data.CheckedListedItems, this.component.Data.TargetSide, this.listControl.Service);
             }
             else
             {
-                this.wallsOperation.SetWallFunctionsForRooms(this.listControl.Data.ListedItems, this.component.Data, this.listControl.Service);
+                this.wallsOperation.SetWallFunctionsForRooms(this.listControl.Data.CheckedListedItems, this.component.Data, this.listControl.Service);
             }
         }
 
