@@ -189,6 +189,12 @@ public class ListingTests
         service.RetrieveWalls(ListInteraction.Override);
         Assert.Equal(Ids(lone), Ids(list.Data.ListedItems));
 
+        // Added by filtering with all types: the wall already listed is not listed again.
+        service.SetRetrievalMode(RetrievalMode.Filtering);
+        component.Data.WallTypeName = GeneralStrings.Type_AllTypes;
+        service.RetrieveWalls(ListInteraction.Add);
+        Assert.Equal(Ids(walls.Append(lone).ToArray()), Ids(list.Data.ListedItems));
+
         var looseList = FakeView.List(model);
         var loose = FakeView.Component<ILooseWallsListingComponent<ElementItem>>(looseList, new WallsListingData());
         var looseService = new WallsListingComponentCoreService<ElementItem>(model.App, loose);

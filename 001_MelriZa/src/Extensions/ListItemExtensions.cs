@@ -41,7 +41,8 @@ namespace MelriZa.Extensions
         }
 
         /// <summary>
-        /// Merges collectionToAdd into the tree at targetedLevel, matching items by Uid;
+        /// Merges collectionToAdd into the tree at targetedLevel, matching items by element id and
+        /// link instance (each retrieved item has a new Uid);
         /// collectionToAdd is mutated, because matched items are taken out of it and whatever stays
         /// unmatched is appended as new items.
         /// </summary>
@@ -54,6 +55,7 @@ namespace MelriZa.Extensions
             success = currentSuccess;
 
             var nextRecursiveLevel = recursiveLevel + 1;
+            var linkInstanceProperty = typeof(T).GetProperty(nameof(ElementItem.LinkInstanceIdValue));
 
             if (collectionToAdd != null && collectionToAdd.Count > 0)
             {
@@ -69,7 +71,8 @@ namespace MelriZa.Extensions
                         {
                             // A match means the item already exists at this level, so only its
                             // children are carried over to be merged one level lower.
-                            if (originalCollectionItem.Uid == itemToAdd.Uid)
+                            if (originalCollectionItem.IdValue == itemToAdd.IdValue &&
+                                Equals(linkInstanceProperty?.GetValue(originalCollectionItem), linkInstanceProperty?.GetValue(itemToAdd)))
                             {
                                 if (itemToAdd.Children.Count > 0)
                                     itemsToAddAsChildren.AddRange(itemToAdd.Children);
