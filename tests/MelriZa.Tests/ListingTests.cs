@@ -265,10 +265,13 @@ public class ListingTests
         component.Data.TypeName = "Beam / B 20x40";
         service.RetrieveBoundaries(ListInteraction.Override);
         Assert.Equal(Ids(beam), Ids(list.Data.ListedItems));
+        component.Data.TypeName = "Column / C 30x30";
+        service.RetrieveBoundaries(ListInteraction.Override);
+        Assert.Equal(Ids(column), Ids(list.Data.ListedItems));
 
         service.SetRetrievalMode(RetrievalMode.Picking);
         component.Data.TypeName = GeneralStrings.Type_AllTypes;
-        UserPicks(model, column, walls[2]);
+        UserPicks(model, beam, walls[2]);
         service.RetrieveBoundaries(ListInteraction.Add);
         Assert.Equal(Ids(beam, column, walls[2]), Ids(list.Data.ListedItems));
     }

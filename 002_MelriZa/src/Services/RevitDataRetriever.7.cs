@@ -123,7 +123,7 @@ public partial class RevitDataRetriever : IDataRetriever
     }
 
     /// <summary>
-    /// Lists walls, structural columns, framing and foundations, optionally from linked models,
+    /// Lists walls, columns, structural columns, framing and foundations, optionally from linked models,
     /// filtered by type name or all types.
     /// </summary>
     public List<T> BasicWallBeamColumnItemsByFiltering<T>(string familyAndTypeName, bool includeLinkedModels = false)
@@ -139,7 +139,7 @@ public partial class RevitDataRetriever : IDataRetriever
         // get all elements
         List<BuiltInCategory> bics =
         [
-            BuiltInCategory.OST_Walls, BuiltInCategory.OST_StructuralColumns, BuiltInCategory.OST_StructuralFraming,
+            BuiltInCategory.OST_Walls, BuiltInCategory.OST_Columns, BuiltInCategory.OST_StructuralColumns, BuiltInCategory.OST_StructuralFraming,
             BuiltInCategory.OST_StructuralFoundation
         ];
         var edc = doc.GetElementsDataCollectionByModelCategorie(bics, includeLinkedModels, idView);
@@ -148,6 +148,8 @@ public partial class RevitDataRetriever : IDataRetriever
         ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
         // Linked elements are added only on request, even when the collection returned them.
         if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
+        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
+        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
         ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
         if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
         ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming))!);
