@@ -9,6 +9,8 @@ using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Dtos.Storage;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.Listing;
+using MelriZa.Services.Features.CreationOperation;
+using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using Xunit;
 
 namespace MelriZa.Tests;
@@ -162,6 +164,28 @@ public class ListingTests
         // Separation lines picked to take out of the rooms (walls created from rooms).
         UserPicks(model, separators[1], room, separators[2]);
         Assert.Equal(Ids(separators[1], separators[2]), Ids(model.App.Retriever.RoomSeparationLineItemsRetrievalByPicking<ElementItem>(ListInteraction.Remove, false)));
+    }
+
+    [Fact]
+    public void TheListsFilterAtLevelTwoKeepsEachParentWithItsCheckedChildren()
+    {
+        var model = new TestModel();
+        var (separators, room) = SeparatedRoom(model, model.Document.ActiveView);
+        var list = FakeView.List(model);
+        var rooms = new RoomsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<IRoomsListingComponent<ElementItem>>(list, new RoomsListingData()));
+        rooms.SetInitialValues();
+        LoadCollections(model, rooms);
+        rooms.RetrieveRooms(ListInteraction.Override);
+        // The room's separation lines listed under it at level two, as the walls creation component lists them; one left checked.
+        var creation = new WallsCreationComponentCoreService<ElementItem>(model.App, FakeView.Of<IWallsCreationComponent<ElementItem>>(("OwnerListControl", list)));
+        creation.RetrieveRoomSeparators();
+        list.Data.ListedItems.Single().Children.Skip(1).ToList().ForEach(c => c.IsChecked = false);
+        list.Service.SetCheckedListsAndStoreUsable();
+
+        list.Service.FilterListedItems();
+
+        Assert.Equal(room.Id.Value, Assert.Single(list.Data.ListedItems).IdValue);
+        Assert.Contains(separators, l => l.Id.Value == Assert.Single(list.Data.ListedItems[0].Children).IdValue);
     }
 
     [Fact]

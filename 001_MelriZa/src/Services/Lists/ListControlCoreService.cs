@@ -1258,7 +1258,6 @@ namespace MelriZa.Services.Lists
                         if (isVisible || subItems.Count > 0)
                         {
                             filteredCollection.Add(item);
-                            filteredCollection = new ObservableCollection<T>(filteredCollection.Where(i => i.ParentGuid == item.Uid));
                         }
                         else
                         {
