@@ -1,5 +1,10 @@
 using Autodesk.Revit.DB;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
+using MelriZa.Abstractions.Interfaces.UI.Components.EditionOperation;
+using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
+using MelriZa.Enums.Modes;
+using MelriZa.Services.Features.EditionOperation;
+using MelriZa.Services.Features.Listing;
 using MelriZa.Enums;
 using MelriZa.Extensions;
 using MelriZa.Model.Dtos.Features;
@@ -49,27 +54,46 @@ public class SolidsTests
         var model = new TestModel();
         List<Wall> walls = model.AddRectangleOfWalls();
         Document doc = model.Document;
-        var checker = model.App.OperationInitializer.InitializeHostOperation<IInteractionChecker<ElementItem>, ElementItem>();
-        var solids = model.App.OperationInitializer.InitializeHostOperation<ISolidsOperation<ElementItem>, ElementItem>();
+        // The solids view: its listing and operation components share the list and the data.
+        var list = FakeView.List(model);
         var data = Data(model, SolidsInteraction.Intersections);
-        var items = checker.GetIntersectingOrCanCutItems(new[] { walls[0].CreateItem<ElementItem>() }, data);
-        items.Single().Children.ForEach(c => c.IsChecked = true);
-        bool Run(SolidsOperation operation) { data.Operation = operation; return solids.PerformOperation(items, data, null); }
+        var listing = new SolidsElementsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<ISolidsElementsListingComponent<ElementItem>>(list, data));
+        var solids = new SolidsOperationComponentCoreService<ElementItem>(model.App, FakeView.Of<ISolidsOperationComponent<ElementItem>>(("OwnerListControl", list), ("Data", data)));
+        listing.SetInitialValues();
+        data.CategoryName = "Walls";
+        listing.SetRetrievalMode(RetrievalMode.Picking);
+        UserPicks(model, walls[0]);
+        listing.RetrieveElements(ListInteraction.Override);
+        listing.MakeRequest(() => listing.RetrieveElementsInLevelTwo(ListInteraction.Add));
+        Assert.Equal(new[] { walls[1].Id.Value, walls[3].Id.Value }, Ids(list.Data.ListedItems));
+        // The user picks walls[3] to take it out of the interacting elements: walls[0] keeps walls[1].
+        UserPicks(model, walls[3]);
+        listing.RemoveInteractingElementsByPicking();
+        Assert.Equal(walls[0].Id.Value, list.Data.ListedItems.Single().IdValue);
+        Assert.Equal(new[] { walls[1].Id.Value }, Ids(list.Data.ListedItems));
+        void Run(SolidsOperation operation) => solids.MakeRequest(() => solids.PerformOperation(operation));
 
-        Assert.True(Run(SolidsOperation.Join));
+        Run(SolidsOperation.Join);
         Assert.True(JoinGeometryUtils.AreElementsJoined(doc, walls[0], walls[1]));
-        Assert.True(JoinGeometryUtils.AreElementsJoined(doc, walls[0], walls[3]));
+        Assert.False(JoinGeometryUtils.AreElementsJoined(doc, walls[0], walls[3]));
         Assert.False(JoinGeometryUtils.AreElementsJoined(doc, walls[0], walls[2]));
         bool firstCut = JoinGeometryUtils.IsCuttingElementInJoin(doc, walls[0], walls[1]);
-        Assert.True(Run(SolidsOperation.SwitchJoinOrder));
+        Run(SolidsOperation.SwitchJoinOrder);
         Assert.NotEqual(firstCut, JoinGeometryUtils.IsCuttingElementInJoin(doc, walls[0], walls[1]));
-        Assert.True(Run(SolidsOperation.Unjoin));
+        Run(SolidsOperation.Unjoin);
         Assert.False(JoinGeometryUtils.AreElementsJoined(doc, walls[0], walls[1]));
 
+        // What walls[0] can cut: the walls it touches, not itself; the cut leaves nothing in the log.
         data.Interaction = SolidsInteraction.CanBeCut;
-        Assert.True(Run(SolidsOperation.AddCut));
+        listing.MakeRequest(() => listing.RetrieveElementsInLevelTwo(ListInteraction.Add));
+        Assert.Equal(new[] { walls[1].Id.Value, walls[3].Id.Value }, Ids(list.Data.ListedItems));
+        Run(SolidsOperation.AddCut);
         Assert.True(SolidSolidCutUtils.CutExistsBetweenElements(walls[0], walls[1], out bool wallCuts) && wallCuts);
-        Assert.True(Run(SolidsOperation.RemoveCut));
+        Assert.True(string.IsNullOrEmpty(model.App.ExceptionHandler.ExceptionMessage));
+        Run(SolidsOperation.RemoveCut);
         Assert.False(SolidSolidCutUtils.CutExistsBetweenElements(walls[0], walls[1], out _));
     }
+
+    private static void UserPicks(TestModel model, params Element[] elements) =>
+        model.UIApplication.ActiveUIDocument.Selection.Picks.Enqueue(elements.Select(e => new Reference(e)).ToList());
 }

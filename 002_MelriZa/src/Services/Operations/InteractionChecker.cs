@@ -151,7 +151,7 @@ namespace MelriZa.Services.Operations
                                             // checked again with the cut utilities below.
                                             if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.Cut || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CanCut || operationData.Interaction == SolidsInteraction.BeingCut)
                                             {
-                                                intersected.AddRange(categoryCollector);
+                                                intersected.AddRange(categoryCollector.Where(e => !e.Equals(itemElement)));
                                             }
                                             else
                                             {
@@ -187,7 +187,7 @@ namespace MelriZa.Services.Operations
                                         {
                                             if (operationData.IsAdjacencyAllowed || operationData.Interaction == SolidsInteraction.Cut || operationData.Interaction == SolidsInteraction.CanBeCut || operationData.Interaction == SolidsInteraction.CanCut || operationData.Interaction == SolidsInteraction.BeingCut)
                                             {
-                                                intersected.AddRange(categoryCollector);
+                                                intersected.AddRange(categoryCollector.Where(e => !e.Equals(itemElement)));
                                             }
                                             else if (itemElementData.Transform != null)
                                             {

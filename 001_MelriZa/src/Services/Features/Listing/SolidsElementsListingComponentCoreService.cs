@@ -205,7 +205,7 @@ namespace MelriZa.Services.Features.Listing
                 plannedOperations,
                 () => App.Retriever.GetItemsOfCategoryByPicking<T>(
                     component.Data.InteractionCategoryName, ListInteraction.Remove, component.Data.IncludeLinkedModels),
-                    ListInteraction.Remove, true, null, ListLevel.None, ListLevel.Two, false, true);
+                    ListInteraction.Remove, true, null, ListLevel.None, ListLevel.Two, false, false);
         }
 
 
