@@ -9,6 +9,8 @@ using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Dtos.Storage;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features.Listing;
+using MelriZa.Services.Features.CreationOperation;
+using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using Xunit;
 
 namespace MelriZa.Tests;
@@ -165,6 +167,28 @@ public class ListingTests
     }
 
     [Fact]
+    public void TheListsFilterAtLevelTwoKeepsEachParentWithItsCheckedChildren()
+    {
+        var model = new TestModel();
+        var (separators, room) = SeparatedRoom(model, model.Document.ActiveView);
+        var list = FakeView.List(model);
+        var rooms = new RoomsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<IRoomsListingComponent<ElementItem>>(list, new RoomsListingData()));
+        rooms.SetInitialValues();
+        LoadCollections(model, rooms);
+        rooms.RetrieveRooms(ListInteraction.Override);
+        // The room's separation lines listed under it at level two, as the walls creation component lists them; one left checked.
+        var creation = new WallsCreationComponentCoreService<ElementItem>(model.App, FakeView.Of<IWallsCreationComponent<ElementItem>>(("OwnerListControl", list)));
+        creation.RetrieveRoomSeparators();
+        list.Data.ListedItems.Single().Children.Skip(1).ToList().ForEach(c => c.IsChecked = false);
+        list.Service.SetCheckedListsAndStoreUsable();
+
+        list.Service.FilterListedItems();
+
+        Assert.Equal(room.Id.Value, Assert.Single(list.Data.ListedItems).IdValue);
+        Assert.Contains(separators, l => l.Id.Value == Assert.Single(list.Data.ListedItems[0].Children).IdValue);
+    }
+
+    [Fact]
     public void BasicWallsAndWallsWithLooseEnds()
     {
         var model = new TestModel();
@@ -188,6 +212,12 @@ public class ListingTests
         UserPicks(model, walls[0], lone);
         service.RetrieveWalls(ListInteraction.Override);
         Assert.Equal(Ids(lone), Ids(list.Data.ListedItems));
+
+        // Added by filtering with all types: the wall already listed is not listed again.
+        service.SetRetrievalMode(RetrievalMode.Filtering);
+        component.Data.WallTypeName = GeneralStrings.Type_AllTypes;
+        service.RetrieveWalls(ListInteraction.Add);
+        Assert.Equal(Ids(walls.Append(lone).ToArray()), Ids(list.Data.ListedItems));
 
         var looseList = FakeView.List(model);
         var loose = FakeView.Component<ILooseWallsListingComponent<ElementItem>>(looseList, new WallsListingData());
@@ -259,10 +289,13 @@ public class ListingTests
         component.Data.TypeName = "Beam / B 20x40";
         service.RetrieveBoundaries(ListInteraction.Override);
         Assert.Equal(Ids(beam), Ids(list.Data.ListedItems));
+        component.Data.TypeName = "Column / C 30x30";
+        service.RetrieveBoundaries(ListInteraction.Override);
+        Assert.Equal(Ids(column), Ids(list.Data.ListedItems));
 
         service.SetRetrievalMode(RetrievalMode.Picking);
         component.Data.TypeName = GeneralStrings.Type_AllTypes;
-        UserPicks(model, column, walls[2]);
+        UserPicks(model, beam, walls[2]);
         service.RetrieveBoundaries(ListInteraction.Add);
         Assert.Equal(Ids(beam, column, walls[2]), Ids(list.Data.ListedItems));
     }
