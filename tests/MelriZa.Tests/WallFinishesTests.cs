@@ -1,6 +1,8 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
+using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
+using MelriZa.Abstractions.Interfaces.UI.Components.Listing;
 using MelriZa.Enums;
 using MelriZa.Enums.Host;
 using MelriZa.Enums.MainStructure;
@@ -8,7 +10,10 @@ using MelriZa.Enums.Modes;
 using MelriZa.Extensions;
 using MelriZa.Factory;
 using MelriZa.Model.Dtos.Features.CreationOperation;
+using MelriZa.Model.Dtos.Features.Listing;
 using MelriZa.Model.Tree.Items;
+using MelriZa.Services.Features.CreationOperation;
+using MelriZa.Services.Features.Listing;
 using Xunit;
 
 namespace MelriZa.Tests;
@@ -105,38 +110,59 @@ public class WallFinishesTests
     }
 
     [Fact]
-    public void FinishWallsLineTheCheckedBoundariesOfARoom()
+    public void FinishWallsLineTheCheckedBoundariesOfEachRoom()
     {
+        // A 9000 x 4000 mm rectangle split by two walls into rooms A, B and C, which share the long walls on one side.
         var model = new TestModel();
-        List<Wall> walls = model.AddRectangleOfWalls();
-        var (_, finishType) = AddFinishes(model);
-        Room room = AddRoom(model, walls);
-        var rooms = new List<ElementItem> { room.CreateItem<ElementItem>() };
-        rooms[0].IsChecked = true;
-        WallFinishesCreationData data = ComponentData(model, SourceElements.Rooms, "Basic Wall / Finish 20", "Plaster");
-        var operation = model.App.OperationInitializer.InitializeHostOperation<IWallsOperation<ElementItem>, ElementItem>();
-
-        // RetrieveRoomBoundaries lists the room's boundaries under it; the user unchecks one.
-        var listed = operation.SetBoundaryFinishingsForRooms(rooms, data, null, false);
-        Assert.Equal(walls.Select(w => w.Id.Value).OrderBy(v => v), listed.Single().Children.Select(c => c.IdValue).OrderBy(v => v));
-        foreach (var child in listed.Single().Children) child.IsChecked = child.IdValue != walls[3].Id.Value;
-
-        // CreateWallsFunction, for rooms.
-        operation.MatchRoomWallsAndFinishings(listed, data, out bool matchesAll);
-        Assert.False(matchesAll);
-        operation.CreateWallsFromRoomBoundaries(data, null);
-
-        var finishes = new FilteredElementCollector(model.Document).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Id == finishType.Id).ToList();
-        Assert.Equal(3, finishes.Count);
-        Assert.All(finishes, w => Assert.Equal(2500 * Mm, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6));
-        // Each finish wall runs inside the room along its boundary where a checked wall bounds it, its face on the boundary.
-        var centre = new XYZ(2500 * Mm, 2000 * Mm, 0);
-        var boundary = room.GetBoundarySegments(new SpatialElementBoundaryOptions())[0];
-        foreach (int i in new[] { 0, 1, 2 })
+        Document document = model.Document;
+        List<Wall> walls = model.AddWalls(new XYZ(0, 0, 0), new XYZ(9000 * Mm, 0, 0), new XYZ(9000 * Mm, 4000 * Mm, 0), new XYZ(0, 4000 * Mm, 0));
+        List<Room> rooms;
+        using (var transaction = new Transaction(document, "Rooms"))
         {
-            XYZ onBoundary = boundary[i].GetCurve().Evaluate(0.5, true);
-            XYZ expected = onBoundary + (centre - onBoundary).Normalize() * (10 * Mm);
-            Assert.Single(finishes, w => ((LocationCurve)w.Location).Curve.Project(expected).Distance < 1e-6);
+            transaction.Start();
+            foreach (double x in new[] { 3000, 6000 })
+                walls.Add(Wall.Create(document, Line.CreateBound(new XYZ(x * Mm, 0, 0), new XYZ(x * Mm, 4000 * Mm, 0)), model.WallType.Id, model.Level.Id, 3000 * Mm, 0, false, false));
+            new Material(document, "Plaster");
+            new WallType(document, "Finish 15", WallKind.Basic, 15 * Mm);
+            rooms = document.get_PlanTopology(model.Level).Circuits.Cast<PlanCircuit>().Select(c => document.Create.NewRoom(null, c)).OrderBy(r => ((LocationPoint)r.Location).Point.X).ToList();
+            transaction.Commit();
         }
+        var list = FakeView.List(model);
+        var roomsListing = new RoomsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<IRoomsListingComponent<ElementItem>>(list, new RoomsListingData()));
+        roomsListing.SetInitialValues();
+        model.App.Retriever.UpdateCollectionsByCategories(roomsListing.GetCategories(), false);
+        roomsListing.SetCollections(true, false);
+        roomsListing.RetrieveRooms(ListInteraction.Override);
+        var component = FakeView.Component<IWallFinishesCreationComponent<ElementItem>>(list, new WallFinishesCreationData(), ("OwnerListControl", list));
+        var service = new WallFinishesCreationComponentCoreService<ElementItem>(model.App, component);
+        service.SetInitialValues();
+        model.App.Retriever.UpdateCollectionsByCategories(service.GetCategories(), false);
+        service.SetCollections();
+        component.Data.SourceElements = SourceElements.Rooms;
+        component.Data.HeightParam = ParamsFactory.CreateMillimeterLockToLevelParam(model.App.Retriever, 2600);
+        component.Data.TypeName = "Basic Wall / Finish 15";
+
+        // RetrieveRoomBoundaries lists each room's boundaries under it; the user unchecks A's left wall and C's top wall.
+        service.RetrieveRoomBoundaries();
+        Assert.Equal(rooms.Select(r => r.Id.Value), list.Data.ListedItems.Select(i => i.IdValue));
+        Assert.All(list.Data.ListedItems, i => Assert.Equal(4, i.Children.Count));
+        var cleared = new[] { (rooms[0], walls[3]), (rooms[2], walls[2]) };
+        foreach (var room in list.Data.ListedItems)
+            foreach (var child in room.Children) child.IsChecked = !cleared.Any(u => u.Item1.Id.Value == room.IdValue && u.Item2.Id.Value == child.IdValue);
+        list.Service.SetCheckedListsAndStoreUsable();
+
+        // Each finish wall is to run inside its room along the boundary where a checked wall bounds it, its face on the boundary.
+        var expected = rooms.SelectMany(r => r.GetBoundarySegments(new SpatialElementBoundaryOptions())[0].Select(segment =>
+        {
+            XYZ onBoundary = segment.GetCurve().Evaluate(0.5, true), centre = ((LocationPoint)r.Location).Point;
+            return (onBoundary + (centre - onBoundary).Normalize() * (7.5 * Mm), !cleared.Any(u => u.Item1.Id == r.Id && u.Item2.Id == segment.ElementId));
+        })).ToList();
+
+        service.MakeRequest(service.CreateWalls);
+
+        var finishes = new FilteredElementCollector(document).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Finish 15").ToList();
+        Assert.Equal(10, finishes.Count);
+        Assert.All(finishes, w => Assert.Equal(2600 * Mm, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6));
+        Assert.All(expected, e => Assert.Equal(e.Item2 ? 1 : 0, finishes.Count(w => ((LocationCurve)w.Location).Curve.Project(e.Item1).Distance < 1e-6)));
     }
 }

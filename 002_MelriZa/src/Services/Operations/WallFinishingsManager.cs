@@ -399,10 +399,11 @@ namespace MelriZa.Services.Operations
 					listService?.ProgressIncrement(1);
 					if (allRoomsFinishings?.Count > 0)
 					{
-						// Duplicates with the same element and side are collapsed across rooms,
-						// keeping the first one found.
+						// Duplicates with the same room, element and side are collapsed, keeping
+						// the first one found; a wall that bounds several rooms on one side keeps
+						// each room's finishing.
 						finishings = [.. allRoomsFinishings
-							.GroupBy(f => new { f.BoundaryData.Element, f.IsExternal })
+							.GroupBy(f => new { f.BoundaryData.Element, f.IsExternal, f.RoomIdValue })
 							.Select(g => g.FirstOrDefault())];
 					}
 					SettingExternalColumnsCurves(finishings);
