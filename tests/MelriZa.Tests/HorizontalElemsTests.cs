@@ -1,12 +1,12 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
-using MelriZa.Enums.Host;
+using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Enums.MainStructure;
-using MelriZa.Factory;
 using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
+using MelriZa.Services.Features.CreationOperation;
 using MelriZa.Services.Lists;
 using Xunit;
 
@@ -45,24 +45,22 @@ public class HorizontalElemsTests
         return room;
     }
 
-    /// <summary>The data as the floors or ceilings panel sets it up (HorizontalElemsCreationComponentCoreService).</summary>
-    static HorizontalElemsCreationData PanelData(TestModel model, bool ceilings, SourceElements source)
+    /// <summary>The floors or ceilings panel as its view sets it up (HorizontalElemsCreationComponentCoreService) over a
+    /// list of the given items, with the collections that the feature's SetCollections loads for it.</summary>
+    static (HorizontalElemsCreationComponentCoreService<ElementItem> service, HorizontalElemsCreationData data) Panel(TestModel model, bool ceilings, SourceElements source, ICollection<ElementItem> items)
     {
-        var retriever = model.App.Retriever;
-        var data = new HorizontalElemsCreationData
-        {
-            IsCeilingOperation = ceilings,
-            SourceElements = source,
-            OutlineLimit = TLWallLocationLine.FinishFaceInterior,
-            SillPosition = TLWallLocationLine.WallCenterline,
-            ElevationParam = ceilings ? ParamsFactory.CreateMillimeterLockToLevelParam(retriever, 2500D) : ParamsFactory.CreateMillimeterLockToLevelParam(null, 0D),
-            OutlineOffsetParam = ParamsFactory.CreateMillimeterParam(null, 0D),
-        };
-        retriever.UpdateLocalLevels();
-        data.ElevationParam.LevelName = GeneralStrings.Level_RoomLevel;
-        if (ceilings) { retriever.UpdateCeilingTypes(); data.TypeName = retriever.GetLocalFamilyPlusCeilingTypeNames().First(); }
-        else { retriever.UpdateLocalFloorTypes(); data.TypeName = retriever.GetLocalFamilyPlusFloorTypeNames().First(); }
-        return data;
+        var list = FakeView.List(model);
+        // As the feature's listing component sets its list up and lists the items, all checked.
+        list.SetListInitialValues(null, true);
+        list.Service.FillList(new List<string> { "", "", "" }, items);
+        var data = new HorizontalElemsCreationData { IsCeilingOperation = ceilings, SourceElements = source };
+        var component = ceilings ? FakeView.Component<ICeilingsCreationComponent<ElementItem>>(list, data, ("OwnerListControl", list))
+            : (IHorizontalElemsCreationComponent<ElementItem>)FakeView.Component<IFloorsCreationComponent<ElementItem>>(list, data, ("OwnerListControl", list));
+        var service = new HorizontalElemsCreationComponentCoreService<ElementItem>(model.App, component);
+        service.SetInitialValues();
+        model.App.Retriever.UpdateCollectionsByCategories(service.GetCategories(), false);
+        service.SetCollections();
+        return (service, data);
     }
 
     /// <summary>A 900 mm door (or window) of the given category in the wall at the point.</summary>
@@ -87,17 +85,20 @@ public class HorizontalElemsTests
     {
         var (model, _, _) = TwoRooms();
         var items = model.App.Retriever.RoomItemsByFiltering<ElementItem>(GeneralStrings.Level_AllLevels);
-        var operation = model.App.OperationInitializer.InitializeHostOperation<IHorizontalElemsOperation<ElementItem>, ElementItem>();
-        var listService = new ListControlCoreService<ElementItem>(null, null);
+        var (floorsPanel, floorsData) = Panel(model, false, SourceElements.Rooms, items);
+        var (ceilingsPanel, _) = Panel(model, true, SourceElements.Rooms, items);
+        Assert.Equal("Floor / Tiles 20", floorsData.TypeName);
 
-        var floors = operation.CreateHorizontalElementsForRooms(items, PanelData(model, false, SourceElements.Rooms), listService);
-        var ceilings = operation.CreateHorizontalElementsForRooms(items, PanelData(model, true, SourceElements.Rooms), listService);
+        floorsPanel.MakeRequest(floorsPanel.CreateHorizontalElements);
+        ceilingsPanel.MakeRequest(ceilingsPanel.CreateHorizontalElements);
 
+        var floors = new FilteredElementCollector(model.Document).OfType<Floor>().ToList();
+        var ceilings = new FilteredElementCollector(model.Document).OfType<Ceiling>().ToList();
         Assert.Equal(2, floors.Count);
         Assert.Equal(2, ceilings.Count);
-        Assert.Equal(4, listService.GetOperationsCount());
-        var floor = model.Document.GetElement(new ElementId(floors[1].IdValue)) as Floor;
-        var ceiling = model.Document.GetElement(new ElementId(ceilings[1].IdValue)) as Ceiling;
+        Assert.Equal(new[] { MessageStrings.MessagePart_FloorsCreated + " 2", MessageStrings.MessagePart_CeilingsCreated + " 2" }, model.User.Dialogs.Select(d => d.DialogText));
+        Floor floor = floors[1];
+        Ceiling ceiling = ceilings[1];
         Assert.Equal("Tiles 20", floor.FloorType.Name);
         Assert.Equal(model.Level.Id, ceiling.LevelId);
         Assert.Equal(2500 * Mm, ceiling.get_Parameter(BuiltInParameter.CEILING_HEIGHTABOVELEVEL_PARAM).AsDouble(), 6);
@@ -113,12 +114,11 @@ public class HorizontalElemsTests
         AddFrame(model, walls[1], new XYZ(5000 * Mm, 2000 * Mm, 900 * Mm), BuiltInCategory.OST_Windows);
         var items = model.App.Retriever.FrameItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes, true)
             .Concat(model.App.Retriever.FrameItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes, false)).ToList();
-        var operation = model.App.OperationInitializer.InitializeHostOperation<IHorizontalElemsOperation<ElementItem>, ElementItem>();
-        var listService = new ListControlCoreService<ElementItem>(null, null);
+        var (panel, _) = Panel(model, false, SourceElements.Frames, items);
 
-        operation.CreateSills(items, PanelData(model, false, SourceElements.Frames), listService);
+        panel.MakeRequest(panel.CreateHorizontalElements);
 
-        Assert.Equal(2, listService.GetOperationsCount());
+        Assert.Equal(MessageStrings.MessagePart_SillsCreated + " 2", Assert.Single(model.User.Dialogs).DialogText);
         var sills = new FilteredElementCollector(model.Document).OfType<Floor>().ToList();
         Assert.Equal(2, sills.Count);
         Near(new XYZ(750 * Mm, -100 * Mm, -20 * Mm), Box(sills[0]).Min);

@@ -52,7 +52,7 @@ namespace MelriZa.Services.Features.CreationOperation
             return new List<RetrievalCategory>
             {
                 RetrievalCategory.LocalLevels,
-                RetrievalCategory.LocalFloorTypes,
+                RetrievalCategory.LocalFamilyFloorType,
                 RetrievalCategory.LocalCeilingTypes
             };
         }
