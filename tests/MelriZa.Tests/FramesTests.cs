@@ -1,12 +1,16 @@
 using Autodesk.Revit.DB;
 using MelriZa.Abstractions.Interfaces.Services.Host.Operations;
+using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using MelriZa.Enums;
+using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
+using MelriZa.Extensions;
 using MelriZa.Factory;
 using MelriZa.Model.Dtos.Features.CreationOperation;
 using MelriZa.Model.Dtos.Features.EditionOperation;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
+using MelriZa.Services.Features.CreationOperation;
 using MelriZa.Services.Lists;
 using Xunit;
 using static MelriZa.Tests.HorizontalElemsTests;
@@ -15,26 +19,30 @@ namespace MelriZa.Tests;
 
 public class FramesTests
 {
-    /// <summary>The data as the frames panel sets it up (FramesCreationComponentCoreService), with a door type.</summary>
-    static FramesCreationData PanelData(TestModel model, FramePlacementMode mode, double offsetMm)
+    /// <summary>The frames panel as its view sets it up (FramesCreationComponentCoreService), with a door and a window
+    /// type in the model and the given walls listed, the placement mode picked and the offset typed.</summary>
+    static (FramesCreationComponentCoreService<ElementItem> service, FramesCreationData data) Panel(TestModel model, FramePlacementMode mode, double offsetMm, params Wall[] listed)
     {
-        using (var t = new Transaction(model.Document, "Door type"))
+        using (var t = new Transaction(model.Document, "Door and window types"))
         {
             t.Start();
             new FamilySymbol(model.Document, BuiltInCategory.OST_Doors, "Door", "900 x 2100", 900 * Mm, 100 * Mm, 2100 * Mm);
+            new FamilySymbol(model.Document, BuiltInCategory.OST_Windows, "Window", "1200 x 1200", 1200 * Mm, 100 * Mm, 1200 * Mm);
             t.Commit();
         }
-        model.App.Retriever.UpdateFrameTypes(true);
-        return new FramesCreationData
-        {
-            FrameMode = FrameMode.Doors,
-            PlacementMode = mode,
-            CreationByRetrievalMode = CreationByRetrievalMode.Filtering,
-            ElevationParam = ParamsFactory.CreateMillimeterParam(null, 0D),
-            HorizontalOffsetParam = ParamsFactory.CreateMillimeterParam(null, offsetMm),
-            NumberOfFramesParam = ParamsFactory.CreateIntParam(2, ValueRequirement.GreaterThan1),
-            TypeName = model.App.Retriever.GetLocalFrameTypeNames(true).First(),
-        };
+        var list = FakeView.List(model);
+        list.SetListInitialValues(null, true);
+        list.Service.FillList(new List<string> { "", "", "" }, listed.Select(w => w.CreateItem<ElementItem>()).ToList(), false, null, ListLevel.One, true);
+        var data = new FramesCreationData { SourceElements = SourceElements.Walls };
+        var component = FakeView.Component<IFramesCreationComponent<ElementItem>>(list, data, ("OwnerListControl", list));
+        var service = new FramesCreationComponentCoreService<ElementItem>(model.App, component);
+        service.SetInitialValues();
+        model.App.Retriever.UpdateCollectionsByCategories(service.GetCategories(), false);
+        service.SetCollections();
+        service.OnListUpdate();
+        service.SetFramePlacementMode(mode);
+        data.HorizontalOffsetParam = ParamsFactory.CreateMillimeterParam(null, offsetMm);
+        return (service, data);
     }
 
     static IFramesOperation<ElementItem> Operation(TestModel model) =>
@@ -49,18 +57,15 @@ public class FramesTests
     {
         var model = new TestModel();
         var walls = model.AddRectangleOfWalls();
-        var items = model.App.Retriever.BasicWallItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes).Take(2).ToList();
-        var listService = new ListControlCoreService<ElementItem>(null, null);
+        var (service, _) = Panel(model, FramePlacementMode.FromCenterToStart, 500, walls[0], walls[1]);
 
-        var created = Operation(model).CreateFramesByFiltering(items, PanelData(model, FramePlacementMode.FromCenterToEnd, 500), listService);
+        service.MakeRequest(service.CreateFrames);
 
-        Assert.Equal(new[] { walls[0].Id.Value, walls[1].Id.Value }, created.Select(i => i.IdValue));
-        Assert.All(created, i => Assert.Single(i.Children));
-        Assert.Equal(2, listService.GetOperationsCount());
+        Assert.Equal(MessageStrings.MessagePart_FramesCreated + " 2", Assert.Single(model.User.Dialogs).DialogText);
         var doors = Frames(model);
         Assert.Equal(2, doors.Count);
-        Near(new XYZ(3000 * Mm, 0, 0), At(doors[0]));
-        Near(new XYZ(5000 * Mm, 2500 * Mm, 0), At(doors[1]));
+        Near(new XYZ(2000 * Mm, 0, 0), At(doors[0]));
+        Near(new XYZ(5000 * Mm, 1500 * Mm, 0), At(doors[1]));
         Assert.Equal(walls[1].Id, doors[1].Host.Id);
     }
 
@@ -70,7 +75,7 @@ public class FramesTests
         var model = new TestModel();
         var walls = model.AddRectangleOfWalls();
         var items = model.App.Retriever.BasicWallItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes).Take(2).ToList();
-        var data = PanelData(model, FramePlacementMode.Equidistant, 0);
+        var (_, data) = Panel(model, FramePlacementMode.Equidistant, 0);
         data.NumberOfFramesParam = ParamsFactory.CreateIntParam(3, ValueRequirement.GreaterThan1);
         var listService = new ListControlCoreService<ElementItem>(null, null);
 
@@ -87,7 +92,7 @@ public class FramesTests
     {
         var model = new TestModel();
         var walls = model.AddRectangleOfWalls();
-        var data = PanelData(model, FramePlacementMode.FromStartToEnd, 1000);
+        var (_, data) = Panel(model, FramePlacementMode.FromStartToEnd, 1000);
         model.UIApplication.ActiveUIDocument.Selection.Picks.Enqueue(new List<Reference>
         {
             new Reference(walls[0], new XYZ(4500 * Mm, 0, 0)),

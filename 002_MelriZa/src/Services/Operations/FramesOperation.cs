@@ -93,9 +93,10 @@ namespace MelriZa.Services.Operations
                 if (wall is Wall || wall is FaceWall)
                 {
                     // Room items carry their own creation data, which provides the room used later
-                    // to correct facing. Any other wall item uses the shared data.
+                    // to correct facing. Any other wall item uses the shared data. The placement
+                    // mode gives the direction: toward the start, the offset is negative.
                     var data = item is RoomItem roomItem ? revitData.GetFramesCreationData(roomItem, retriever) : revitData;
-                    creationDataList.Add(data.CreateSingleCreationData(wall));
+                    creationDataList.Add(data.CreateSingleCreationData(wall, data.PlacementMode is FramePlacementMode.FromCenterToStart or FramePlacementMode.FromEndToStart ? -data.HorizontalOffset : data.HorizontalOffset));
                 }
             }
 
