@@ -57,7 +57,7 @@ public class FramesTests
     {
         var model = new TestModel();
         var walls = model.AddRectangleOfWalls();
-        var (service, _) = Panel(model, FramePlacementMode.FromCenterToStart, 500, walls[0], walls[1]);
+        var (service, data) = Panel(model, FramePlacementMode.FromCenterToStart, 500, walls[0], walls[1]);
 
         service.MakeRequest(service.CreateFrames);
 
@@ -67,6 +67,12 @@ public class FramesTests
         Near(new XYZ(2000 * Mm, 0, 0), At(doors[0]));
         Near(new XYZ(5000 * Mm, 1500 * Mm, 0), At(doors[1]));
         Assert.Equal(walls[1].Id, doors[1].Host.Id);
+
+        // The user turns the panel to windows (FrameModeComboBox_SelectionChanged): it offers, and takes, a window type.
+        data.FrameMode = FrameMode.Windows;
+        service.SetCollections(false, false);
+        Assert.Equal(new[] { "Window / 1200 x 1200" }, model.App.ParametersManager.Storage.LocalFrameTypeNames);
+        Assert.Equal("Window / 1200 x 1200", data.TypeName);
     }
 
     [Fact]

@@ -305,8 +305,8 @@ public class ListingTests
 
         service.SetFrameMode(FrameMode.Windows);
         Assert.Equal(new[] { GeneralStrings.Type_AllTypes, "Window / 1200" }, Names(model).InstancedFrameTypeNames);
+        Assert.Equal(GeneralStrings.Type_AllTypes, component.Data.TypeName);
         service.SetRetrievalMode(RetrievalMode.Picking);
-        component.Data.TypeName = GeneralStrings.Type_AllTypes;
         UserPicks(model, doors[1], window);
         service.RetrieveFrames(ListInteraction.Override);
         Assert.Equal(Ids(window), Ids(list.Data.ListedItems));

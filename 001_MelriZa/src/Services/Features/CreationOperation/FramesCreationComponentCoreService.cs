@@ -211,7 +211,9 @@ namespace MelriZa.Services.Features.CreationOperation
             // collection will not see the new names.
             App.ParametersManager.Storage.LocalFrameTypeNames = tempList;
 
-            if (selectFirstOrDefault || component.Data.TypeName == null)
+            // A type name that the list no longer offers, such as a door type after the frame mode
+            // turns to windows, is replaced too.
+            if (selectFirstOrDefault || component.Data.TypeName == null || !tempList.Contains(component.Data.TypeName))
             {
                 // An empty type list leaves TypeName null.
                 component.Data.TypeName = App.ParametersManager.Storage.LocalFrameTypeNames.FirstOrDefault();

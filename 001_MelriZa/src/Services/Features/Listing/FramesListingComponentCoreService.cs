@@ -78,10 +78,10 @@ namespace MelriZa.Services.Features.Listing
                 component.ApplyMenuItemTemplateToDropDownButton(component.Data.FrameMode.ToString(), nameof(component.Data.FrameMode));
                 // The list is emptied because rows of the other kind would no longer match the
                 // mode. The type names are then rebuilt for the new mode without refreshing from
-                // the model and without forcing a selection, so the previous TypeName stays unless
-                // it is null.
+                // the model, and the first of them (all types) is selected, since the previous
+                // TypeName belongs to the other mode.
                 listControl.Service?.EmptyList();
-                SetCollections(false, false);
+                SetCollections(true, false);
             }
         }
 
