@@ -86,6 +86,30 @@ public class XpressBuildTests
     }
 
     [Fact]
+    public void InMultipleWallsModeEachRoomIsLinedWithOneFinishWallPerBoundary()
+    {
+        var model = new TestModel();
+        var rooms = XpressHarness.AddRooms(model, 2);
+        var xpress = ReadyToBuild(model);
+        xpress.Service.SetWallFinishMode(WallFinishMode.MultipleWalls);
+        xpress.Service.SetCeilingOutlineLimit(TLWallLocationLine.WallCenterline);
+        xpress.Data.ExternalWallTypeName = model.App.ParametersManager.Storage.LocalWallTypeNames.Single(n => n.EndsWith("Finish 15"));
+        var roomBoxes = rooms.Select(r => r.get_BoundingBox(null)).ToList();
+
+        xpress.Service.MakeRequest(xpress.Service.BuildArchitecture);
+
+        var document = model.Document;
+        var finishWalls = new FilteredElementCollector(document).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Finish 15").ToList();
+        XYZ Middle(Wall w) => ((LocationCurve)w.Location).Curve.Evaluate(0.5, true);
+        Assert.Equal(8, finishWalls.Count);
+        Assert.All(finishWalls, w => Assert.Equal(3000, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble() * 304.8, 6));
+        Assert.All(roomBoxes, b => Assert.Equal(4, finishWalls.Count(w => Contains(b, Middle(w)))));
+        // The ceilings, drawn to the finish walls' centre lines, are joined with the four finish walls of their room.
+        Assert.All(new FilteredElementCollector(document).OfClass(typeof(Ceiling)).Cast<Ceiling>(),
+            c => Assert.Equal(4, finishWalls.Count(w => JoinGeometryUtils.AreElementsJoined(document, c, w))));
+    }
+
+    [Fact]
     public void WithNoRoomCheckedNothingIsBuiltAndTheUserIsTold()
     {
         var model = new TestModel();
@@ -108,6 +132,7 @@ public class XpressBuildTests
         {
             transaction.Start();
             new Material(document, "Plaster");
+            new WallType(document, "Finish 15", WallKind.Basic, 15 / 304.8);
             new FloorType(document, "Floor 150", 150 / 304.8);
             new CeilingType(document, "Ceiling 20", 20 / 304.8);
             new FamilySymbol(document, BuiltInCategory.OST_Doors, "Door", "900x2100", 900 / 304.8, 100 / 304.8, 2100 / 304.8);

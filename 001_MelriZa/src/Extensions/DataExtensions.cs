@@ -112,8 +112,8 @@ namespace MelriZa.Extensions
 				PlacementMode = PlacementMode.Addition,
 				TargetSide = targetSide,
 
-				HeightParam = targetSide == TargetSide.Exterior ? xpressData.WallHeightParam : ParamsFactory.CreateMillimeterLockToLevelParam(null, 0D, ValueRequirement.Number),
-				ElevationParam = targetSide == TargetSide.Exterior ? xpressData.WallElevationParam : ParamsFactory.CreateMillimeterParam(null, 0D, ValueRequirement.Number),
+				HeightParam = xpressData.WallHeightParam,
+				ElevationParam = xpressData.WallElevationParam,
 				TypeName = xpressData.ExternalWallTypeName,
 
 				IsJoinGeometryAllowed = true,

@@ -220,10 +220,6 @@ namespace MelriZa.Services.Operations
 
                 try
                 {
-                    wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Exterior), out _);
-
-                    wallsOperation.CreateWallsFromRoomBoundaries(operationData.GetWallFinishesCreationData(TargetSide.Exterior), listService);
-
                     var wallTargetSideOperationData = operationData.GetWallTargetSideOperationData(TargetSide.Interior);
 
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, wallTargetSideOperationData, out _);
@@ -395,7 +391,9 @@ namespace MelriZa.Services.Operations
 
                         if (innerWallItems?.Count > 0)
                         {
-                            itemsForJoin.AddRange(innerWallItems);
+                            // The rooms' boundaries can still hold core walls, and a wall between two
+                            // rooms once per room; the join keys its items by id, so each is taken once.
+                            itemsForJoin.AddRange(innerWallItems.Where(i => !itemsForJoin.Any(w => w.IdValue == i.IdValue)));
                         }
 
                         // The first floor check starts a new interaction check. The ceiling check
