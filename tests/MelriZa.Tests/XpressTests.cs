@@ -9,6 +9,7 @@ using MelriZa.Enums.Host;
 using MelriZa.Enums.MainStructure;
 using MelriZa.Enums.Modes;
 using MelriZa.Model.Dtos.Features;
+using MelriZa.Model.Dtos.Storage;
 using MelriZa.Model.Dtos.UI;
 using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
@@ -61,6 +62,10 @@ public class XpressBuildTests
         var rooms = XpressHarness.AddRooms(model, 2);
         var xpress = ReadyToBuild(model);
         xpress.Service.SetCeilingOutlineLimit(TLWallLocationLine.CoreFaceInterior);
+        // Each room's finish thickness, and the external layer's, typed in their boxes.
+        var finishes = new Dictionary<long, double> { { rooms[0].Id.Value, 15 }, { rooms[1].Id.Value, 20 } };
+        foreach (var room in xpress.List.ListedItems) Type(model, room.FinishThicknessParam, finishes[room.IdValue].ToString());
+        Type(model, xpress.Data.LayerThicknessParam, "25");
 
         xpress.Service.MakeRequest(xpress.Service.BuildArchitecture);
 
@@ -74,8 +79,25 @@ public class XpressBuildTests
         Assert.Equal(DialogType.Success, model.User.Dialogs.Single().DialogType);
         Assert.Equal(7, walls.Count);
         Assert.Empty(All<ModelCurve>());
-        Assert.All(walls, w => Assert.Equal(new[] { "Plaster", "Plaster" }, new[] { w.WallType.GetCompoundStructure().GetLayers().First(), w.WallType.GetCompoundStructure().GetLayers().Last() }
-            .Select(l => Math.Abs(l.Width * 304.8 - 10) < 1e-6 ? document.GetElement(l.MaterialId)?.Name : null)));
+        // Each face carries the finish of the room it faces, and a face that faces no room the external layer; walls
+        // finished alike share a type, the wall between the rooms keeps an interior one, the others an exterior one.
+        (string, double) Finish(Wall w, ShellLayerType side)
+        {
+            var layers = w.WallType.GetCompoundStructure().GetLayers();
+            var layer = side == ShellLayerType.Exterior ? layers.First() : layers.Last();
+            return (document.GetElement(layer.MaterialId)?.Name, Math.Round(layer.Width * 304.8, 6));
+        }
+        (string, double) Faced(Wall w, ShellLayerType side)
+        {
+            var face = (PlanarFace)w.GetGeometryObjectFromReference(HostObjectUtils.GetSideFaces(w, side).First());
+            var front = face.Project(((LocationCurve)w.Location).Curve.Evaluate(0.5, true) + new XYZ(0, 0, 1)).XYZPoint + face.FaceNormal;
+            var room = rooms.SingleOrDefault(r => Contains(r.get_BoundingBox(null), front));
+            return room == null ? ("Render", 25) : ("Plaster", finishes[room.Id.Value]);
+        }
+        Assert.All(walls, w => Assert.Equal(new[] { Faced(w, ShellLayerType.Exterior), Faced(w, ShellLayerType.Interior) },
+            new[] { Finish(w, ShellLayerType.Exterior), Finish(w, ShellLayerType.Interior) }));
+        Assert.Equal(3, walls.Select(w => w.WallType.Id).Distinct().Count());
+        Assert.All(walls, w => Assert.Equal(w.Id.Value == shared ? WallFunction.Interior : WallFunction.Exterior, w.WallType.Function));
         Assert.All(rooms, r => Assert.Single(All<Floor>(), f => f.FloorType.Name == "Floor 150" && Contains(f.get_BoundingBox(null), ((LocationPoint)r.Location).Point)));
         Assert.Equal(2, All<Ceiling>().Count);
         Assert.All(All<Ceiling>(), c => Assert.Equal(4, walls.Count(w => JoinGeometryUtils.AreElementsJoined(document, c, w))));
@@ -132,6 +154,7 @@ public class XpressBuildTests
         {
             transaction.Start();
             new Material(document, "Plaster");
+            new Material(document, "Render");
             new WallType(document, "Finish 15", WallKind.Basic, 15 / 304.8);
             new FloorType(document, "Floor 150", 150 / 304.8);
             new CeilingType(document, "Ceiling 20", 20 / 304.8);
@@ -144,11 +167,11 @@ public class XpressBuildTests
         var storage = model.App.ParametersManager.Storage;
         string Pick(IEnumerable<string> names, string name) => names.Single(n => n.EndsWith(name));
         xpress.Data.WallTypeName = Pick(storage.LocalWallTypeNames, "Basic 200");
-        xpress.Data.ExternalMaterialName = Pick(storage.LocalMaterialNames, "Plaster");
+        xpress.Data.ExternalMaterialName = Pick(storage.LocalMaterialNames, "Render");
         foreach (var room in xpress.List.ListedItems)
         {
             room.WallTypeName = xpress.Data.WallTypeName;
-            room.InnerFinishMaterialName = xpress.Data.ExternalMaterialName;
+            room.InnerFinishMaterialName = Pick(storage.LocalMaterialNames, "Plaster");
             room.FloorTypeName = Pick(storage.LocalFloorTypeNames, "Floor 150");
             room.CeilingTypeName = Pick(storage.LocalCeilingTypeNames, "Ceiling 20");
             room.DoorTypeName = Pick(storage.LocalDoorTypeNames, "900x2100");
@@ -156,6 +179,13 @@ public class XpressBuildTests
         }
         model.User.Dialogs.Clear();
         return xpress;
+    }
+
+    /// <summary>A length typed in a numeric box, as the view takes it when the box loses focus.</summary>
+    private static void Type(TestModel model, ParameterData<double> parameter, string text)
+    {
+        Assert.True(model.App.Retriever.TryParseLengthFormula(text, out var value, out var internalValue));
+        Assert.True(model.App.Retriever.UpdateDoubleParamValues(parameter, value, internalValue, text));
     }
 
     private static bool Contains(BoundingBoxXYZ box, XYZ point) => box.Min.X < point.X && point.X < box.Max.X && box.Min.Y < point.Y && point.Y < box.Max.Y;

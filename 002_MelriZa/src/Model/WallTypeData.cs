@@ -38,9 +38,10 @@ namespace MelriZa.Model
 
             IList<CompoundStructureLayer> layers = wallStructure.GetLayers();
 
-            // The first layer counts as external and the last as internal. In MinusExternal the
-            // entries are written with a trailing ";" rather than a leading one, so its format
-            // differs from the other two signatures.
+            // The first layer counts as external and the last as internal; the external and
+            // internal ids carry the face layer's width too, as the signatures do. In
+            // MinusExternal the entries are written with a trailing ";" rather than a leading one,
+            // so its format differs from the other two signatures.
             for (int i = 0; i < layers.Count; i++)
             {                
                 // A single layer goes into all three signatures, and neither external nor internal
@@ -52,7 +53,7 @@ namespace MelriZa.Model
 
                     if (layers.Count > 1)
                     {
-                        ExternalMaterialId = layers[i].MaterialId.ToString();
+                        ExternalMaterialId = layers[i].MaterialId.ToString() + layers[i].Width.ToString();
                     }
                     else
                     {
@@ -66,7 +67,7 @@ namespace MelriZa.Model
 
                     if (layers.Count > 1)
                     {
-                        InternalMaterialId = layers[i].MaterialId.ToString();
+                        InternalMaterialId = layers[i].MaterialId.ToString() + layers[i].Width.ToString();
                     }
                 }
                 else

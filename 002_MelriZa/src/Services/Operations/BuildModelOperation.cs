@@ -190,10 +190,12 @@ namespace MelriZa.Services.Operations
                 try
                 {
                     // Each side must be matched before its finishings are applied. The Interior
-                    // match replaces the Exterior one, so the order of each pair matters.
+                    // match replaces the Exterior one, so the order of each pair matters. The
+                    // exterior faces take the external layer in Filled mode: a wall between two
+                    // rooms is left to the interior pass, which gives each side its room's finish.
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Exterior), out _);
 
-                    wallsOperation.ApplyFinishings(roomItemsWithWalls, operationData.GetWallFinishesCreationData(TargetSide.Exterior), listService);
+                    wallsOperation.ApplyFinishings(roomItemsWithWalls, operationData.GetWallFinishesCreationData(TargetSide.Filled), listService);
 
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Interior), out _);
 

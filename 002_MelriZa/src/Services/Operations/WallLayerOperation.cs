@@ -260,7 +260,9 @@ namespace MelriZa.Services.Operations
                             var properWallTypesData = GetWallTypesDataWithProperLayers(finishing.BoundaryData.Type as WallType
                                 , finishing.IsExternal, revitOperationData.PlacementMode == PlacementMode.Replace);
 
-                            var properWallTypeData = GetWallTypeDataByMaterialId(properWallTypesData, selectedMaterial.Id.ToString(), finishing.IsExternal);
+                            // The face layer is matched by its material and its thickness, so finishes of
+                            // other thicknesses get types of their own.
+                            var properWallTypeData = GetWallTypeDataByMaterialId(properWallTypesData, selectedMaterial.Id.ToString() + GetLayerThickness(finishing, revitOperationData).ToString(), finishing.IsExternal);
 
                             if (properWallTypeData != null)
                                 selectedWallType = properWallTypeData.WallType;
@@ -529,12 +531,15 @@ namespace MelriZa.Services.Operations
                     : localWallTypesData.Where(d => d.MaterialIdsMinusInternal == boundaryWallTypeData.LayersMaterialIds).ToList();
             }
 
-            return result;
+            // Only types of the boundary type's function are taken, so an exterior wall does not
+            // end on an interior type ("-INT+") that has the same layers, nor the other way round.
+            return result.Where(d => d.WallType?.Function == boundaryType.Function).ToList();
         }
 
         /// <summary>
-        /// Returns the first candidate whose face material on the chosen side matches materialId.
-        /// Ids are compared as strings, so both sides must use the same ElementId.ToString form.
+        /// Returns the first candidate whose face layer on the chosen side matches materialId, the
+        /// layer's material id followed by its width (as WallTypeData writes them). Both are
+        /// compared as strings, so both sides must use the same ToString forms.
         /// </summary>
         private WallTypeData? GetWallTypeDataByMaterialId(List<WallTypeData> properWallTypesData, string materialId, bool isExternal)
         {
@@ -785,9 +790,7 @@ namespace MelriZa.Services.Operations
             int newStructIndex = structIndex;
             List<CompoundStructureLayer> newLayers = new List<CompoundStructureLayer>();
 
-            // A per-finishing thickness is in document units and is converted here. The
-            // operation's default thickness is used as given.
-            double layerThickness = !finishing.Thickness.HasValue ?  revitOperationData.LayerThickness : doc.ConvertLenghtToRevitUnits(finishing.Thickness.Value);
+            double layerThickness = GetLayerThickness(finishing, revitOperationData);
             MaterialFunctionAssignment layerFunction = revitOperationData.RevitLayerFunction;
 
             int topShellLayers;
@@ -911,6 +914,26 @@ namespace MelriZa.Services.Operations
             }
 
             return transResult;
+        }
+
+        /// <summary>
+        /// The thickness of the layer that AddMaterialToWallType puts on the finishing's face. A
+        /// per-finishing thickness is in document units and is converted here; the operation's
+        /// default thickness is used as given, and always in Filled mode, as its material is. A
+        /// locked replacement keeps the thickness of the layer it replaces, and a membrane has none.
+        /// </summary>
+        private double GetLayerThickness(BoundaryFinishing finishing, RevitWallFinishesCreationData revitOperationData)
+        {
+            if (revitOperationData.RevitLayerFunction == MaterialFunctionAssignment.Membrane)
+                return 0;
+
+            if (revitOperationData.PlacementMode == PlacementMode.Replace && revitOperationData.IsLockedLayerThickness)
+            {
+                var layers = ((WallType)finishing.BoundaryData.Type).GetCompoundStructure().GetLayers();
+                return finishing.IsExternal ? layers.FirstOrDefault().Width : layers.LastOrDefault().Width;
+            }
+
+            return !finishing.Thickness.HasValue || revitOperationData.TargetSide == TargetSide.Filled ? revitOperationData.LayerThickness : app.GetDocument().ConvertLenghtToRevitUnits(finishing.Thickness.Value);
         }
 
         /// <summary>
