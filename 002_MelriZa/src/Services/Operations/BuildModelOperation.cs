@@ -190,10 +190,12 @@ namespace MelriZa.Services.Operations
                 try
                 {
                     // Each side must be matched before its finishings are applied. The Interior
-                    // match replaces the Exterior one, so the order of each pair matters.
+                    // match replaces the Exterior one, so the order of each pair matters. The
+                    // exterior faces take the external layer in Filled mode: a wall between two
+                    // rooms is left to the interior pass, which gives each side its room's finish.
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Exterior), out _);
 
-                    wallsOperation.ApplyFinishings(roomItemsWithWalls, operationData.GetWallFinishesCreationData(TargetSide.Exterior), listService);
+                    wallsOperation.ApplyFinishings(roomItemsWithWalls, operationData.GetWallFinishesCreationData(TargetSide.Filled), listService);
 
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Interior), out _);
 
@@ -220,10 +222,6 @@ namespace MelriZa.Services.Operations
 
                 try
                 {
-                    wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, operationData.GetWallTargetSideOperationData(TargetSide.Exterior), out _);
-
-                    wallsOperation.CreateWallsFromRoomBoundaries(operationData.GetWallFinishesCreationData(TargetSide.Exterior), listService);
-
                     var wallTargetSideOperationData = operationData.GetWallTargetSideOperationData(TargetSide.Interior);
 
                     wallsOperation.MatchRoomWallsAndFinishings(roomItemsWithWalls, wallTargetSideOperationData, out _);
@@ -395,7 +393,9 @@ namespace MelriZa.Services.Operations
 
                         if (innerWallItems?.Count > 0)
                         {
-                            itemsForJoin.AddRange(innerWallItems);
+                            // The rooms' boundaries can still hold core walls, and a wall between two
+                            // rooms once per room; the join keys its items by id, so each is taken once.
+                            itemsForJoin.AddRange(innerWallItems.Where(i => !itemsForJoin.Any(w => w.IdValue == i.IdValue)));
                         }
 
                         // The first floor check starts a new interaction check. The ceiling check
