@@ -214,6 +214,12 @@ public partial class PartsListingComponent : ListingControlBase, IPartsListingCo
         Service?.RemovePartsFromDividingElements();
     }
 
+    private void BackToLevelOneButton_Click(object sender, RoutedEventArgs e)
+    {
+        // Returns to level one and keeps the listed items, unlike the clear button.
+        ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.ChangeListLevel(ListLevel.One);
+    }
+
     private void ClearListButton_Click(object sender, RoutedEventArgs e)
     {
         // Same reset as Ctrl+Shift+X, but the button does not require any checked items.

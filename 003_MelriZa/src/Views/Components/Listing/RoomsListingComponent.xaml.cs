@@ -154,6 +154,12 @@ namespace MelriZa.Views.Components.Listing
             Service?.RemoveElementsFromRooms();
         }
 
+        private void BackToLevelOneButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Returns to level one and keeps the listed items, unlike the clear button.
+            ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.ChangeListLevel(ListLevel.One);
+        }
+
         private void ClearListButton_Click(object sender, RoutedEventArgs e)
         {
             // Same action as Ctrl+Shift+X, but without the checked-item requirement.

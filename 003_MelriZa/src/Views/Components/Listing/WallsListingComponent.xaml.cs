@@ -190,6 +190,7 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
     private void LevelTwoAddToListButton_Click(object sender, RoutedEventArgs e) => ((RequestingClass)Service)?.MakeRequest(() => Service.RetrieveWallsInLevelTwo(Enums.ListInteraction.Add));
     private void LevelTwoRemoveFromListButton_Click(object sender, RoutedEventArgs e) => Service?.RetrieveWallsInLevelTwo(Enums.ListInteraction.Remove);
     private void InteractingWallsRemoveFromListByPickingButton_Click(object sender, RoutedEventArgs e) => Service?.RemoveWallsFromDividingElements();
+    private void BackToLevelOneButton_Click(object sender, RoutedEventArgs e) => ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.ChangeListLevel(Enums.ListLevel.One);
     private void ClearListButton_Click(object sender, RoutedEventArgs e) => ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.ChangeListLevel(Enums.ListLevel.One, true);
     #endregion ButtonHandlers
 }
