@@ -85,10 +85,9 @@ namespace MelriZa.Extensions
                             }
                         }
 
-                        // The nested merge is only done when the existing item already has
-                        // children; otherwise the matched item's children are dropped and nothing
-                        // is added for it.
-                        if (isRecursive && itemsToAddAsChildren.Count > 0 && originalCollectionItem.Children.Count > 0)
+                        // The matched item's children are merged into the existing item's children,
+                        // which may start out empty.
+                        if (isRecursive && itemsToAddAsChildren.Count > 0)
                             originalCollectionItem.Children.AddItemsToCollection(itemsToAddAsChildren, success,
                                 out success, targetedLevel, recursiveLevel, isRecursive);
                     }
