@@ -86,10 +86,11 @@ namespace MelriZa.Services.Features
                 return;
             }
 
-            // The main container stays disabled while collections reload. If anything below
-            // throws, the enable call at the end is never reached and the container stays
-            // disabled.
+            // The main container stays disabled while collections reload and is enabled again
+            // once the reload ends, whether or not anything below throws.
             App.StateManager?.DisableMainContainer();
+            try
+            {
             // Linked models are excluded unless the listing component's data asks for them; with
             // no listing component this is always false.
             bool includeLinkedGeometry = view.ListingComponent?.GetData()?.IncludeLinkedModels ?? false;
@@ -115,7 +116,11 @@ namespace MelriZa.Services.Features
             // properties from listing data.
             operationComponentService?.SetPropertiesValueOfListingData();
 
-            App.StateManager?.EnableMainContainer();
+            }
+            finally
+            {
+                App.StateManager?.EnableMainContainer();
+            }
         }
 
         /// <summary>

@@ -63,6 +63,8 @@ public class SolidsViewCoreService<T> : BaseViewCoreService, IMainControlCoreSer
 
         // Disabling Container main to prevent multiple events from SelectionChanged from listing Component and solid Operation Component
         App.StateManager?.DisableMainContainer();
+        try
+        {
 
         // Linked models are only collected when the listing panel's data asks for them; missing
         // data means false.
@@ -87,8 +89,12 @@ public class SolidsViewCoreService<T> : BaseViewCoreService, IMainControlCoreSer
         // Setting Properties Values of Listing Data if Any
         operationService?.SetPropertiesValueOfListingData();
 
-        // Re-enabling main container during selection changes
-        App.StateManager?.EnableMainContainer();
+        }
+        finally
+        {
+            // Re-enabling main container during selection changes
+            App.StateManager?.EnableMainContainer();
+        }
     }
 
     public void ExportToCSV() => ExportItemsToCSV<T>(view.ListControl.Data, false);

@@ -82,12 +82,14 @@ namespace MelriZa.Services.Features
 
         /// <summary>
         /// Rebuilds every choice list from the model and keeps existing selections unless
-        /// selectFirstOrDefault is true. The main container is disabled for the whole refresh, and
-        /// an exception before the end leaves it disabled.
+        /// selectFirstOrDefault is true. The main container is disabled for the whole refresh and
+        /// enabled again when it ends, even if it throws.
         /// </summary>
         public void SetCollections(bool selectFirstOrDefault = false)
         {
             App.StateManager?.DisableMainContainer();
+            try
+            {
 
             view.Data.MakeLinkedModelsOptionAvailable = true;
 
@@ -114,7 +116,11 @@ namespace MelriZa.Services.Features
             SetDoorTypes(selectFirstOrDefault, update: true);
             SetWindowTypes(selectFirstOrDefault, update: true);
 
-            App.StateManager?.EnableMainContainer();
+            }
+            finally
+            {
+                App.StateManager?.EnableMainContainer();
+            }
         }
 
         public void SetRetrievalMode(RetrievalMode mode)
