@@ -98,9 +98,9 @@ namespace MelriZa.Services.Features
             IListingComponentCoreService listingComponentService = view?.ListingComponent?.GetService();
             IOperationComponentCoreService operationComponentService = view?.OperationComponent?.GetService();
 
-            // With no listing component, such as for WallTypes, this is null, so only a null
-            // category set is passed to the retriever.
-            var retrievalCategories = listingComponentService?.GetCategories()?.Union(operationComponentService?.GetCategories());
+            // With no listing component, such as for WallTypes, only the operation component's
+            // categories are passed to the retriever.
+            var retrievalCategories = listingComponentService?.GetCategories()?.Union(operationComponentService?.GetCategories()) ?? operationComponentService?.GetCategories();
             App.Retriever.UpdateCollectionsByCategories(retrievalCategories, includeLinkedGeometry);
             // Global parameters are refreshed after the retrieval and before either component
             // reads its collections, so both see values from the same model state.
