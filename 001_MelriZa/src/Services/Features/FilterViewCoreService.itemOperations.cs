@@ -589,14 +589,8 @@ public partial class FilterViewCoreService<T>
         }
         else if (view.Data.ParameterItems?.Count > 0)
         {
-            var uniqueParameters = view.Data.ParameterItems!
-                .GroupBy(x => x.ParameterName)
-                .Select(y => y.FirstOrDefault())
-                .ToList();
-
-            // Only the first row of each parameter name is checked; later duplicates of that name
-            // keep their previous name.
-            foreach (var parameterItem in uniqueParameters!)
+            // Every row is checked, so rows sharing a name are all moved to an available name.
+            foreach (var parameterItem in view.Data.ParameterItems!)
             {
                 if (parameterItem.ParameterName == null! || view.Data.ParameterNames?.Contains(parameterItem.ParameterName) != true)
                 {
