@@ -32,8 +32,8 @@ namespace MelriZa.Services.Features.Listing
         ) : base(app)
         {
             this.component = component;
-            // Only the first list control is used. SetFrameMode dereferences this field without a
-            // null check.
+            // Only the first list control is used. This field may be null, so every use of it is
+            // null-conditional.
             listControl = component.ListOwner?.GetListControls()?.FirstOrDefault() as IListControl<T>;
         }
 
@@ -80,7 +80,7 @@ namespace MelriZa.Services.Features.Listing
                 // mode. The type names are then rebuilt for the new mode without refreshing from
                 // the model, and the first of them (all types) is selected, since the previous
                 // TypeName belongs to the other mode.
-                listControl.Service?.EmptyList();
+                listControl?.Service?.EmptyList();
                 SetCollections(true, false);
             }
         }
