@@ -30,7 +30,7 @@ namespace MelriZa.Services.Features.Listing
             this.component = component;
 
             // The list control is taken once here; if none is found it stays null and its calls
-            // are skipped, though the TreeList reads below still assume it exists.
+            // are skipped.
             listControl = component.ListOwner?.GetListControls()?.FirstOrDefault() as IListControl<T>;
         }
 
@@ -86,7 +86,7 @@ namespace MelriZa.Services.Features.Listing
         public void RetrieveRooms(ListInteraction listInteraction, ICollection<T> items = null)
         {
             string retrievalSubject = 
-                (int) listControl.TreeList.Level == 0 ?
+                (int?) listControl?.TreeList.Level == 0 ?
                     Strings.StatusStrings.Rooms : Strings.StatusStrings.Elements;
 
             var retrievalStrings = new List<string>
