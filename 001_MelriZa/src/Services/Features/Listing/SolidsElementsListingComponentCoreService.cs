@@ -192,7 +192,7 @@ namespace MelriZa.Services.Features.Listing
             else if (listInteraction == Remove)
             {
                 listControl?.Service?.RemoveItemsFromListByPropertyValue<string>(
-                    component.Data.CategoryName == GeneralStrings.Category_AllCategories, nameof(ISolidsElementsListingData<T>.CategoryName), component.Data.CategoryName
+                    component.Data.InteractionCategoryName == GeneralStrings.Category_AllCategories, nameof(ISolidsElementsListingData<T>.CategoryName), component.Data.InteractionCategoryName
                     , null, false, true, ListLevel.Two, false);
             }
         }
