@@ -111,7 +111,7 @@ namespace MelriZa.Services.Features.Listing
 
             // Listed items belong to the previous category, so the list is cleared after every
             // real change of mode.
-            listControl.Service?.EmptyList();
+            listControl?.Service?.EmptyList();
         }
         
         /// <summary>

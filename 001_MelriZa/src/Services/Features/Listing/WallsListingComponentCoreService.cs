@@ -95,9 +95,9 @@ namespace MelriZa.Services.Features.Listing
             {
                 component.Data.DividingCategoryMode = mode;
                 component.ApplyMenuItemTemplateToDropDownButton(component.Data.DividingCategoryMode.ToString(), "DividingCategoryMode");
-                // Calls Service on listControl without a null check, so a component with no list
-                // control throws here, unlike the other list calls.
-                listControl.Service?.EmptyList(true);
+                // Empties the list only when a list control is present, like the other list
+                // calls.
+                listControl?.Service?.EmptyList(true);
             }
         }
 
