@@ -421,12 +421,10 @@ namespace MelriZa.Services
                     }
                     else
                     {
-                        // The parts are joined with no separator, so folderFullPath must already
-                        // end with one. For example, "C:\Data\" + "report" + ".csv" gives
-                        // "C:\Data\report.csv", but "C:\Data" would give "C:\Datareport.csv".
-                        // Paths from GetPathOfFolderStructure end with a separator only when the
-                        // relative path they were built from does.
-                        finalFileFullPath = folderFullPath + fileName + extensionToSave;
+                        // The folder and the file name are joined with Path.Combine, so
+                        // folderFullPath may end with a separator or not. For example, "C:\Data"
+                        // with "report" and ".csv" gives "C:\Data\report.csv".
+                        finalFileFullPath = Path.Combine(folderFullPath, fileName + extensionToSave);
                     }
 
                     if (saveToTLFormat)
@@ -680,9 +678,9 @@ namespace MelriZa.Services
                 }
                 else
                 {
-                    // The same no-separator concatenation as on save applies here, so
-                    // folderFullPath must end with a directory separator.
-                    finalFileFullPath = folderFullPath + fileName + extensionToSave;
+                    // The path is joined as on save, so folderFullPath need not end with a
+                    // directory separator.
+                    finalFileFullPath = Path.Combine(folderFullPath, fileName + extensionToSave);
                 }
 
                 // A missing file is not an error. Data stays null and the result is still Success,
@@ -725,13 +723,6 @@ namespace MelriZa.Services
             {
                 exMessage = ex.Message;
                 exData = null;
-
-                // On a failed read with a caller-supplied path, the file that could not be read is
-                // deleted. When the path came from the dialog, the file is left in place.
-                if (!showDialog && File.Exists(finalFileFullPath))
-                {
-                    IOUtils.DeleteFileByFullPath(finalFileFullPath);
-                }
             }
 
             if (exMessage == null)
@@ -807,13 +798,6 @@ namespace MelriZa.Services
             {
                 exMessage = ex.Message;
                 exData = null;
-
-                // Any exception while reading or decoding deletes the file at fileFullPath if it
-                // still exists.
-                if (File.Exists(fileFullPath))
-                {
-                    IOUtils.DeleteFileByFullPath(fileFullPath);
-                }
             }
 
             if (exMessage == null)
