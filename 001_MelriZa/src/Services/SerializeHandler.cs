@@ -136,6 +136,7 @@ namespace MelriZa.Services
             // string does not, and is joined into the path as is.
             var isSaveAsNeeded = fileName == default(string) || folderFullPath == default(string);
             var extension = saveToTLFormat ? FileExtensions.TLXml : FileExtensions.Xml;
+            bool isSerialized = instance == default(T);
 
             try
             {
@@ -172,25 +173,22 @@ namespace MelriZa.Services
                 }
                 else
                 {
-                    // The folder is joined to the name by plain concatenation, so the caller must
-                    // pass a folder ending in a separator, for example "C:\\data\\" + "cfg" +
-                    // ".xml".
-                    fullPathToFile = folderFullPath + fileName + extension;
+                    // The folder is joined to the name with Path.Combine, so it may end with a
+                    // separator or not.
+                    fullPathToFile = Path.Combine(folderFullPath, fileName + extension);
                     targetFolder = folderFullPath;
                 }
 
                 // A null instance writes nothing, but the path is still returned and the
                 // scrambling step still runs if the file is already there.
+                // The XML is made before the file is touched, so a failure to serialize leaves an
+                // existing file as it was.
                 if (instance != default(T))
                 {
-                    using (FileStream fs = File.Create(fullPathToFile))
-                    {
-                        if (fs != default(FileStream))
-                        {
-                            XmlSerializer serializer = new XmlSerializer(typeof(T));
-                            serializer.Serialize(fs, instance);
-                        }
-                    }
+                    var buffer = new MemoryStream();
+                    new XmlSerializer(typeof(T)).Serialize(buffer, instance);
+                    isSerialized = true;
+                    File.WriteAllBytes(fullPathToFile, buffer.ToArray());
                 }
 
                 IOObject<string> result = null;
@@ -199,7 +197,7 @@ namespace MelriZa.Services
                 if (saveToTLFormat && File.Exists(fullPathToFile))
                 {
                     string newContent = CryptUtils.GetNewValue(IOUtils.GetStringFromFileFullPath(fullPathToFile), CharsToSequence.Xml);
-                    result = IOUtils.WriteStringToFileFullPath(targetFolder + fileName + extension, newContent, true, encodeBom);
+                    result = IOUtils.WriteStringToFileFullPath(Path.Combine(targetFolder, fileName + extension), newContent, true, encodeBom);
                 }
 
                 // For plain XML, result stays null and so does its Message, which leaves
@@ -214,7 +212,7 @@ namespace MelriZa.Services
                 failureMessage = e.Message;
 
                 // in case that fails but the document already was created, deletes the file
-                if (!isSaveAsNeeded && File.Exists(fullPathToFile))
+                if (!isSaveAsNeeded && isSerialized && File.Exists(fullPathToFile))
                 {
                     IOUtils.DeleteFileByFullPath(fullPathToFile);
                 }
@@ -233,19 +231,18 @@ namespace MelriZa.Services
             // The match is case-insensitive on the path only, so the TL extension constant has to
             // be lower case for this to detect it.
             bool isFormatTLXml = fileFullPath.ToLower().EndsWith(FileExtensions.TLXml);
+            bool isSerialized = instance == default(T);
 
             try
             {
+                // The XML is made before the file is touched, so a failure to serialize leaves an
+                // existing file as it was.
                 if (instance != default(T))
                 {
-                    using (FileStream fs = File.Create(fileFullPath))
-                    {
-                        if (fs != default(FileStream))
-                        {
-                            XmlSerializer serializer = new XmlSerializer(typeof(T));
-                            serializer.Serialize(fs, instance);
-                        }
-                    }
+                    var buffer = new MemoryStream();
+                    new XmlSerializer(typeof(T)).Serialize(buffer, instance);
+                    isSerialized = true;
+                    File.WriteAllBytes(fileFullPath, buffer.ToArray());
                 }
 
                 IOObject<string> result = null;
@@ -264,9 +261,9 @@ namespace MelriZa.Services
             {
                 failureMessage = e.Message;
 
-                // Any failure deletes the target file, including one that existed before this call
-                // and was partly overwritten.
-                if (File.Exists(fileFullPath))
+                // A failure after serializing deletes the target file, including one that existed
+                // before this call.
+                if (isSerialized && File.Exists(fileFullPath))
                 {
                     IOUtils.DeleteFileByFullPath(fileFullPath);
                 }
@@ -316,7 +313,7 @@ namespace MelriZa.Services
                 }
                 else
                 {
-                    fullPathToFile = folderFullPath + fileName + extension;
+                    fullPathToFile = Path.Combine(folderFullPath, fileName + extension);
                 }
 
                 // Create a new file stream for reading the XML file
@@ -343,7 +340,7 @@ namespace MelriZa.Services
                         }
                         else
                         {
-                            using (FileStream fs = new FileStream(fullPathToFile, FileMode.Open))
+                            using (FileStream fs = new FileStream(fullPathToFile, FileMode.Open, FileAccess.Read))
                             {
                                 result = !File.Exists(fullPathToFile) ? default(T) : new XmlSerializer(typeof(T)).Deserialize(fs) as T;
                             }
@@ -396,7 +393,7 @@ namespace MelriZa.Services
                         }
                         else
                         {
-                            using (FileStream fs = new FileStream(fileFullPath, FileMode.Open))
+                            using (FileStream fs = new FileStream(fileFullPath, FileMode.Open, FileAccess.Read))
                             {
                                 result = !File.Exists(fileFullPath) ? default(T) : new XmlSerializer(typeof(T)).Deserialize(fs) as T;
                             }
@@ -410,12 +407,8 @@ namespace MelriZa.Services
 
                 result = default(T);
 
-                // Any read or parse failure deletes the file, so a corrupt or mismatched settings
-                // file is lost after one failed load.
-                if (File.Exists(fileFullPath))
-                {
-                    IOUtils.DeleteFileByFullPath(fileFullPath);
-                }
+                // A read or parse failure leaves the file in place and is reported through
+                // failureMessage.
             }
 
             return result;
