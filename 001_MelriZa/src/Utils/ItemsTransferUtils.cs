@@ -49,8 +49,8 @@ namespace MelriZa.Utils {
                 ArqerCategory category = GetCategory(linesListingComponent);
                 IEnumerable<T> items = allListedItems?.Where(i => i.ArqerCategory == category);
 
-                if (category == ArqerCategory.CADImport) {
-                    items = mainUserControl.App?.Retriever?.GraphicStyleItemsByFiltering<T>(items.FirstOrDefault().Name, includeLinkedModels);
+                if (category == ArqerCategory.CADImport && items?.FirstOrDefault() is T firstItem) {
+                    items = mainUserControl.App?.Retriever?.GraphicStyleItemsByFiltering<T>(firstItem.Name, includeLinkedModels);
                 }
 
                 ids = new ObservableCollection<string>(items?.Select(i => i.Uid));
