@@ -133,8 +133,7 @@ namespace MelriZa.Utils
 
             if (parenthesisIndexes.Count > 1)
             {
-                // Digit set used to detect a number right before a resolved group, so an implied
-                // multiplication can be inserted.
+                // Digits of the input; text without any digit gives 0.
                 List<char> numberSupportCharsPerLevel = editedTextResult.Where(c => numbersChars.Contains(c)).ToList();
                 if (numberSupportCharsPerLevel == null || numberSupportCharsPerLevel?.Count <= 0) return 0;
 
@@ -169,7 +168,7 @@ namespace MelriZa.Utils
 
                             // A digit directly before the inserted value means implied
                             // multiplication, so "*" is added between them.
-                            if (numIndex - 1 >= 0 && numberSupportCharsPerLevel.Contains(editedTextResult[numIndex - 1]))
+                            if (numIndex - 1 >= 0 && numbersChars.Contains(editedTextResult[numIndex - 1]))
                             {
                                 editedTextResult = editedTextResult.Insert(numIndex, "*");
                             }
@@ -237,8 +236,8 @@ namespace MelriZa.Utils
 
         /// <summary>
         /// For feet-and-inch input, rewrites the text into the internal operators "a" (add) and "d"
-        /// (divide) plus "d12" for inch-to-foot conversion, then evaluates left to right per
-        /// operator in a fixed order.
+        /// (divide) plus "d12" for inch-to-foot conversion, then evaluates d, a, then * and / left
+        /// to right, then + and - left to right.
         /// </summary>
         private static double ConvertFormulaPartToNumber(string formulaPart, bool isMetric, out bool isInvalid)
         {
@@ -301,7 +300,7 @@ namespace MelriZa.Utils
                     {
                         // A feet mark followed by an inch mark describes a feet-inch value such as
                         // 5' 6".
-                        if (formulaPart[indexOfZeroChars[i]] == '\'' && formulaPart[indexOfZeroChars[i + 1]] == '\"')
+                        if (formulaPart[indexOfZeroChars[i]] == '\'' && i + 1 < indexOfZeroChars.Count && formulaPart[indexOfZeroChars[i + 1]] == '\"')
                         {
                             indexOfFirstChars.Add(indexOfZeroChars[i]);
                             indexOfLastChars.Add(indexOfZeroChars[i + 1]);
@@ -325,8 +324,8 @@ namespace MelriZa.Utils
                             if (indexToFirstBlank != -1) indexOfZeroSpaces.Add(indexToFirstBlank);
                         }
                         else if (formulaPart[indexOfZeroChars[i]] == '\'' && 
-                                 indexOfZeroChars[i + 1] < formulaPart.Length && formulaPart[indexOfZeroChars[i + 1]] == '/' && 
-                                 indexOfZeroChars[i + 2] < formulaPart.Length && formulaPart[indexOfZeroChars[i + 2]] == '\"' && 
+                                 i + 1 < indexOfZeroChars.Count && formulaPart[indexOfZeroChars[i + 1]] == '/' && 
+                                 i + 2 < indexOfZeroChars.Count && formulaPart[indexOfZeroChars[i + 2]] == '\"' && 
                                  indexOfZeroChars[i + 1] != indexOfZeroChars[i] + 1)
                         {
                             indexOfFirstChars.Add(indexOfZeroChars[i]);
@@ -381,7 +380,7 @@ namespace MelriZa.Utils
                 }
                 if (indexOfZeroSpaces.Count > 0)
                 {
-                    foreach (int spaceIndex in indexOfZeroSpaces)
+                    foreach (int spaceIndex in Enumerable.Reverse(indexOfZeroSpaces))
                     {
                         formulaPart = formulaPart.Remove(spaceIndex, 1);
                         // Turns the space into "divide by 12 then add", so the whole inches get
@@ -449,10 +448,21 @@ namespace MelriZa.Utils
                     }
                 }
 
+                // An empty operand before "-" means the minus is the sign of the next number,
+                // as in "2*-2" after a negative group was resolved.
+                for (int k = formulaPartSplitWithoutSigns.Count - 3; k > 0; k -= 2)
+                {
+                    if (formulaPartSplitWithoutSigns[k] == "" && formulaPartSplitWithoutSigns[k + 1] == "-" && formulaPartSplitWithoutSigns[k + 2] != "")
+                    {
+                        formulaPartSplitWithoutSigns[k + 2] = "-" + formulaPartSplitWithoutSigns[k + 2];
+                        formulaPartSplitWithoutSigns.RemoveRange(k, 2);
+                    }
+                }
+
                 if (formulaPartSplitWithoutSigns.Count > 0)
                 {
-                    // Precedence goes d, a, *, /, +, - with each operator fully resolved before
-                    // the next; left-to-right mixing of * and / or + and - is not kept.
+                    // Precedence goes d, a, then * and / from left to right, then + and - from
+                    // left to right.
                     if (!isMetric)
                     {
                         while (formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "d") != null)
@@ -488,13 +498,13 @@ namespace MelriZa.Utils
                         }
                     }
 
-                    while (formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "*") != null)
+                    while (formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "*" || s == "/") != null)
                     {
-                        int firstIndex = formulaPartSplitWithoutSigns.IndexOf(formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "*"));
+                        int firstIndex = formulaPartSplitWithoutSigns.IndexOf(formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "*" || s == "/"));
 
                         double firstFigureNum = ConvertStringToNumber(formulaPartSplitWithoutSigns[firstIndex - 1], out isInvalid);
                         double secondFigureNum = ConvertStringToNumber(formulaPartSplitWithoutSigns[firstIndex + 1], out isInvalid);
-                        result = firstFigureNum * secondFigureNum;
+                        result = formulaPartSplitWithoutSigns[firstIndex] == "*" ? firstFigureNum * secondFigureNum : firstFigureNum / secondFigureNum;
 
                         string resultString = result.ToString();
                         formulaPartSplitWithoutSigns.RemoveAt(firstIndex);
@@ -518,13 +528,13 @@ namespace MelriZa.Utils
                         formulaPartSplitWithoutSigns.RemoveAt(firstIndex - 1);
                     }
 
-                    while (formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "+") != null)
+                    while (formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "+" || s == "-") != null)
                     {
-                        int firstIndex = formulaPartSplitWithoutSigns.IndexOf(formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "+"));
+                        int firstIndex = formulaPartSplitWithoutSigns.IndexOf(formulaPartSplitWithoutSigns.FirstOrDefault(s => s == "+" || s == "-"));
 
                         double firstFigureNum = ConvertStringToNumber(formulaPartSplitWithoutSigns[firstIndex - 1], out isInvalid);
                         double secondFigureNum = ConvertStringToNumber(formulaPartSplitWithoutSigns[firstIndex + 1], out isInvalid);
-                        result = firstFigureNum + secondFigureNum;
+                        result = formulaPartSplitWithoutSigns[firstIndex] == "+" ? firstFigureNum + secondFigureNum : firstFigureNum - secondFigureNum;
 
                         string resultString = result.ToString();
                         formulaPartSplitWithoutSigns.RemoveAt(firstIndex);
