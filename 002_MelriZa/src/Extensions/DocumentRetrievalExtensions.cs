@@ -277,9 +277,10 @@ namespace MelriZa.Extensions
                     {
                         foreach (var linkedDocument in linkedDocuments)
                         {
-                            // A file linked through several instances is added once per instance.
-                            // Its elements are then collected once per copy by the callers.
-                            documents.Add(linkedDocument.GetLinkDocument());
+                            // A file linked through several instances is added only once, so its
+                            // elements are collected once by the callers.
+                            var linkDoc = linkedDocument.GetLinkDocument();
+                            if (!documents.Contains(linkDoc)) { documents.Add(linkDoc); }
                         }
                     }
                 }
@@ -1094,8 +1095,8 @@ namespace MelriZa.Extensions
 
 
         /// <summary>
-        /// Each document's result replaces the previous one, so the value returned is the result
-        /// from the last document searched, which can be null.
+        /// Documents are searched in order and the first match is returned, or null when no
+        /// document has one.
         /// </summary>
         public static T GetFirstElementOfType<T>(this Document document, string typeName, bool includeLinkedModels = false, ElementId limitingViewId = null) where T : Element
         {
@@ -1127,6 +1128,8 @@ namespace MelriZa.Extensions
                                 .OfType<T>()
                                         .FirstOrDefault();
                     }
+
+                    if (element != null) { break; }
                 }
             }
             catch { }
@@ -1173,6 +1176,8 @@ namespace MelriZa.Extensions
                                         && familyAndTypeName.GetTypeNameMinusFamilyName()
                                         == (e.Document.GetElement(e.GetTypeId()) as ElementType)?.Name) as T;
                     }
+
+                    if (element != null) { break; }
                 }
             }
             catch { }
@@ -1227,9 +1232,10 @@ namespace MelriZa.Extensions
                                 doc.GetCollector(limitingViewId).WhereElementIsElementType() :
                                 doc.GetCollector(limitingViewId).WhereElementIsNotElementType();
 
-                    // As in GetFirstElementOfType, the last document's result is kept, even when
-                    // it is null.
+                    // As in GetFirstElementOfType, the search stops at the first document with a
+                    // match.
                     element = collector.OfType<T>().Where(e => e.IsValidObject && e.Name == name).FirstOrDefault();
+                    if (element != null) { break; }
                 }
             }
             catch { }
@@ -1331,7 +1337,7 @@ namespace MelriZa.Extensions
 
             // Collect materials
             localMaterials.AddRange(
-                document.GetElementsDataOfClass<Material>(false, limitingViewId)
+                document.GetElementsDataOfClass<Material>(false)
             );
 
             // Collect linked elements of the selected categories
