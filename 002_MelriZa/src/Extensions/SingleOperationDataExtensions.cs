@@ -128,12 +128,12 @@ namespace MelriZa.Extensions
 
                 singleCreationData.ProperHeight = 0;
 
-                // Measured from creationLevel.Elevation before the transform, while BaseOffset
-                // already holds the snap adjustment. For example, top 6, creation 3, base offset
-                // 0.2 and height offset 0 give 2.8.
+                // Measured from the nearest project level, since BaseOffset already holds the
+                // snap adjustment. For example, top 6, nearest level 3, base offset 0.2 and height
+                // offset 0 give 2.8.
                 if (singleCreationData.IsLockedToTopLevel && singleCreationData.TopLevel != null)
                     singleCreationData.ProperHeight = singleCreationData.TopLevel.Elevation -
-                        creationLevel.Elevation - singleCreationData.BaseOffset +
+                        (closestLevel?.Elevation ?? creationLevelElevation) - singleCreationData.BaseOffset +
                         singleCreationData.HeightOffset;
                 else
                     singleCreationData.ProperHeight = singleCreationData.HeightOffset;
