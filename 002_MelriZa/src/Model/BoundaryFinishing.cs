@@ -168,14 +168,14 @@ namespace MelriZa.Model
             // Checar se os crvs desse input não cruzam com nenhum dos existentes
             if (RoomCurves!.Any())
             {
+                createNewWall = true;
                 foreach (var c in RoomCurves)
                 {
                     var setResult = c.Intersect(newCurve);
-                    // The curve is added when any existing curve does not fully contain it, so a
-                    // curve contained by one curve but not another is still added.
-                    if (setResult != SetComparisonResult.Superset)
+                    // The curve is added only when no existing curve equals or fully contains it.
+                    if (setResult == SetComparisonResult.Superset || setResult == SetComparisonResult.Equal)
                     {
-                        createNewWall = true;
+                        createNewWall = false;
                     }
                 }
             }
@@ -199,12 +199,13 @@ namespace MelriZa.Model
             bool createNewWall = false;
             if (ExternalCurves!.Any())
             {
+                createNewWall = true;
                 foreach (var c in ExternalCurves)
                 {
                     var setResult = c.Intersect(newCurve);
-                    if (setResult != SetComparisonResult.Superset)
+                    if (setResult == SetComparisonResult.Superset || setResult == SetComparisonResult.Equal)
                     {
-                        createNewWall = true;
+                        createNewWall = false;
                     }
                 }
             }
