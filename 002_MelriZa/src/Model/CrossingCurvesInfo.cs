@@ -270,8 +270,8 @@ public class CrossingCurvesInfo
         var endP = CurveData.Curve.GetEndParameter(1);
         // Reduction is cut off the joined end only while at least shortCurveTolerance of the curve
         // remains. Otherwise the full curve is used.
-        if (startP + Reduction < endP && endP - (startP + Reduction) >= shortCurveTolerance)
-            adjCurve.MakeBound(startP + Reduction, endP);
+        if (Reduction < CurveData.Curve.Length && CurveData.Curve.Length - Reduction >= shortCurveTolerance)
+            adjCurve.MakeBound(startP + Reduction * (endP - startP) / CurveData.Curve.Length, endP);
 
         var crossAdjCurve = CrossingCurveAt0.CurveData.Curve.Clone();
         var crossStartP = CrossingCurveAt0.CurveData.Curve.GetEndParameter(0);
@@ -279,17 +279,18 @@ public class CrossingCurvesInfo
 
         // The partner is shortened at the end that was matched, under the same minimum-length
         // rule.
+        var crossLength = CrossingCurveAt0.CurveData.Curve.Length;
+        var crossReductionP = CrossingCurveAt0.Reduction * (crossEndP - crossStartP) / crossLength;
         if (crossingCurveEndAt0 == 0 &&
-            crossStartP + CrossingCurveAt0.Reduction < crossEndP &&
-            crossEndP - (crossStartP + CrossingCurveAt0.Reduction) >=
-            shortCurveTolerance)
+            CrossingCurveAt0.Reduction < crossLength &&
+            crossLength - CrossingCurveAt0.Reduction >= shortCurveTolerance)
         {
-            crossAdjCurve.MakeBound(crossStartP + CrossingCurveAt0.Reduction, crossEndP);
+            crossAdjCurve.MakeBound(crossStartP + crossReductionP, crossEndP);
         }
-        else if (crossStartP < crossEndP - CrossingCurveAt0.Reduction &&
-                 crossEndP - CrossingCurveAt0.Reduction - crossStartP >= shortCurveTolerance)
+        else if (CrossingCurveAt0.Reduction < crossLength &&
+                 crossLength - CrossingCurveAt0.Reduction >= shortCurveTolerance)
         {
-            crossAdjCurve.MakeBound(crossStartP, crossEndP - CrossingCurveAt0.Reduction);
+            crossAdjCurve.MakeBound(crossStartP, crossEndP - crossReductionP);
         }
 
         var c = adjCurve;
@@ -385,24 +386,25 @@ public class CrossingCurvesInfo
         var adjCurve = CurveData.Curve.Clone();
         var startP = CurveData.Curve.GetEndParameter(0);
         var endP = CurveData.Curve.GetEndParameter(1);
-        if (startP < endP - Reduction && endP - Reduction - startP >= shortCurveTolerance)
-            adjCurve.MakeBound(startP, endP - Reduction);
+        if (Reduction < CurveData.Curve.Length && CurveData.Curve.Length - Reduction >= shortCurveTolerance)
+            adjCurve.MakeBound(startP, endP - Reduction * (endP - startP) / CurveData.Curve.Length);
 
         var crossAdjCurve = CrossingCurveAt1.CurveData.Curve.Clone();
         var crossStartP = CrossingCurveAt1.CurveData.Curve.GetEndParameter(0);
         var crossEndP = CrossingCurveAt1.CurveData.Curve.GetEndParameter(1);
 
+        var crossLength = CrossingCurveAt1.CurveData.Curve.Length;
+        var crossReductionP = CrossingCurveAt1.Reduction * (crossEndP - crossStartP) / crossLength;
         if (crossingCurveEndAt1 == 0 &&
-            crossStartP + CrossingCurveAt1.Reduction < crossEndP &&
-            crossEndP - (crossStartP + CrossingCurveAt1.Reduction) >=
-            shortCurveTolerance)
+            CrossingCurveAt1.Reduction < crossLength &&
+            crossLength - CrossingCurveAt1.Reduction >= shortCurveTolerance)
         {
-            crossAdjCurve.MakeBound(crossStartP + CrossingCurveAt1.Reduction, crossEndP);
+            crossAdjCurve.MakeBound(crossStartP + crossReductionP, crossEndP);
         }
-        else if (crossStartP < crossEndP - CrossingCurveAt1.Reduction &&
-                 crossEndP - CrossingCurveAt1.Reduction - crossStartP >= shortCurveTolerance)
+        else if (CrossingCurveAt1.Reduction < crossLength &&
+                 crossLength - CrossingCurveAt1.Reduction >= shortCurveTolerance)
         {
-            crossAdjCurve.MakeBound(crossStartP, crossEndP - CrossingCurveAt1.Reduction);
+            crossAdjCurve.MakeBound(crossStartP, crossEndP - crossReductionP);
         }
 
         var c = adjCurve;

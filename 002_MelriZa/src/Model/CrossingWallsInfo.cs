@@ -265,9 +265,9 @@ public class CrossingWallsInfo
         // The location line is shortened from its start only if the remaining piece is still at
         // least the application's short curve tolerance. Otherwise the curve is kept as it is,
         // because Revit rejects curves shorter than that tolerance.
-        if (initial00 + Reduction < end00 && end00 - (initial00 + Reduction) >= shortCurveTolerance)
+        if (Reduction < WallLocationCurve.Curve.Length && WallLocationCurve.Curve.Length - Reduction >= shortCurveTolerance)
         {
-            curveToSet00.MakeBound(initial00 + Reduction, end00);
+            curveToSet00.MakeBound(initial00 + Reduction * (end00 - initial00) / WallLocationCurve.Curve.Length, end00);
         }
         WallLocationCurve.Curve = curveToSet00;
         Curve curveToSet10 = CrossingWallAt0.WallLocationCurve.Curve.Clone();
@@ -275,13 +275,15 @@ public class CrossingWallsInfo
         var end10 = CrossingWallAt0.WallLocationCurve.Curve.GetEndParameter(1);
         // The crossing wall is trimmed at whichever of its ends was matched to this wall's end 0.
         // If that trim would be too short, the code falls back to trimming the other end.
-        if (crossingWallEndAt0 is 0 && initial10 + CrossingWallAt0.Reduction < end10 && end10 - (initial10 + CrossingWallAt0.Reduction) >= shortCurveTolerance)
+        double crossLength0 = CrossingWallAt0.WallLocationCurve.Curve.Length;
+        double crossReduction0 = CrossingWallAt0.Reduction * (end10 - initial10) / crossLength0;
+        if (crossingWallEndAt0 is 0 && CrossingWallAt0.Reduction < crossLength0 && crossLength0 - CrossingWallAt0.Reduction >= shortCurveTolerance)
         {
-            curveToSet10.MakeBound(initial10 + CrossingWallAt0.Reduction, end10);
+            curveToSet10.MakeBound(initial10 + crossReduction0, end10);
         }
-        else if (initial10 < end10 - CrossingWallAt0.Reduction && end10 - CrossingWallAt0.Reduction - initial10 >= shortCurveTolerance)
+        else if (CrossingWallAt0.Reduction < crossLength0 && crossLength0 - CrossingWallAt0.Reduction >= shortCurveTolerance)
         {
-            curveToSet10.MakeBound(initial10, end10 - CrossingWallAt0.Reduction);
+            curveToSet10.MakeBound(initial10, end10 - crossReduction0);
         }
         CrossingWallAt0.WallLocationCurve.Curve = curveToSet10;
 
@@ -392,21 +394,23 @@ public class CrossingWallsInfo
         var end01 = WallLocationCurve.Curve.GetEndParameter(1);
         // Mirrors the end 0 logic. This wall is shortened from its end parameter instead of its
         // start.
-        if (initial01 < end01 - Reduction && end01 - Reduction - initial01 >= shortCurveTolerance)
+        if (Reduction < WallLocationCurve.Curve.Length && WallLocationCurve.Curve.Length - Reduction >= shortCurveTolerance)
         {
-            curveToSet01.MakeBound(initial01, end01 - Reduction);
+            curveToSet01.MakeBound(initial01, end01 - Reduction * (end01 - initial01) / WallLocationCurve.Curve.Length);
         }
         WallLocationCurve.Curve = curveToSet01;
         Curve curveToSet11 = CrossingWallAt1.WallLocationCurve.Curve.Clone();
         var initial11 = CrossingWallAt1.WallLocationCurve.Curve.GetEndParameter(0);
         var end11 = CrossingWallAt1.WallLocationCurve.Curve.GetEndParameter(1);
-        if (crossingWallEndAt1 is 0 && initial11 + CrossingWallAt1.Reduction < end11 && end11 - (initial11 + CrossingWallAt1.Reduction) >= shortCurveTolerance)
+        double crossLength1 = CrossingWallAt1.WallLocationCurve.Curve.Length;
+        double crossReduction1 = CrossingWallAt1.Reduction * (end11 - initial11) / crossLength1;
+        if (crossingWallEndAt1 is 0 && CrossingWallAt1.Reduction < crossLength1 && crossLength1 - CrossingWallAt1.Reduction >= shortCurveTolerance)
         {
-            curveToSet11.MakeBound(initial11 + CrossingWallAt1.Reduction, end11);
+            curveToSet11.MakeBound(initial11 + crossReduction1, end11);
         }
-        else if (initial11 < end11 - CrossingWallAt1.Reduction && end11 - CrossingWallAt1.Reduction - initial11 >= shortCurveTolerance)
+        else if (CrossingWallAt1.Reduction < crossLength1 && crossLength1 - CrossingWallAt1.Reduction >= shortCurveTolerance)
         {
-            curveToSet11.MakeBound(initial11, end11 - CrossingWallAt1.Reduction);
+            curveToSet11.MakeBound(initial11, end11 - crossReduction1);
         }
         CrossingWallAt1.WallLocationCurve.Curve = curveToSet11;
 
