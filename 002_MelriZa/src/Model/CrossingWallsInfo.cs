@@ -75,7 +75,7 @@ public class CrossingWallsInfo
     private void P_SetMinorDistances(CrossingWallsInfo crossInfo)
     {
         // A wall without a location curve has no end points and never takes part in pairing.
-        if (EndPoint0 is null || EndPoint1 is null)
+        if (EndPoint0 is null || EndPoint1 is null || crossInfo.EndPoint0 is null || crossInfo.EndPoint1 is null)
         {
             return;
         }
