@@ -50,15 +50,15 @@ namespace MelriZa.Model.Data
                 Element = linkDocument?.GetElement(elementId) as T;
 
                 // When the element is itself a type, it serves as its own Type.
-                elementType = Element as ElementType ?? linkDocument?.GetElement
-                    (Element?.GetTypeId()) as ElementType;
+                elementType = Element as ElementType ?? (Element == null ? null : linkDocument?.GetElement
+                    (Element.GetTypeId()) as ElementType);
             }
             else
             {
                 Element = activeDocument?.GetElement(elementId) as T;
 
-                elementType = Element as ElementType ?? activeDocument?.GetElement
-                    (Element?.GetTypeId()) as ElementType;
+                elementType = Element as ElementType ?? (Element == null ? null : activeDocument?.GetElement
+                    (Element.GetTypeId()) as ElementType);
             }
 
             Type = elementType;
