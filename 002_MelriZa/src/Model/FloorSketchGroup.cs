@@ -182,10 +182,12 @@ namespace MelriZa.Model
             }
 
             // Curves after greaterIndex are added before curves before lesserIndex, so the chain
-            // wraps past the list end. For 6 curves with lesserIndex 1 and greaterIndex 3 the
-            // order is split piece, 4, 5, 0, split piece.
-            List<Curve> middleCurves = OriginalCurves.GetRange(greaterIndex + 1, OriginalCurves.Count - (greaterIndex + 1));
-            List<Curve> startCurves = OriginalCurves.GetRange(0, lesserIndex);
+            // wraps past the list end unless lesserIndex exceeds greaterIndex. For 6 curves with
+            // lesserIndex 1 and greaterIndex 3 the order is split piece, 4, 5, 0, split piece.
+            List<Curve> middleCurves = lesserIndex > greaterIndex
+                ? OriginalCurves.GetRange(greaterIndex + 1, lesserIndex - (greaterIndex + 1))
+                : OriginalCurves.GetRange(greaterIndex + 1, OriginalCurves.Count - (greaterIndex + 1));
+            List<Curve> startCurves = OriginalCurves.GetRange(0, lesserIndex > greaterIndex ? 0 : lesserIndex);
 
             if (lastCurve != null)
             {
