@@ -414,13 +414,13 @@ namespace MelriZa.Services.Operations
 
                         solidsOperation.PerformOperation(itemsForJoin, solidsOperationData, listService);
 
-                        // Resets the check to floors with a fresh start, then finds items
-                        // intersecting or cut by the created floors. These are joined as a
+                        // Resets the check to floors with a fresh start, then finds the created
+                        // ceilings that intersect or can cut floors. These are joined as a
                         // separate set.
                         interactionCheckData.InteractionCategoryName = Category.GetCategory(activeDocument, BuiltInCategory.OST_Floors).Name;
                         interactionCheckData.IsNewCheck = true;
 
-                        var itemsForJoinCeiling = interactionChecker.GetIntersectingOrCanCutItems(createdFloorItems, interactionCheckData);
+                        var itemsForJoinCeiling = interactionChecker.GetIntersectingOrCanCutItems(createdCeilingItems, interactionCheckData);
 
                         solidsOperation.PerformOperation(itemsForJoinCeiling, solidsOperationData, listService);
                     }
