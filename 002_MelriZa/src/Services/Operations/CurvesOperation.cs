@@ -444,6 +444,7 @@ namespace MelriZa.Services.Operations
                         catch (System.Exception e)
                         {
                             app?.ExceptionHandler?.AppendToExceptionMessage(MessageUtils.FormatErrorLogMessagePart(string.Empty, "Create Room Separators Array", e.Message, e.StackTrace));
+                            modelCurvesToRemove.Clear();
                         }
                     }
                 }
@@ -1283,6 +1284,7 @@ namespace MelriZa.Services.Operations
                         longestCurvesData.RemoveAll(n => resultingCurves.Any(r => r.Id == n.Id));
                         longestCurvesData.AddRange(resultingCurves);
                     }
+                    P_PerformCurvesExtensions(looseCreatedCurves, out message);
                 }
                 // Widths are measured against the original input curves, not the moved axes. An
                 // axis with no measurable pair gets width zero and is skipped when walls are
