@@ -127,20 +127,19 @@ namespace MelriZa.Services.Operations
                                 }
                                 BoundingBoxIntersectsFilter bBoxFilter = new(bBoxOutline);
 
-                                // Each pass tests against all category elements, not only those
-                                // that belong to this transform.
+                                // Each pass tests only the category elements that belong to
+                                // this transform.
                                 foreach (Transform? transform in currentLinkedTransforms)
                                 {
                                     if (transform != null)
                                     {
-                                        // The result is written back into itemBBox, so each later
-                                        // transform is applied on top of the box from the previous
-                                        // pass.
-                                        itemBBox = itemBBox.GetSortedMinMax(transform, true);
-                                        bBoxOutline = new Outline(itemBBox.Min, itemBBox.Max);
-                                        BoundingBoxIntersectsFilter transformBBoxFilter = new(bBoxOutline);
+                                        // Each transform is applied to the host-coordinate box,
+                                        // not to the box from a previous pass.
+                                        BoundingBoxXYZ linkBBox = new BoundingBoxXYZ { Min = itemBBox.Min, Max = itemBBox.Max }.GetSortedMinMax(transform, true);
+                                        Outline linkOutline = new(linkBBox.Min, linkBBox.Max);
+                                        BoundingBoxIntersectsFilter transformBBoxFilter = new(linkOutline);
                                         List<Element>? categoryCollector = categoryElementsData?
-                                            .Where(d => transformBBoxFilter.PassesFilter(d.Element))
+                                            .Where(d => Equals(d.Transform, transform) && transformBBoxFilter.PassesFilter(d.Element))
                                             .Select(d => d.Element)
                                             .ToList();
 
@@ -180,7 +179,7 @@ namespace MelriZa.Services.Operations
                                         // For the host model the original bounding-box filter is
                                         // used, with no transform applied.
                                         List<Element>? categoryCollector = categoryElementsData?
-                                            .Where(d => bBoxFilter.PassesFilter(d.Element))
+                                            .Where(d => d.Transform == null && bBoxFilter.PassesFilter(d.Element))
                                             .Select(d => d.Element)
                                             .ToList();
                                         if (categoryCollector?.Count > 0)

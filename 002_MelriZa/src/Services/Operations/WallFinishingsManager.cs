@@ -1347,11 +1347,11 @@ namespace MelriZa.Services.Operations
 						XYZ toTransformedMax = Line.CreateBound(transformedCenter, transformedMax).Direction;
 						Outline transformedOutline = new Outline(transformedMin.Add(toTransformedMin), GeometryUtils.WithNewZValue(transformedMax.Add(toTransformedMax), room.Level.Elevation + computationHeight));
 						BoundingBoxIntersectsFilter transformBBoxFilter = new BoundingBoxIntersectsFilter(transformedOutline);
-						beamsData.AddRange(allBeamsData.Where(e => transformBBoxFilter.PassesFilter(e.Element)));
+						beamsData.AddRange(allBeamsData.Where(e => Equals(e.Transform, transform) && transformBBoxFilter.PassesFilter(e.Element)));
 					}
 					else
 					{
-						beamsData.AddRange(allBeamsData.Where(e => bBoxFilter.PassesFilter(e.Element)));
+						beamsData.AddRange(allBeamsData.Where(e => e.Transform == null && bBoxFilter.PassesFilter(e.Element)));
 					}
 				}
 			}
