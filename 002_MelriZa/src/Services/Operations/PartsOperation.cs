@@ -1297,10 +1297,11 @@ namespace MelriZa.Services.Operations
         {
             var document = app.GetDocument();
             
-            // Every item must resolve to a Part here. The grouping reads a material parameter from
-            // each element.
+            // Items that do not resolve to a valid Part are skipped. The grouping reads a material
+            // parameter from each element.
             var groupsOfPartsByMaterial = partItems
                 .Select(i => i.GetElement(document) as Part)
+                .Where(p => p?.IsValidObject == true)
                 .GroupBy(p =>
                 p.get_Parameter(BuiltInParameter.MATERIAL_ID_PARAM)
                 .AsValueString()).Select(g => g.ToList()).ToList();
