@@ -129,7 +129,7 @@ public class PatternsOperation<T> : IPatternsOperation<T>
 
             switch (element)
             {
-                case CeilingAndFloor floor:
+                case HostObject floor when floor is CeilingAndFloor or RoofBase:
 
                     // INFO: Get the first and last face of a floor or roof.
 
@@ -349,7 +349,7 @@ public class PatternsOperation<T> : IPatternsOperation<T>
         // NOTE: Get the material element, the fill pattern element of the surface foreground and the fill pattern of the material.
 
         var material = document.GetElement(materialId) as Material;
-        var patternElement = document.GetElement(material?.SurfaceForegroundPatternId) as FillPatternElement;
+        var patternElement = material == null ? null : document.GetElement(material.SurfaceForegroundPatternId) as FillPatternElement;
 
         if (patternElement == null)
             return hatchGroups;
