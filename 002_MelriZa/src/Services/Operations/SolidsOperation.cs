@@ -578,17 +578,17 @@ namespace MelriZa.Services.Operations
         private void ChangeWallJoin(Wall wall1, Wall wall2, bool isAllow = true)
         {
             // Get closest wall ends and join it
-            var line1 = (wall1.Location as LocationCurve)?.Curve as Line;
+            var line1 = (wall1.Location as LocationCurve)?.Curve;
             var pointsFromWall1 = new List<XYZ> { line1.GetEndPoint(0), line1.GetEndPoint(1) };
 
-            var line2 = (wall2.Location as LocationCurve).Curve as Line;
+            var line2 = (wall2.Location as LocationCurve).Curve;
             var pointsFromWall2 = new List<XYZ> { line2.GetEndPoint(0), line2.GetEndPoint(1) };
 
-            // Zero acts as "not yet set", so the first pair measured always sets it. Example: wall
+            // The largest double acts as "not yet set", so the first pair measured always sets it. Example: wall
             // 1 runs from (0,0) to (10,0) and wall 2 from (12,0) to (12,5). The distances are 12,
             // 13, 2 and about 5.39, so the ends chosen are index 1 on wall 1 and index 0 on wall
             // 2.
-            var shortestDistance = 0.0;
+            var shortestDistance = double.MaxValue;
             var wallEndIndexStart = -1;
             var wallEndIndexEnd = -1;
 
@@ -598,7 +598,7 @@ namespace MelriZa.Services.Operations
                 for (int j = 0; j < pointsFromWall2.Count; j++)
                 {
                     var length = pointsFromWall1[i].DistanceTo(pointsFromWall2[j]);
-                    if (shortestDistance == 0.0 || shortestDistance > length)
+                    if (shortestDistance > length)
                     {
                         shortestDistance = length;
                         wallEndIndexStart = i;
@@ -636,7 +636,7 @@ namespace MelriZa.Services.Operations
         private void ChangeFramingJoin(FamilyInstance framing, Element element, bool isAllow = true)
         {
             // Find closest end
-            var line = (framing.Location as LocationCurve)?.Curve as Line;
+            var line = (framing.Location as LocationCurve)?.Curve;
             // Each framing end is measured to the nearest end point of the other element.
             var pointAStart = line?.GetEndPoint(0).DistanceTo(GeometryUtils.GetClosestEndPoint(element, line.GetEndPoint(0)));
             var pointAEnd = line?.GetEndPoint(1).DistanceTo(GeometryUtils.GetClosestEndPoint(element, line.GetEndPoint(1)));
