@@ -193,12 +193,12 @@ namespace MelriZa.Services.Operations
                             Dictionary<Curve, Element> roomSegmentsDictionary;
 
                             // A room in a linked model has a transform, so its curves are moved
-                            // into host coordinates. The segment elements are still looked up in
-                            // the host document.
+                            // into host coordinates. The segment elements are looked up in the
+                            // room's own document.
                             if (roomData.Transform is not null)
                                 roomSegmentsDictionary = roomBoundarySegments
                                     .ToDictionary(b =>b.GetCurve().CreateTransformed(roomData.Transform),
-                                                  b => document.GetElement(b.ElementId));
+                                                  b => selectedRoom.Document.GetElement(b.ElementId));
                             else
                                 roomSegmentsDictionary = roomBoundarySegments
                                     .ToDictionary(b => b.GetCurve(),
