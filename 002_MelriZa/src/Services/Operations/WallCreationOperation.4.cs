@@ -83,6 +83,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                 this.DeleItemsWallsNestedObjects(selectedBoundaryItems);
                 listService?.ProgressIncrementUpdate(1);
 
+                var originalBaseOffset = operationRevitData.BaseOffset;
                 foreach (var boundaryItem in selectedBoundaryItems)
                 {
                     try
@@ -178,14 +179,14 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                         }
 
                         // embedding baseOffset for wall alignment types
+                        operationRevitData.BaseOffset = originalBaseOffset;
                         switch (wallAlignmentValue)
                         {
                             case 0: // top alignment
-                                // BaseOffset is changed on the shared operation data, not per
-                                // boundary, so each beam with top, center or origin justification
-                                // lowers the offset again for every later boundary in the same
-                                // run. Example: height 3.0 with two top-justified beams gives
-                                // offsets of -3.0 and then -6.0.
+                                // BaseOffset is changed on the shared operation data, but it is
+                                // reset to the run's starting value for each boundary, so each
+                                // beam lowers it only once. Example: height 3.0 with two
+                                // top-justified beams gives an offset of -3.0 for each.
                                 operationRevitData.BaseOffset -= operationRevitData.ProperHeight;
                                 break;
                             case 1: // center alignment
@@ -263,6 +264,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                     }
                 }
 
+                operationRevitData.BaseOffset = originalBaseOffset;
                 listService?.ProgressIncrement(1);
                 // The transaction only serves to read geometry after the nested objects are
                 // deleted; rolling it back discards those deletions, so the model is unchanged and
@@ -392,7 +394,8 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
 
                             // Clearing the top constraint turns the original into an unconnected
                             // wall so its height can be set. Its former top constraint is read
-                            // below only after this reset.
+                            // just before this reset.
+                            var topConstraintId = wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
                             wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE)
                                 ?.Set(ElementId.InvalidElementId);
 
@@ -420,7 +423,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                                 upperComponentBaseOffset,
                                 null,
                                 lowerComponentHeight,
-                                wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId(),
+                                topConstraintId,
                                 topOffset,
                                 topOffsetGlobalParamId);
 
