@@ -78,7 +78,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                         // Walls already reordered at an earlier junction are excluded. This way a
                         // wall that is processed later does not undo an order set from the other
                         // wall's side of the same junction.
-                        var wallsToChange = connectedToStart.Where(w => !editedWalls.Contains(w)).Select(w => new WallConnectionInfo(w, startPoint)).ToList();
+                        var wallsToChange = connectedToStart.Where(w => !editedWalls.Any(e => e.Id.GetValue() == w.Id.GetValue())).Select(w => new WallConnectionInfo(w, startPoint)).ToList();
                         // Three or more unedited walls are needed here. With two or fewer left
                         // there is nothing to reorder, so the wall is not marked as edited.
                         if (wallsToChange.Count > 2)
@@ -120,7 +120,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                     }
                     else if(changeOrder && connectedToEnd.Count() > 2)
                     {
-                        var wallsToChange = connectedToEnd.Where(w => !editedWalls.Contains(w)).Select(w => new WallConnectionInfo(w, endPoint)).ToList();
+                        var wallsToChange = connectedToEnd.Where(w => !editedWalls.Any(e => e.Id.GetValue() == w.Id.GetValue())).Select(w => new WallConnectionInfo(w, endPoint)).ToList();
                         if (wallsToChange.Count > 2)
                         {
                             locationCurve.set_JoinType(1, (JoinType)joinType);
