@@ -169,7 +169,7 @@ namespace MelriZa.Services.Operations
             using (SubTransaction st = new(doc))
             {
                 st.Start();
-                try { room.Level.get_Parameter(BuiltInParameter.LEVEL_ROOM_COMPUTATION_HEIGHT)?.Set(0); }
+                try { room.Level.get_Parameter(BuiltInParameter.LEVEL_ROOM_COMPUTATION_HEIGHT)?.Set(0.0); }
                 catch (Exception ex)
                 {
                     app.ExceptionHandler.AppendToExceptionMessage(MessageUtils.FormatErrorLogMessagePart(string.Empty, "Return Computation Height", ex.Message, ex.StackTrace));
