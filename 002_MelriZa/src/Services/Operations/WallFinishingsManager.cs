@@ -264,10 +264,10 @@ namespace MelriZa.Services.Operations
 							.SelectMany(i => i.Children)
 							.Where(c => c.IsChecked);
 						// ToDictionary is keyed by the finishing, so each finishing maps to the
-						// checked child with the same element and parent room. That child may be
-						// null, and the cast below then throws into the empty catch.
+						// checked child with the same element and parent room. Only finishings
+						// that have such a child are kept.
 						Dictionary<BoundaryFinishing, T> finishingsByWall = finishings
-							.Where(f => checkedRoomItemsWalls.Any(i => i.IdValue == f.BoundaryIdValue))
+							.Where(f => checkedRoomItemsWalls.Any(i => i.IdValue == f.BoundaryIdValue && i.ParentIdValue == f.RoomIdValue))
 							.ToDictionary(
 								f => f,
 								f => checkedRoomItemsWalls.FirstOrDefault(i => i.IdValue == f.BoundaryIdValue && i.ParentIdValue == f.RoomIdValue));
@@ -557,7 +557,7 @@ namespace MelriZa.Services.Operations
 			IntersectionResult interiorProjection = interiorFace?.Project(midPoint);
 			IntersectionResult exteriorProjection = exteriorFace?.Project(midPoint);
 			interiorProjection ??= boundary.Project(interiorFace != null ? GeometryUtils.WithNewZValue(GeometryUtils.PointOnFace(interiorFace), midPoint.Z) : null);
-			exteriorProjection ??= boundary.Project(interiorFace != null ? GeometryUtils.WithNewZValue(GeometryUtils.PointOnFace(interiorFace), midPoint.Z) : null);
+			exteriorProjection ??= boundary.Project(exteriorFace != null ? GeometryUtils.WithNewZValue(GeometryUtils.PointOnFace(exteriorFace), midPoint.Z) : null);
 			double interiorDistance = interiorProjection?.Distance ?? 0d;
 			bool isExteriorCloser = (exteriorProjection?.Distance ?? 0d) < interiorDistance;
 			CompoundStructure structure = aWall.WallType.GetCompoundStructure();
@@ -783,7 +783,7 @@ namespace MelriZa.Services.Operations
 						}
 						// The height change is only attempted when the active view gives the room
 						// a bounding box.
-						if (ChangeComputationHeightForWallsDataExtraction(document, room, roomData.Transform, roomBoundingBox, wallsComputationHeight, true, out wallReplacements))
+						if (roomBoundingBox != null && ChangeComputationHeightForWallsDataExtraction(document, room, roomData.Transform, roomBoundingBox, wallsComputationHeight, true, out wallReplacements))
 						{
 							List<Element> firstObjects = firstSegments?.Select(s => document.GetElement(s.ElementId)).ToList();
 							newBoundariesIds = AdjustWallsConstraintsAfterChangedComputationHeight(document, room, options, roomBoundingBox, wallsComputationHeight, ref wallReplacements, firstObjects, levelElevation);
@@ -1126,11 +1126,18 @@ namespace MelriZa.Services.Operations
 							// placed over its curve to stand in for it. The replacement id is
 							// recorded as the new boundary.
 							WallReplacement wallReplacement = PlaceWallOverLinkedWallAboveBoundary(document, linkedWall, linkInstance.GetTransform(), linkInstance.Id.GetValue(), room, newComputationHeight);
-							// Nothing is checked before reading NewWall, so a null replacement
-							// throws here. The exception is caught by the caller's handler.
-							boundary = wallReplacement.NewWall;
-							wallReplacements.Add(wallReplacement);
-							newBoundariesIds.Add(boundary.Id.GetValue());
+							// When no replacement could be made, the segment's own id is kept as
+							// the boundary.
+							if (wallReplacement?.NewWall != null)
+							{
+								boundary = wallReplacement.NewWall;
+								wallReplacements.Add(wallReplacement);
+								newBoundariesIds.Add(boundary.Id.GetValue());
+							}
+							else
+							{
+								newBoundariesIds.Add(segment.ElementId.GetValue());
+							}
 						}
 						else
 						{
@@ -1774,7 +1781,7 @@ namespace MelriZa.Services.Operations
 						// room's upper limit. Otherwise they are cut at 95% of the limit, for
 						// example level 10 with a limit of 8 gives 10 + 8 − 0.4 = 17.6. With no
 						// limit, they are cut at the level itself.
-						if (loopInfo.RoomUpperLimit.HasValue && loopInfo.LevelElevation + wallsComputationHeight < loopInfo.RoomUpperLimit)
+						if (loopInfo.RoomUpperLimit.HasValue && wallsComputationHeight < loopInfo.RoomUpperLimit)
 						{
 							columnsElevation = loopInfo.LevelElevation + wallsComputationHeight;
 						}
@@ -2005,7 +2012,10 @@ namespace MelriZa.Services.Operations
 					if (group.IsLinked)
 					{
 						isLinked = true;
-						boundary = roomData?.Element?.Document.GetElement(IdExtensions.NewElementId(group.ElementIdValue));
+						Document boundaryDocument = isRoomLinked
+							? roomData?.Element?.Document
+							: (document.GetElement(IdExtensions.NewElementId(group.LinkIdValue)) as RevitLinkInstance)?.GetLinkDocument();
+						boundary = boundaryDocument?.GetElement(IdExtensions.NewElementId(group.ElementIdValue));
 					}
 					else
 					{
@@ -2017,7 +2027,7 @@ namespace MelriZa.Services.Operations
 					}
 					bool isReversed = false;
 					Curve localRoomCurve = roomData?.Transform != null
-						? group.RoomCurve.CreateTransformed(roomData.Transform.Inverse)
+						? group.RoomCurve?.CreateTransformed(roomData.Transform.Inverse)
 						: group.RoomCurve;
 					if (boundary is not FaceWall && boundary is HostObject hostObject)
 					{
@@ -2051,7 +2061,7 @@ namespace MelriZa.Services.Operations
 						List<Curve> roomCurves = group.RoomCurve != null ? [group.RoomCurve] : [];
 						Curve groupExternalCurve = group.ExternalCurve;
 						List<Curve> externalCurves = groupExternalCurve != null ? [groupExternalCurve] : [];
-						ElementData<Element> boundaryData = new ElementData<Element>(boundary.Id.GetValue(), document, roomData?.LinkInstanceId?.GetValue() ?? -1L);
+						ElementData<Element> boundaryData = new ElementData<Element>(boundary.Id.GetValue(), document, isLinked && !isRoomLinked ? group.LinkIdValue : (roomData?.LinkInstanceId?.GetValue() ?? -1L));
 						BoundaryFinishing finishing;
 						if (roomItem is RoomItem roomListItem)
 						{
