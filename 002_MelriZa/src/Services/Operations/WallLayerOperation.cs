@@ -194,8 +194,8 @@ namespace MelriZa.Services.Operations
 
                 var finishingsByRoomIdGroups = finishingsManager.GetCheckedFinishingsByRoomId();
                 listService?.ProgressIncrementUpdate(finishingsByRoomIdGroups.Count);
-                // success carries over between finishings. It is only reassigned when a new wall
-                // type's layers are edited, so a reused type proceeds with the previous value.
+                // success is reset for each finishing. It is only cleared when a new wall type's
+                // layers cannot be edited, so a reused type always proceeds.
                 success = true;
 
                 foreach (var roomIdGroup in finishingsByRoomIdGroups)
@@ -253,6 +253,7 @@ namespace MelriZa.Services.Operations
                             }
 
                             WallType? selectedWallType = null;
+                            success = true;
 
                             // The first choice is to reuse an existing type that already has the
                             // required layer stack with this material on the target face. A new
@@ -570,10 +571,11 @@ namespace MelriZa.Services.Operations
                 return false;
 
             List<CompoundStructureLayer> tempLayers = compStructure.GetLayers().ToList();
-            // StructuralMaterialIndex is assumed to be a real layer index here. A structure with
-            // no structural layer makes ElementAt throw, which the caller's outer handling has to
-            // absorb.
+            // A structure with no structural layer has a negative StructuralMaterialIndex and
+            // cannot be adjusted.
             int structIndex = compStructure.StructuralMaterialIndex;
+            if (structIndex < 0 || structIndex >= tempLayers.Count)
+                return false;
             CompoundStructureLayer structuralLayer = tempLayers.ElementAt(structIndex);
             // Shell counts and the structural index are read before SetLayers and re-applied after
             // it. The layer count is unchanged, so the old values still fit.
