@@ -23,14 +23,20 @@ namespace MelriZa.Services
         }
 
         /// <summary>
-        /// IsInRequest stays true while the action runs; if the action throws, the flag is not
-        /// reset.
+        /// IsInRequest stays true while the action runs; the flag is reset afterwards, even if
+        /// the action throws.
         /// </summary>
         public void Execute(UIApplication app)
         {
             this.appStateManager.IsInRequest = true;
-            this.RequestAction?.Invoke();
-            this.appStateManager.IsInRequest = false;
+            try
+            {
+                this.RequestAction?.Invoke();
+            }
+            finally
+            {
+                this.appStateManager.IsInRequest = false;
+            }
         }
 
         /// <summary>
