@@ -204,6 +204,7 @@ public partial class RevitDataRetriever: IDataRetriever{
             .GroupBy(id => id.GetValue())
             .Select(g => g.First())
             .Select(id => doc.GetElement(id) as Material)
+            .Where(m => m != null)
             .OrderBy(m => m.Name))
             hashSetMaterials.Add(material);
         return hashSetMaterials;
