@@ -111,11 +111,11 @@ public partial class RevitDataRetriever : IDataRetriever
                 List<Element> wallsAndCurtains = [];
 
                 wallsAndCurtains.AddRange(elementsCollection?.LocalElements?
-                    .Where(e => e is Wall || e is FaceWall));
+                    .Where(e => e is Wall || e is FaceWall) ?? Enumerable.Empty<Element>());
 
                 if (includeLinkedModels)
                     wallsAndCurtains.AddRange(elementsCollection?.LinkedElements?
-                        .Where(e => e is Wall || e is FaceWall));
+                        .Where(e => e is Wall || e is FaceWall) ?? Enumerable.Empty<Element>());
 
                 HashSet<WallType> instancedWallTypes
                     = GetOrderedInstancedBasicWallTypes(
@@ -138,11 +138,11 @@ public partial class RevitDataRetriever : IDataRetriever
                 // collection with null LocalElements fails inside the Where call rather than
                 // adding nothing.
                 columns.AddRange(elementsCollection?.LocalElements
-                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_Columns)));
+                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_Columns)) ?? Enumerable.Empty<Element>());
 
                 if (includeLinkedModels)
                     columns.AddRange(elementsCollection?.LinkedElements?
-                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_Columns)));
+                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_Columns)) ?? Enumerable.Empty<Element>());
 
                 // Columns, structural columns and framing all append to InstancedBoundaryTypes, so
                 // together with walls they build one combined boundary list.
@@ -157,11 +157,11 @@ public partial class RevitDataRetriever : IDataRetriever
                 List<Element> structuralColumns = [];
 
                 structuralColumns.AddRange(elementsCollection?.LocalElements
-                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns)));
+                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns)) ?? Enumerable.Empty<Element>());
 
                 if (includeLinkedModels)
                     structuralColumns.AddRange(elementsCollection?.LinkedElements?
-                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns)));
+                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns)) ?? Enumerable.Empty<Element>());
 
                 storage.InstancedBoundaryTypes
                     .AddRange(
@@ -174,11 +174,11 @@ public partial class RevitDataRetriever : IDataRetriever
                 List<Element> structuralFramings = [];
 
                 structuralFramings.AddRange(elementsCollection?.LocalElements
-                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming)));
+                    .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming)) ?? Enumerable.Empty<Element>());
 
                 if (includeLinkedModels)
                     structuralFramings.AddRange(elementsCollection?.LinkedElements?
-                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming)));
+                        .Where(e => e.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming)) ?? Enumerable.Empty<Element>());
 
                 storage.InstancedBoundaryTypes
                     .AddRange(

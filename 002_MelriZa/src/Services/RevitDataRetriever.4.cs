@@ -36,11 +36,11 @@ namespace MelriZa.Services
             ElementsDataCollection elementsInTargetCategory = app.GetDocument()?.GetElementsDataCollectionByModelCategorie(builtInCategories, includeLinkedModels);
 
             List<ElementData<Autodesk.Revit.DB.Element>> walls = new List<ElementData<Autodesk.Revit.DB.Element>>();
-            walls.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Walls)));
+            walls.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Walls)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
             // Linked elements are appended after the local ones, so within each category the local
             // instances come first in the sequence passed for ordering.
             if (includeLinkedModels)
-                walls.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Walls)));
+                walls.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Walls)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
 
             // Each category is ordered on its own and appended. The final list is therefore
             // grouped as walls, columns, structural columns, then structural framing, not sorted
@@ -49,25 +49,25 @@ namespace MelriZa.Services
                 GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.Element>(walls?.Select(d => d.Element)));
 
             List<ElementData<Autodesk.Revit.DB.Element>> columns = new List<ElementData<Autodesk.Revit.DB.Element>>();
-            columns.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Columns)));
+            columns.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Columns)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
             if (includeLinkedModels)
-                columns.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Columns)));
+                columns.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_Columns)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
 
             storage.InstancedBoundaryTypes.AddRange(
                 GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.Element>(columns?.Select(d => d.Element)));
 
             List<ElementData<Autodesk.Revit.DB.Element>> structuralColumns = new List<ElementData<Autodesk.Revit.DB.Element>>();
-            structuralColumns.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns)));
+            structuralColumns.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
             if (includeLinkedModels)
-                structuralColumns.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns)));
+                structuralColumns.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralColumns)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
 
             storage.InstancedBoundaryTypes.AddRange(
                 GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.Element>(structuralColumns?.Select(d => d.Element)));
 
             List<ElementData<Autodesk.Revit.DB.Element>> structuralFraming = new List<ElementData<Autodesk.Revit.DB.Element>>();
-            structuralFraming.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)));
+            structuralFraming.AddRange(elementsInTargetCategory?.LocalElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
             if (includeLinkedModels)
-                structuralFraming.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)));
+                structuralFraming.AddRange(elementsInTargetCategory?.LinkedElements?.Where(e => e.Element.IsElementFromCategory(Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFraming)) ?? Enumerable.Empty<ElementData<Autodesk.Revit.DB.Element>>());
 
             storage.InstancedBoundaryTypes.AddRange(
                 GetOrderedInstancedTypes<Autodesk.Revit.DB.ElementType, Autodesk.Revit.DB.Element>(structuralFraming?.Select(d => d.Element)));
