@@ -111,12 +111,12 @@ public partial class RevitDataRetriever : IDataRetriever
         // get elements
         if (familyAndTypeName == GeneralStrings.Type_AllTypes)
             eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
-                .Where(d => d.Element is Wall || (!includeCurtainWalls && d.Element is FaceWall))
+                .Where(d => (d.Element is Wall w && (includeCurtainWalls || w.WallType?.Kind is not WallKind.Curtain)) || (!includeCurtainWalls && d.Element is FaceWall))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));
         else
             eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
                 .Where(d => d.Element.Name == familyAndTypeName.GetTypeNameMinusFamilyName() &&
-                            (d.Element is Wall || (!includeCurtainWalls && d.Element is FaceWall)))
+                            ((d.Element is Wall w && (includeCurtainWalls || w.WallType?.Kind is not WallKind.Curtain)) || (!includeCurtainWalls && d.Element is FaceWall)))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));
 
         return eeds;
