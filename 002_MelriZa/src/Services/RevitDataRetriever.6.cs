@@ -325,8 +325,8 @@ namespace MelriZa.Services
             {
                 if (familyAndTypeName == GeneralStrings.Type_AllTypes)
                 {
-                    // Walls are kept by category name, not by class alone.
-                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Name == GeneralStrings.WallCategoryName)
+                    // Walls are kept by the built-in walls category, not by class alone.
+                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Id.GetValue() == (long)BuiltInCategory.OST_Walls)
                         .Select(d => {
                             var e = d.Element;
                             var linkInstId = d.LinkInstanceId;
@@ -344,7 +344,7 @@ namespace MelriZa.Services
                 else
                 {
                     // Wall instances are matched on the WallType name, the type part of the family and type name.
-                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Name == GeneralStrings.WallCategoryName && d.Element.WallType.Name == familyAndTypeName.GetTypeNameMinusFamilyName())
+                    elements.AddRange(wallsDataList.Where(d => d.Element.Category.Id.GetValue() == (long)BuiltInCategory.OST_Walls && d.Element.WallType.Name == familyAndTypeName.GetTypeNameMinusFamilyName())
                         .Select(d => {
                             var e = d.Element;
                             var linkInstId = d.LinkInstanceId;

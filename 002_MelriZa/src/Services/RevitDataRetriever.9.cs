@@ -253,7 +253,7 @@ namespace MelriZa.Services
                     .AddRange(
                         pickedReferences.Select(r => (Part)uiDocument.Document
                             .GetElement(r))
-                            .Where(p => p.Material.Name == materialName)
+                            .Where(p => p.Material?.Name == materialName)
                             .Select(p =>
                                 p.CreateItem<T>(-1)));
 
@@ -480,10 +480,10 @@ namespace MelriZa.Services
             {
                 if (familyAndTypeName == GeneralStrings.Type_AllTypes)
                 {
-                    // With all types, only walls whose category name is exactly "Walls" or
-                    // "Curtain Wall" are kept; the check compares display names, so a differently
-                    // named category drops every wall.
-                    return walls.Where(w => w.Category.Name is "Walls" or "Curtain Wall")
+                    // With all types, only walls in the built-in walls category, or whose category
+                    // name is exactly "Curtain Wall", are kept.
+                    return walls.Where(w => w.Category.Id.GetValue() == (long)BuiltInCategory.OST_Walls
+                            || w.Category.Name is "Curtain Wall")
                         .ToList();
                 }
 
