@@ -45,10 +45,8 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 		}
 		else
 		{
-			// Outside a request the selection is cleared immediately; the view reset itself waits
-			// for the queued request.
-			ClearSelection();
-
+			// Outside a request the queued ResetView clears the selection itself; a second queued
+			// request would replace this one before it runs.
 			MakeRequest(new Action(ResetView));
 		}
 	}
@@ -150,7 +148,10 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 		IsolatedElementIds?.Clear();
 		// IsInRequest stays true while the transaction runs so nested request calls execute
 		// directly instead of queuing a new request.
+		var wasInRequest = App.StateManager.IsInRequest;
 		App.StateManager.IsInRequest = true;
+		try
+		{
 		using (var transaction = new Transaction(doc, TransactionStrings.ResetView))
 		{
 			transaction.Start();
@@ -183,7 +184,11 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 
 			transaction.Commit();
 		}
-		App.StateManager.IsInRequest = false;
+		}
+		finally
+		{
+			App.StateManager.IsInRequest = wasInRequest;
+		}
 	}
 
 	public void HighlightElements()
@@ -210,7 +215,10 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 
 		var uiDoc = ((IRevitApp)App).GetUIDocument();
 		IsolatedElementIds.Clear();
+		var wasInRequest = App.StateManager.IsInRequest;
 		App.StateManager.IsInRequest = true;
+		try
+		{
 		using (var transaction = new Transaction(uiDoc?.Document, TransactionStrings.IsolateElements))
 		{
 			transaction.Start();
@@ -284,7 +292,11 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 
 			transaction.Commit();
 		}
-		App.StateManager.IsInRequest = false;
+		}
+		finally
+		{
+			App.StateManager.IsInRequest = wasInRequest;
+		}
 	}
 
 	public void HideElements() 
@@ -292,7 +304,10 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 		if (!(StoredElementIds?.Count > 0))
 			return;
 
+		var wasInRequest = App.StateManager.IsInRequest;
 		App.StateManager.IsInRequest = true;
+		try
+		{
 		using (var transaction = new Transaction(((IRevitApp)App).GetDocument(), TransactionStrings.HideElements))
 		{
 			transaction.Start();
@@ -306,15 +321,19 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 					if (elem is GraphicsStyle graphicsStyle)
 						StoredView?.SetCategoryHidden(graphicsStyle.GraphicsStyleCategory.Id, true);
 				}
-				StoredView?.HideElements(StoredElementIds);
 				// Ids are recorded so ResetView can find and unhide what this service hid.
 				App.HiddenIds?.AddRange(StoredElementIds.Select(id => id.GetValue()).ToHashSet());
+				StoredView?.HideElements(StoredElementIds);
 			}
 			catch { }
 
 			transaction.Commit();
 		}
-		App.StateManager.IsInRequest = false;
+		}
+		finally
+		{
+			App.StateManager.IsInRequest = wasInRequest;
+		}
 	}
 
 	public void UnhideElements()
@@ -322,7 +341,10 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 		if (!(StoredElementIds?.Count > 0))
 			return;
 
+		var wasInRequest = App.StateManager.IsInRequest;
 		App.StateManager.IsInRequest = true;
+		try
+		{
 		using (var transaction = new Transaction(((IRevitApp)App).GetDocument(), TransactionStrings.UnhideElements))
 		{
 			transaction.Start();
@@ -379,7 +401,11 @@ public class RevitVisualizationService : RequestingClass, IVisualizationService
 
 			transaction.Commit();
 		}
-		App.StateManager.IsInRequest = false;
+		}
+		finally
+		{
+			App.StateManager.IsInRequest = wasInRequest;
+		}
 	}
 	#endregion
 }
