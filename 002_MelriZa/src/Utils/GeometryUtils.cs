@@ -1775,16 +1775,17 @@ namespace MelriZa.Utils
 				var updatedCurve = curve.Clone();
 				var param1 = curve.GetEndParameter(0);
 				var param2 = curve.GetEndParameter(1);
+				var paramReduction = reduction * (param2 - param1) / curveLength;
 
 				// A reduction that would invert the parameters leaves the curve unchanged. The
 				// shortened curve is written back even in that case.
-				if (endToReduce == 0 && (param1 + reduction) < param2)
+				if (endToReduce == 0 && (param1 + paramReduction) < param2)
 				{
-					updatedCurve.MakeBound(param1 + reduction, param2);
+					updatedCurve.MakeBound(param1 + paramReduction, param2);
 				}
-				else if (endToReduce == 1 && (param1 < (param2 - reduction)))
+				else if (endToReduce == 1 && (param1 < (param2 - paramReduction)))
 				{
-					updatedCurve.MakeBound(param1, param2 - reduction);
+					updatedCurve.MakeBound(param1, param2 - paramReduction);
 				}
 
 				curveData.Curve = updatedCurve;
@@ -1822,14 +1823,15 @@ namespace MelriZa.Utils
 					var updatedCurve = curve.Clone();
 					var param1 = curve.GetEndParameter(0);
 					var param2 = curve.GetEndParameter(1);
+					var paramShorten = shortenLength * (param2 - param1) / curveLength;
 
-					if (endToExtend == 0 && (param1 + shortenLength) < param2)
+					if (endToExtend == 0 && (param1 + paramShorten) < param2)
 					{
-						updatedCurve.MakeBound(param1 + shortenLength, param2);
+						updatedCurve.MakeBound(param1 + paramShorten, param2);
 					}
-					else if (endToExtend == 1 && (param1 < (param2 - shortenLength)))
+					else if (endToExtend == 1 && (param1 < (param2 - paramShorten)))
 					{
-						updatedCurve.MakeBound(param1, param2 - shortenLength);
+						updatedCurve.MakeBound(param1, param2 - paramShorten);
 					}
 
 					curveData.Curve = updatedCurve;
@@ -2293,10 +2295,10 @@ namespace MelriZa.Utils
 		public static double GetAdjacentWallFaceProjectedParameter(this Line wallLine, Wall adjacentWall, XYZ facePoint, XYZ internalPoint, bool isEndZero)
 		{
 			if (adjacentWall?.IsValidObject != true)
-				return 0;
+				return isEndZero ? 0.0 : 1.0;
 
-			// With no valid adjacent wall, the result is 0, not the end ratio. With a valid but
-			// unsupported wall, the end ratio of 0 or 1 is kept.
+			// With no valid adjacent wall, or with a valid but unsupported wall, the end ratio
+			// of 0 or 1 is kept.
 			var ratio = isEndZero ? 0.0 : 1.0;
 
 			if (adjacentWall is not null && adjacentWall.WallType is not null &&
@@ -2818,10 +2820,10 @@ namespace MelriZa.Utils
 
 						if (transforms?.Count > 0)
 						{
-							// The transforms are applied in list order, starting with the import's
-							// own transform and then the nested instance transforms outward to
-							// inward.
-							foreach (var transform in transforms)
+							// The transforms are applied in reverse list order, starting with the
+							// innermost nested instance transform and ending with the import's
+							// own transform.
+							foreach (var transform in Enumerable.Reverse(transforms))
 								line = line?.CreateTransformed(transform) as Line;
 						}
 
@@ -2834,7 +2836,7 @@ namespace MelriZa.Utils
 			{
 				if (transforms?.Count > 0)
 				{
-					foreach (var transform in transforms)
+					foreach (var transform in Enumerable.Reverse(transforms))
 						curve = curve.CreateTransformed(transform);
 				}
 
@@ -2870,14 +2872,15 @@ namespace MelriZa.Utils
 					var updatedCurve = originalCurve.Clone();
 					var param1 = originalCurve.GetEndParameter(0);
 					var param2 = originalCurve.GetEndParameter(1);
+					var paramShorten = shortenLength * (param2 - param1) / curveLength;
 
-					if (endToExtend == 0 && (param1 + shortenLength) < param2)
+					if (endToExtend == 0 && (param1 + paramShorten) < param2)
 					{
-						updatedCurve.MakeBound(param1 + shortenLength, param2);
+						updatedCurve.MakeBound(param1 + paramShorten, param2);
 					}
-					else if (endToExtend == 1 && (param1 < (param2 - shortenLength)))
+					else if (endToExtend == 1 && (param1 < (param2 - paramShorten)))
 					{
-						updatedCurve.MakeBound(param1, param2 - shortenLength);
+						updatedCurve.MakeBound(param1, param2 - paramShorten);
 					}
 
 					wallLocCurve.Curve = updatedCurve;
@@ -2947,14 +2950,15 @@ namespace MelriZa.Utils
 				var updatedCurve = originalCurve.Clone();
 				var param1 = originalCurve.GetEndParameter(0);
 				var param2 = originalCurve.GetEndParameter(1);
+				var paramReduction = reduction * (param2 - param1) / curveLength;
 
-				if (endToReduce == 0 && (param1 + reduction) < param2)
+				if (endToReduce == 0 && (param1 + paramReduction) < param2)
 				{
-					updatedCurve.MakeBound(param1 + reduction, param2);
+					updatedCurve.MakeBound(param1 + paramReduction, param2);
 				}
-				else if (endToReduce == 1 && (param1 < (param2 - reduction)))
+				else if (endToReduce == 1 && (param1 < (param2 - paramReduction)))
 				{
-					updatedCurve.MakeBound(param1, param2 - reduction);
+					updatedCurve.MakeBound(param1, param2 - paramReduction);
 				}
 
 				wallLocCurve.Curve = updatedCurve;
@@ -3040,6 +3044,8 @@ namespace MelriZa.Utils
 					wallLocCurve.Curve = wall2Curve;
 
 				WallUtils.DisallowWallJoinAtEnd(wall, 0);
+
+				wall.Document.DeleteElementsById(new List<ElementId> { newWall.Id });
 
 				return null;
 			}
