@@ -211,13 +211,15 @@ namespace MelriZa.CustomControls.Windows
                     try
                     {
                         // translate WM_NCHITTEST lParam value to screen X and Y
-                        int x = lparam.ToInt32() & 0xffff;
+                        int x = (short)(lparam.ToInt32() & 0xffff);
                         // The x coordinate is the low 16 bits and y is the high 16 bits. On
                         // 64-bit, ToInt32 throws OverflowException if the value does not fit in an
                         // int.
                         int y = lparam.ToInt32() >> 16;
 
                         var ctr = this.GetTemplateChild("maxRestoreButton") as ButtonBase;
+                        if (ctr == null)
+                            return IntPtr.Zero;
                         Point ctrLocation = ctr.PointToScreen(new Point(0, 0));
                         // The strip is the button's width and 7.5 units tall. It sits just below
                         // the button, offset by the button's height times scaling, because
