@@ -84,6 +84,7 @@ namespace MelriZa.Services
 			// values then only seed the dialog's starting folder.
 			bool _isFileDialog = (fileName == null || folderFullPath == null);
 			string _fileExtension = saveToTLFormat ? FileExtensions.TLJson : FileExtensions.Json;
+			bool _serializationDone = (instance == null);
 			try
 			{
 				string _temporalFolder = null;
@@ -120,18 +121,19 @@ namespace MelriZa.Services
 				}
                 else
                 {
-					// The folder is concatenated directly, so it must end with a path separator.
-					// For example, "C:\data\" + "plan" + the extension.
-					_result = folderFullPath + fileName + _fileExtension;
+					// The folder is joined with Path.Combine, so it may end with a path separator
+					// or not.
+					_result = Path.Combine(folderFullPath, fileName + _fileExtension);
 					_temporalFolder = folderFullPath;
 				}
 
 				//Serializar
 				if (instance != null)
 				{
-					// SerializeToJson creates or truncates the target file before serializing, so
+					// SerializeToJson creates or truncates the target file after serializing, so
 					// even a null or empty result leaves an empty file at that path.
 					string _jsonString = SerializeToJson(instance, _result, unsafeScapingFormating, writeIndented);
+					_serializationDone = true;
 					if (!string.IsNullOrEmpty(_jsonString))
 					{
 						File.WriteAllText(_result, _jsonString);
@@ -144,7 +146,7 @@ namespace MelriZa.Services
 					// The plain JSON is written first, then read back, transformed and written
 					// over the same path. The rebuilt path equals _result in both branches.
 					string _fileContent = CryptUtils.GetNewValue(IOUtils.GetStringFromFileFullPath(_result), CharsToSequence.Json);
-					_ioResult = IOUtils.WriteStringToFileFullPath(_temporalFolder + fileName + _fileExtension, _fileContent, true, encodeBom);
+					_ioResult = IOUtils.WriteStringToFileFullPath(Path.Combine(_temporalFolder, fileName + _fileExtension), _fileContent, true, encodeBom);
 				}
 
                 // _ioResult is set only by the TL step. For plain JSON it stays null, the
@@ -157,9 +159,9 @@ namespace MelriZa.Services
 			catch (Exception ex)
 			{
 				failureMessage = ex.Message;
-				// After an exception, a file at a caller-given path is deleted. A path chosen in
-				// the dialog is left as is.
-				if (!_isFileDialog)
+				// After an exception past serialization, a file at a caller-given path is deleted.
+				// A path chosen in the dialog is left as is.
+				if (!_isFileDialog && _serializationDone)
 				{
 					if (File.Exists(_result))
 					{
@@ -184,6 +186,7 @@ namespace MelriZa.Services
 			// Only the path is lowercased, so this matches only if the TLJson constant has no
 			// upper-case letters. Any other extension is saved as plain JSON.
 			bool _saveToTLFormat = fileFullPath.ToLower().EndsWith(FileExtensions.TLJson);
+			bool _serializationDone = (instance == null);
 			try
 			{
 				//Serializar
@@ -191,6 +194,7 @@ namespace MelriZa.Services
 				if (instance != null)
 				{
 					string _jsonString = SerializeToJson(instance, fileFullPath, unsafeScapingFormating, writeIndented);
+					_serializationDone = true;
 					if (!string.IsNullOrEmpty(_jsonString))
 					{
 						File.WriteAllText(fileFullPath, _jsonString);
@@ -212,9 +216,8 @@ namespace MelriZa.Services
 			catch (Exception ex)
 			{
 				failureMessage = ex.Message;
-				// After any exception, the file at this path is deleted, including a file that
-				// existed before the call.
-				if (File.Exists(fileFullPath))
+				// After an exception past serialization, the file at this path is deleted.
+				if (_serializationDone && File.Exists(fileFullPath))
 				{
 					IOUtils.DeleteFileByFullPath(fileFullPath);
 				}
@@ -265,8 +268,8 @@ namespace MelriZa.Services
 				}
 				else
 				{
-					// The folder must end with a separator, as in the save path.
-					_filePath = folderFullPath + fileName + _fileExtension; ;
+					// The folder is joined as in the save path.
+					_filePath = Path.Combine(folderFullPath, fileName + _fileExtension); ;
 				}
 
 				//Deserializar
@@ -292,15 +295,6 @@ namespace MelriZa.Services
 			{
 				failureMessage = ex.Message;
 				_result = default;
-				// If reading or parsing fails, a file at a caller-given path is deleted. A file
-				// picked in the dialog is kept.
-				if (!_isFileDialog)
-				{
-					if (File.Exists(_filePath))
-					{
-						IOUtils.DeleteFileByFullPath(_filePath);
-					}
-				}
 			}
 			return _result;
 		}
@@ -339,11 +333,6 @@ namespace MelriZa.Services
 			{
 				failureMessage = ex.Message;
 				_result = default;
-				// Any read or parse failure deletes the file at this path.
-				if (File.Exists(fileFullPath))
-				{
-					IOUtils.DeleteFileByFullPath(fileFullPath);
-				}
 			}
 			return _result;
 		}
@@ -354,16 +343,13 @@ namespace MelriZa.Services
 
 		/// <summary>
 		/// The file is created here and left empty. The returned string is written by the caller,
-		/// so the file stays empty if serialization throws.
+		/// and the file is left untouched if serialization throws.
 		/// </summary>
 		private static string SerializeToJson<T>(T instance, string fileFullPath, bool unsafeScapingFormating = false,
 			bool writeIndented = false) where T : class
 		{
 			string _jsonStringResult = null;
-			using (FileStream _fileStream = File.Create(fileFullPath))
-			{
-				if (_fileStream != null)
-				{
+			// The content is serialized before the file is created or truncated.
 					JsonSerializerOptions _unsafeJsonOptions;
 					if (unsafeScapingFormating)
 					{
@@ -384,7 +370,8 @@ namespace MelriZa.Services
 					}
 
 					_jsonStringResult = JsonSerializer.Serialize(instance, _unsafeJsonOptions);
-				}
+			using (FileStream _fileStream = File.Create(fileFullPath))
+			{
 			}
 			return _jsonStringResult;
 		}
