@@ -21,12 +21,12 @@ namespace MelriZa.Utils
                 new FrameworkPropertyMetadata(null, OnParentDataGridPropertyChanged)
             );
 
-        public static bool GetParentDataGrid(DependencyObject obj)
+        public static DataGrid GetParentDataGrid(DependencyObject obj)
         {
-            return (bool)obj.GetValue(ParentDataGridProperty);
+            return (DataGrid)obj.GetValue(ParentDataGridProperty);
         }
 
-        public static void SetParentDataGrid(DependencyObject obj, bool value)
+        public static void SetParentDataGrid(DependencyObject obj, DataGrid value)
         {
             obj.SetValue(ParentDataGridProperty, value);
         }
