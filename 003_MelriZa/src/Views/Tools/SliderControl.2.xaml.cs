@@ -64,7 +64,12 @@ namespace MelriZa.Views.Tools
         {
             // SetPresenters must run first so newPresenter names the spare presenter before the
             // animation targets are set.
+            bool firstLoad = this.currentPresenter != null && currentPresenter.Content == null;
             SetPresenters(newContent);
+            if (firstLoad)
+            {
+                return;
+            }
 
             // Prepare animation
             Storyboard.SetTarget(slideLeft?.Children[0], currentPresenter);
@@ -90,7 +95,12 @@ namespace MelriZa.Views.Tools
         /// <param name="newContent">The new content</param>
         public void SlideRight(object newContent)
         {
+            bool firstLoad = this.currentPresenter != null && currentPresenter.Content == null;
             SetPresenters(newContent);
+            if (firstLoad)
+            {
+                return;
+            }
 
             // Prepare animation
             Storyboard.SetTarget(slideRight?.Children[1], currentPresenter);
@@ -117,7 +127,12 @@ namespace MelriZa.Views.Tools
         /// <param name="newContent">The new content</param>
         public void SlideDown(object newContent)
         {
+            bool firstLoad = this.currentPresenter != null && currentPresenter.Content == null;
             SetPresenters(newContent);
+            if (firstLoad)
+            {
+                return;
+            }
 
             // Prepare animation
             Storyboard.SetTarget(slideDown?.Children[0], newPresenter);
@@ -143,7 +158,12 @@ namespace MelriZa.Views.Tools
         /// <param name="newContent">The new content</param>
         public void SlideUp(object newContent)
         {
+            bool firstLoad = this.currentPresenter != null && currentPresenter.Content == null;
             SetPresenters(newContent);
+            if (firstLoad)
+            {
+                return;
+            }
 
             // Prepare animation
             Storyboard.SetTarget(slideUp?.Children[1], newPresenter);
