@@ -180,11 +180,10 @@ public partial class SliderControl : UserControl
     /// </summary>
     private void SetPresenters(object newContent)
     {
-        // Empty current content takes the new content directly, and newPresenter is not
-        // reassigned.
+        // Empty current content slides out empty, and the other presenter receives the new content.
         if (currentPresenter != null && currentPresenter.Content == null)
         {
-            currentPresenter.Content = newContent;
+            newPresenter = currentPresenter == Presenter1 ? Presenter2 : Presenter1;
         }
         else if (currentPresenter == Presenter1)
         {
