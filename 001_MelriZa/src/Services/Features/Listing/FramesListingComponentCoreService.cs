@@ -71,7 +71,8 @@ namespace MelriZa.Services.Features.Listing
 
         public void SetFrameMode(FrameMode mode)
         {
-            // Selecting the current mode again does nothing, so the list is kept.
+            // Selecting the current mode again only applies its drop-down template, so the list is
+            // kept.
             if (mode != component.Data.FrameMode)
             {
                 component.Data.FrameMode = mode;
@@ -82,6 +83,10 @@ namespace MelriZa.Services.Features.Listing
                 // TypeName belongs to the other mode.
                 listControl?.Service?.EmptyList();
                 SetCollections(true, false);
+            }
+            else
+            {
+                component.ApplyMenuItemTemplateToDropDownButton(mode.ToString(), nameof(component.Data.FrameMode));
             }
         }
 

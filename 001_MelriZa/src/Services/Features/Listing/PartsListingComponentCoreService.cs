@@ -101,7 +101,13 @@ namespace MelriZa.Services.Features.Listing
         {
             // Selecting the mode already active returns early, so the list is not emptied by a
             // repeated choice.
-            if (mode == component.Data.DividingCategoryMode) return;
+            if (mode == component.Data.DividingCategoryMode)
+            {
+                component.ApplyMenuItemTemplateToDropDownButton(
+                    mode.ToString(),
+                    "DividingCategoryMode");
+                return;
+            }
 
             component.Data.DividingCategoryMode = mode;
 

@@ -99,6 +99,10 @@ namespace MelriZa.Services.Features.Listing
                 // calls.
                 listControl?.Service?.EmptyList(true);
             }
+            else
+            {
+                component.ApplyMenuItemTemplateToDropDownButton(mode.ToString(), "DividingCategoryMode");
+            }
         }
 
         public void RetrieveWalls(ListInteraction listInteraction, ICollection<T> items = null)
