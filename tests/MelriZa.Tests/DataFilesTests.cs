@@ -98,6 +98,20 @@ public class DataFilesTests
         Assert.Empty(Directory.GetFiles(files.Folder));
         Assert.Empty(model.User.Dialogs);
     }
+
+    [Fact]
+    public void AFileThatCannotBeReadIsReportedAndKept()
+    {
+        using var files = new PickedFileDataHandler(null);
+        string path = Path.Combine(files.Folder, "Definitions" + FileExtensions.Xml);
+        File.WriteAllText(path, "<Definitions><LimitToVisible>");
+
+        var read = files.DeserializeFileByFullPath<Definitions>(path);
+
+        Assert.Equal(OpResult.Failure, read.Result);
+        Assert.Null(read.Data);
+        Assert.Equal("<Definitions><LimitToVisible>", File.ReadAllText(path));
+    }
 }
 
 /// <summary>The user's side of the file dialogs: each one is answered with the named file, with the dialog's extension,

@@ -6,6 +6,7 @@ using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features;
 using Xunit;
+using MelriZa.Utils;
 
 namespace MelriZa.Tests;
 
@@ -85,5 +86,21 @@ public class FilterTests
         length.IsOrOperator = true;
         service.RetrieveElements(ListInteraction.Override);
         Assert.Equal(new[] { walls[0].Id.Value }, Listed());
+    }
+
+    [Theory]
+    [InlineData("1-5+2", -2.0)]
+    [InlineData("8/4*2", 4.0)]
+    [InlineData("(0.5*4)(3)", 6.0)]
+    [InlineData("(1+1)(1-4)", -6.0)]
+    [InlineData("5'", 5.0)]
+    [InlineData("5' 6\" - 1'", 4.5)]
+    [InlineData("5' 6 1/2\" + 2' 3 1/4\"", 7.8125)]
+    public void TypedValuesAreWorkedOutLikeOrdinaryArithmetic(string typed, double expected)
+    {
+        double value = NumbersConverter.FormulaResultFromString(typed, out bool invalid);
+
+        Assert.False(invalid);
+        Assert.Equal(expected, value, 9);
     }
 }

@@ -12,6 +12,7 @@ using MelriZa.Services.Features.Listing;
 using MelriZa.Services.Features.CreationOperation;
 using MelriZa.Abstractions.Interfaces.UI.Components.CreationOperation;
 using Xunit;
+using MelriZa.Extensions;
 
 namespace MelriZa.Tests;
 
@@ -412,5 +413,18 @@ public class ListingTests
         UserPicks(model, ceiling, walls[2]);
         service.RetrieveElements(ListInteraction.Override);
         Assert.Equal(Ids(ceiling), Ids(list.Data.ListedItems));
+    }
+
+    [Fact]
+    public void AddingAListedItemAgainWithChildrenGivesItThoseChildren()
+    {
+        var listed = new List<ElementItem> { new ElementItem { IdValue = 1 } };
+        var incoming = new ElementItem { IdValue = 1 };
+        incoming.Children.Add(new ElementItem { IdValue = 2 });
+
+        listed.AddItemsToCollection(new List<ElementItem> { incoming }, false, out bool success, 0, 0, true);
+
+        Assert.True(success);
+        Assert.Equal(new long[] { 2 }, listed.Single().Children.Select(c => c.IdValue));
     }
 }

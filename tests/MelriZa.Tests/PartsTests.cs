@@ -210,4 +210,19 @@ public class PartsTests
         Assert.Equal(2, merged.Count);
         Assert.All(merged, m => Assert.Equal((0.0, 3000.0), (Math.Round(m.get_BoundingBox(null).Min.Z / Mm), Math.Round(m.get_BoundingBox(null).Max.Z / Mm))));
     }
+
+    [Fact]
+    public void APartWithNoMaterialIsSkippedInThePartMaterials()
+    {
+        var (model, _) = ModelWithWallParts();
+        Document doc = model.Document;
+        using (var t = new Transaction(doc, "No material"))
+        {
+            t.Start();
+            Parts(doc).First().get_Parameter(BuiltInParameter.DPART_MATERIAL_ID_PARAM).Set(ElementId.InvalidElementId);
+            t.Commit();
+        }
+        model.App.Retriever.UpdateInstancedLocalPartMaterials();
+        Assert.Equal(new HashSet<string> { "Brick", "Plaster" }, model.App.Retriever.GetInstancedPartMaterialNames());
+    }
 }

@@ -94,6 +94,75 @@ public class SolidsTests
         Assert.False(SolidSolidCutUtils.CutExistsBetweenElements(walls[0], walls[1], out _));
     }
 
+    // A linked model with walls along the given x ranges (feet, at y = 0), placed by a translation.
+    private static List<Wall> AddLink(TestModel model, XYZ translation, params (double x0, double x1)[] walls)
+    {
+        var created = new List<Wall>();
+        var linkDoc = new Document { PathName = "link" + translation.X + ".rvt" };
+        using (var t = new Transaction(linkDoc, "Link model"))
+        {
+            t.Start();
+            var level = new Level(linkDoc, "Level 1", 0);
+            var type = new WallType(linkDoc, "Basic 200", WallKind.Basic, 200 / 304.8);
+            foreach (var (x0, x1) in walls)
+                created.Add(Wall.Create(linkDoc, Line.CreateBound(new XYZ(x0, 0, 0), new XYZ(x1, 0, 0)), type.Id, level.Id, 10, 0, false, false));
+            t.Commit();
+        }
+        using var h = new Transaction(model.Document, "Link");
+        h.Start();
+        new RevitLinkInstance(model.Document, linkDoc, Transform.CreateTranslation(translation));
+        h.Commit();
+        return created;
+    }
+
+    [Fact]
+    public void LinkedWallsAreMatchedInHostCoordinatesOnlyWhereTheyReallyMeetTheWall()
+    {
+        var model = new TestModel();
+        Wall wall;
+        using (var t = new Transaction(model.Document, "Wall"))
+        {
+            t.Start();
+            wall = Wall.Create(model.Document, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(16, 0, 0)), model.WallType.Id, model.Level.Id, 10, 0, false, false);
+            t.Commit();
+        }
+        // Link 1 lies 100 ft away: its walls are at host x 600..605 and 100..105, nowhere near the host wall.
+        AddLink(model, new XYZ(100, 0, 0), (500, 505), (0, 5));
+        // Link 2 is moved -30 ft: its wall at link x 32..36 sits at host x 2..6, on the host wall.
+        Wall linked = AddLink(model, new XYZ(-30, 0, 0), (32, 36)).Single();
+        var checker = model.App.OperationInitializer.InitializeHostOperation<IInteractionChecker<ElementItem>, ElementItem>();
+        var data = Data(model, SolidsInteraction.Intersections);
+        data.IncludeLinkedModels = true;
+
+        var listed = checker.GetIntersectingOrCanCutItems(new[] { wall.CreateItem<ElementItem>() }, data);
+
+        // Only link 2's wall; link 1's wall at link x 0..5 is not matched in its raw link coordinates.
+        Assert.Equal(new[] { linked.Id.Value }, Ids(listed));
+    }
+
     private static void UserPicks(TestModel model, params Element[] elements) =>
         model.UIApplication.ActiveUIDocument.Selection.Picks.Enqueue(elements.Select(e => new Reference(e)).ToList());
+
+    [Fact]
+    public void RemovingInteractingElementsByFilterMatchesTheInteractionCategory()
+    {
+        var model = new TestModel();
+        List<Wall> walls = model.AddRectangleOfWalls();
+        var list = FakeView.List(model);
+        var data = Data(model, SolidsInteraction.Intersections);
+        var listing = new SolidsElementsListingComponentCoreService<ElementItem>(model.App, FakeView.Component<ISolidsElementsListingComponent<ElementItem>>(list, data));
+        listing.SetInitialValues();
+        data.CategoryName = "Walls";
+        listing.SetRetrievalMode(RetrievalMode.Picking);
+        UserPicks(model, walls[0]);
+        listing.RetrieveElements(ListInteraction.Override);
+        listing.MakeRequest(() => listing.RetrieveElementsInLevelTwo(ListInteraction.Add));
+        Assert.Equal(2, Ids(list.Data.ListedItems).Length);
+
+        // The user then picks another main category; the interaction category stays Walls.
+        data.CategoryName = "Floors";
+        listing.RetrieveElementsInLevelTwo(ListInteraction.Remove);
+
+        Assert.Empty(list.Data.ListedItems.SelectMany(i => i.Children));
+    }
 }

@@ -50,4 +50,12 @@ public class VisualizationTests
         tools.RequestClearSelection();
         Assert.Empty(selection.GetElementIds());
     }
+
+    [Fact]
+    public void AFailingRequestDoesNotLeaveTheAppInARequest()
+    {
+        var model = new TestModel();
+        Assert.Throws<InvalidOperationException>(() => model.App.RequestHandler.TakeRequest(() => throw new InvalidOperationException("failed")));
+        Assert.False(model.App.StateManager.IsInRequest);
+    }
 }

@@ -69,4 +69,22 @@ public class WallEndTests
         Assert.True(box.Min.IsAlmostEqualTo(minMm.Multiply(Mm)), $"min {box.Min.Multiply(304.8)}");
         Assert.True(box.Max.IsAlmostEqualTo(maxMm.Multiply(Mm)), $"max {box.Max.Multiply(304.8)}");
     }
+
+    [Fact]
+    public void ReducingAnArcWallTrimsTheGivenLength()
+    {
+        var model = new TestModel();
+        Wall wall;
+        using (var t = new Transaction(model.Document, "Arc wall"))
+        {
+            t.Start();
+            wall = Wall.Create(model.Document, Arc.Create(XYZ.Zero, 5000 * Mm, 0, Math.PI / 2, XYZ.BasisX, XYZ.BasisY), model.WallType.Id, model.Level.Id, 3000 * Mm, 0, false, false);
+            t.Commit();
+        }
+        double before = ((LocationCurve)wall.Location).Curve.Length;
+
+        MelriZa.Utils.GeometryUtils.ReduceAtEnd(wall, 1, 500 * Mm);
+
+        Assert.Equal(before - 500 * Mm, ((LocationCurve)wall.Location).Curve.Length, 6);
+    }
 }

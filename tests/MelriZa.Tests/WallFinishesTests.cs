@@ -165,4 +165,57 @@ public class WallFinishesTests
         Assert.All(finishes, w => Assert.Equal(2600 * Mm, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6));
         Assert.All(expected, e => Assert.Equal(e.Item2 ? 1 : 0, finishes.Count(w => ((LocationCurve)w.Location).Curve.Project(e.Item1).Distance < 1e-6)));
     }
+
+    [Fact]
+    public void AFinishingKeepsOneCurveForEachPieceOfItsBoundary()
+    {
+        var model = new TestModel();
+        Wall wall = model.AddRectangleOfWalls()[0];
+        var finishing = new MelriZa.Model.BoundaryFinishing(new MelriZa.Model.Data.ElementData<Element>(wall), false,
+            wallCurves: new List<Curve> { Line.CreateBound(XYZ.Zero, new XYZ(10, 0, 0)) }, externalCurves: new List<Curve>());
+
+        finishing.AddCurve(Line.CreateBound(new XYZ(20, 0, 0), new XYZ(30, 0, 0)));
+        finishing.AddCurve(Line.CreateBound(XYZ.Zero, new XYZ(10, 0, 0)));
+        finishing.AddCurve(Line.CreateBound(new XYZ(22, 0, 0), new XYZ(25, 0, 0)));
+        finishing.AddExternalCurve(Line.CreateBound(new XYZ(0, 1, 0), new XYZ(10, 1, 0)));
+        finishing.AddExternalCurve(Line.CreateBound(new XYZ(0, 1, 0), new XYZ(10, 1, 0)));
+
+        Assert.Equal(2, finishing.RoomCurves.Count);
+        Assert.Single(finishing.ExternalCurves);
+    }
+
+    [Fact]
+    public void AWallWhoseFinishCannotBeAddedDoesNotStopLaterWallsTakingTheNewType()
+    {
+        var model = new TestModel();
+        List<Wall> walls = model.AddRectangleOfWalls();
+        var (plaster, _) = AddFinishes(model);
+        using (var transaction = new Transaction(model.Document, "Membrane type"))
+        {
+            transaction.Start();
+            // Its interior face is a membrane, so a finish layer on that face takes the membrane function and no width.
+            var membraneType = new WallType(model.Document, "Membrane 200", WallKind.Basic, 200 * Mm);
+            membraneType.SetCompoundStructure(new CompoundStructure(new List<CompoundStructureLayer>
+            {
+                new(200 * Mm, MaterialFunctionAssignment.Structure, ElementId.InvalidElementId),
+                new(0, MaterialFunctionAssignment.Membrane, ElementId.InvalidElementId),
+            }));
+            walls[1].ChangeTypeId(membraneType.Id);
+            transaction.Commit();
+        }
+        var items = walls.Take(3).Select(w => w.CreateItem<ElementItem>()).ToList();
+        WallFinishesCreationData data = ComponentData(model, SourceElements.Boundaries, "Basic Wall / Basic 200", "Plaster");
+        data.LayerFunction = TLLayerFunction.Finish;
+
+        var operation = model.App.OperationInitializer.InitializeHostOperation<IWallsOperation<ElementItem>, ElementItem>();
+        operation.SetFinishingsByWalls(items, data);
+        operation.MatchWallsAndFinishings(items);
+        operation.ApplyFinishings(items, data, null);
+
+        // walls[0] gets a new type with the plaster face; walls[1] keeps its type; walls[2] takes walls[0]'s new type.
+        Assert.NotEqual(model.WallType.Id, walls[0].WallType.Id);
+        Assert.Equal(plaster.Id, walls[0].WallType.GetCompoundStructure().GetLayers().Last().MaterialId);
+        Assert.Equal("Membrane 200", walls[1].WallType.Name);
+        Assert.Equal(walls[0].WallType.Id, walls[2].WallType.Id);
+    }
 }

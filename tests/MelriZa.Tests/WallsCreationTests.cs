@@ -282,4 +282,21 @@ public class WallsCreationTests
             TypeName = retriever.GetLocalFamilyPlusWallTypeNames().First(),
         };
     }
+
+    [Fact]
+    public void AnArcAxisIsTrimmedByALengthNotAnAngleBeforeItIsJoinedToALine()
+    {
+        // Radius 10 ft arc whose end 0 lies 0.9 ft of arc past the line's end: the arc crosses the line's carrier
+        // at the origin, 0.9 ft along it; a 0.656 ft trim keeps that crossing, a 0.656 rad (6.56 ft) trim loses it.
+        var arc = new MelriZa.Model.Data.CurveData(Arc.Create(new XYZ(10, 0, 0), 10, Math.PI - 0.09, Math.PI + 1.5, XYZ.BasisX, XYZ.BasisY));
+        var line = new MelriZa.Model.Data.CurveData(Line.CreateBound(new XYZ(-10, 0, 0), XYZ.Zero));
+        var arcInfo = new MelriZa.Model.CrossingCurvesInfo(arc);
+        arcInfo.SetMinorDistances(new MelriZa.Model.CrossingCurvesInfo(line), 1 / 30.48);
+
+        arcInfo.JoinCrossingCurves(out bool success);
+
+        Assert.True(success);
+        Assert.True(arc.Curve.GetEndPoint(0).IsAlmostEqualTo(XYZ.Zero));
+        Assert.True(line.Curve.GetEndPoint(1).IsAlmostEqualTo(XYZ.Zero));
+    }
 }

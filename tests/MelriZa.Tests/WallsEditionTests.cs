@@ -62,6 +62,45 @@ public class WallsEditionTests
     }
 
     [Fact]
+    public void SplitWallsUnconnectedGivesTheUpperWallTheOriginalTopConstraint()
+    {
+        var model = new TestModel();
+        List<Wall> walls = model.AddWalls(new XYZ(0, 0, 0), new XYZ(5000 / 304.8, 0, 0), new XYZ(5000 / 304.8, 4000 / 304.8, 0));
+        Level level2;
+        using (var transaction = new Transaction(model.Document, "Top"))
+        {
+            transaction.Start();
+            level2 = new Level(model.Document, "Level 2", 3000 / 304.8);
+            foreach (Wall wall in walls) wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(level2.Id);
+            transaction.Commit();
+        }
+        var retriever = (RevitDataRetriever)model.App.Retriever;
+        var items = retriever.BasicWallItemsByFiltering<ElementItem>(GeneralStrings.Type_AllTypes);
+        retriever.UpdateLocalWallTypesData();
+        var data = new WallsSplitData
+        {
+            HeightParam = ParamsFactory.CreateMillimeterParam(null, 1000),
+            VerticalGapParam = ParamsFactory.CreateMillimeterParam(null, 100),
+            LocationMode = LocationMode.Unconnected,
+            IsJoinGeometryAllowed = true, IsJoinEndAllowed = true, IsRoomBoundingAllowed = true,
+            TypeName = retriever.GetLocalFamilyPlusWallTypeNames().First(),
+        };
+        Operation(model).SplitWalls(items, data, null);
+
+        List<Wall> all = new FilteredElementCollector(model.Document).OfClass(typeof(Wall)).Cast<Wall>().ToList();
+        Assert.Equal(6, all.Count);
+        foreach (Wall wall in walls)
+        {
+            Assert.Equal(ElementId.InvalidElementId, wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId());
+            Assert.Equal(1000 / 304.8, wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6);
+            Wall upper = all.Single(w => w != wall && ((LocationCurve)w.Location).Curve.GetEndPoint(0).IsAlmostEqualTo(((LocationCurve)wall.Location).Curve.GetEndPoint(0)));
+            Assert.Equal(level2.Id, upper.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId());
+            Assert.Equal(1100 / 304.8, upper.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble(), 6);
+            Assert.Equal(1900 / 304.8, upper.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble(), 6);
+        }
+    }
+
+    [Fact]
     public void ChangeJoinTypeUnforcedSetsOnlyTheEndsWhereWallsMeet()
     {
         // The component's default (ForceJoinType off), unlike the forced run of StartTests.
