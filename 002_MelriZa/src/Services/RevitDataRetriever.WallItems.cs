@@ -28,7 +28,7 @@ public partial class RevitDataRetriever : IDataRetriever
         bool includeLinkedModels = false, bool includeCurtainWalls = false)
         where T : BimListItem<T>, IListItem<T>, new()
     {
-        List<T> eeds = [];
+        List<T> items = [];
         var uiDoc = app.GetUIDocument();
 
         // pre select
@@ -54,14 +54,14 @@ public partial class RevitDataRetriever : IDataRetriever
                                 // stacked walls through this branch, all others through the next.
                                 // Without them, curtain and stacked walls are dropped.
                                 if (includeCurtainWalls && ((Wall)elem).WallType?.Kind is WallKind.Curtain or WallKind.Stacked)
-                                    eeds.Add(((Wall)elem).CreateItem<T>());
+                                    items.Add(((Wall)elem).CreateItem<T>());
 
                                 else if (includeCurtainWalls || (((Wall)elem).WallType?.Kind is not WallKind.Curtain &&
                                                                  ((Wall)elem).WallType?.Kind is not WallKind.Stacked))
-                                    eeds.Add(((Wall)elem).CreateItem<T>());
+                                    items.Add(((Wall)elem).CreateItem<T>());
                             }
                             else if (!includeCurtainWalls && elem is FaceWall)
-                                eeds.Add(elem.CreateItem<T>());
+                                items.Add(elem.CreateItem<T>());
                         }
                     }
                     catch
@@ -73,14 +73,14 @@ public partial class RevitDataRetriever : IDataRetriever
 
             // A non-empty pre-selection is returned as is. An empty one, or one where nothing
             // matched, falls through to interactive picking.
-            if (eeds.Count > 0)
-                return eeds;
+            if (items.Count > 0)
+                return items;
         }
 
         // explicity picking
-        IList<Reference>? rs = null;
+        IList<Reference>? pickedReferences = null;
 
-        // PickObjects throws when the user cancels. The catch leaves rs null, so the method
+        // PickObjects throws when the user cancels. The catch leaves pickedReferences null, so the method
         // returns the still-empty list instead of failing.
         try
         {
@@ -89,14 +89,14 @@ public partial class RevitDataRetriever : IDataRetriever
                 app.StateManager?.FocusOnHostViewport(MessageStrings.SelectLinkedWalls);
                 // The filter admits only wall elements inside linked models. The references are
                 // later resolved through the link, so the link instance id travels with each item.
-                rs = uiDoc.Selection.PickObjects(ObjectType.LinkedElement,
+                pickedReferences = uiDoc.Selection.PickObjects(ObjectType.LinkedElement,
                     new LinkedElementsSelectionFilter(uiDoc.Document, BuiltInCategory.OST_Walls, false),
                     MessageStrings.SelectLinkedWalls);
             }
             else
             {
                 app.StateManager?.FocusOnHostViewport(MessageStrings.SelectWalls);
-                rs = uiDoc.Selection.PickObjects(ObjectType.Element, new ElementsSelectionFilter(BuiltInCategory.OST_Walls, true),
+                pickedReferences = uiDoc.Selection.PickObjects(ObjectType.Element, new ElementsSelectionFilter(BuiltInCategory.OST_Walls, true),
                     MessageStrings.SelectWalls);
             }
         }
@@ -105,21 +105,21 @@ public partial class RevitDataRetriever : IDataRetriever
         // Host focus is handed back whether picking succeeded, was cancelled or threw.
         app.StateManager?.RestoreMainContainerFocus();
 
-        if (rs == null)
-            return eeds;
+        if (pickedReferences == null)
+            return items;
 
         // get elements
         if (familyAndTypeName == GeneralStrings.Type_AllTypes)
-            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
+            items.AddRange(pickedReferences.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
                 .Where(d => (d.Element is Wall w && (includeCurtainWalls || w.WallType?.Kind is not WallKind.Curtain)) || (!includeCurtainWalls && d.Element is FaceWall))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));
         else
-            eeds.AddRange(rs.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
+            items.AddRange(pickedReferences.Select(r => uiDoc.Document.GetElementDataFromRerence<Element>(r, includeLinkedModels))
                 .Where(d => d.Element.Name == familyAndTypeName.GetTypeNameMinusFamilyName() &&
                             ((d.Element is Wall w && (includeCurtainWalls || w.WallType?.Kind is not WallKind.Curtain)) || (!includeCurtainWalls && d.Element is FaceWall)))
                 .Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())));
 
-        return eeds;
+        return items;
     }
 
     /// <summary>
@@ -129,43 +129,43 @@ public partial class RevitDataRetriever : IDataRetriever
     public List<T> BasicWallBeamColumnItemsByFiltering<T>(string familyAndTypeName, bool includeLinkedModels = false)
         where T : BimListItem<T>, IListItem<T>, new()
     {
-        List<T> eeds = [];
-        List<ElementData<Element>> ades = [];
+        List<T> items = [];
+        List<ElementData<Element>> elementsData = [];
         var doc = app.GetDocument();
         // With LimitToVisible set, collection is restricted to the active view. A null view id
         // means the whole document.
         var idView = app.StateManager.Definitions.LimitToVisible ? doc.ActiveView.Id : null;
 
         // get all elements
-        List<BuiltInCategory> bics =
+        List<BuiltInCategory> builtInCategories =
         [
             BuiltInCategory.OST_Walls, BuiltInCategory.OST_Columns, BuiltInCategory.OST_StructuralColumns, BuiltInCategory.OST_StructuralFraming,
             BuiltInCategory.OST_StructuralFoundation
         ];
-        var edc = doc.GetElementsDataCollectionByModelCategorie(bics, includeLinkedModels, idView);
+        var elementsDataCollection = doc.GetElementsDataCollectionByModelCategorie(builtInCategories, includeLinkedModels, idView);
 
         // filter elements
-        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
+        elementsData.AddRange(elementsDataCollection.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
         // Linked elements are added only on request, even when the collection returned them.
-        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
-        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
-        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
-        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
-        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
-        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming))!);
-        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming))!);
-        ades.AddRange(edc.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFoundation))!);
-        if (includeLinkedModels) ades.AddRange(edc.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFoundation))!);
+        if (includeLinkedModels) elementsData.AddRange(elementsDataCollection.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Walls))!);
+        elementsData.AddRange(elementsDataCollection.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
+        if (includeLinkedModels) elementsData.AddRange(elementsDataCollection.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_Columns))!);
+        elementsData.AddRange(elementsDataCollection.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
+        if (includeLinkedModels) elementsData.AddRange(elementsDataCollection.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralColumns))!);
+        elementsData.AddRange(elementsDataCollection.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming))!);
+        if (includeLinkedModels) elementsData.AddRange(elementsDataCollection.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFraming))!);
+        elementsData.AddRange(elementsDataCollection.LocalElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFoundation))!);
+        if (includeLinkedModels) elementsData.AddRange(elementsDataCollection.LinkedElements?.Where(e => e.Element.IsElementFromCategory(BuiltInCategory.OST_StructuralFoundation))!);
 
         // With nothing collected, an empty list is returned.
-        if (ades?.Count > 0)
+        if (elementsData?.Count > 0)
         {
             if (familyAndTypeName == GeneralStrings.Type_AllTypes)
-                eeds = ades.Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())).ToList();
-            else eeds = ades.Where(d => d.Element.Name == familyAndTypeName.GetTypeNameMinusFamilyName()).Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())).ToList();
+                items = elementsData.Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())).ToList();
+            else items = elementsData.Where(d => d.Element.Name == familyAndTypeName.GetTypeNameMinusFamilyName()).Select(d => d.Element.CreateItem<T>(d.LinkInstanceId?.GetValue())).ToList();
         }
 
-        return eeds;
+        return items;
     }
 
     #endregion
