@@ -898,19 +898,19 @@ namespace MelriZa.Services.Operations
                     try
                     {
                         LocationCurve lc = (LocationCurve)wall.Location;
-                        IEnumerable<Wall> mjw0 = lc.get_ElementsAtJoin(0).OfType<Wall>();
-                        IEnumerable<Wall> mjw1 = lc.get_ElementsAtJoin(1).OfType<Wall>();
+                        IEnumerable<Wall> wallsAtStart = lc.get_ElementsAtJoin(0).OfType<Wall>();
+                        IEnumerable<Wall> wallsAtEnd = lc.get_ElementsAtJoin(1).OfType<Wall>();
 
                         // get_ElementsAtJoin includes the wall itself, so more than one wall means
                         // another wall really meets this end. Free ends are left alone and are not
                         // counted.
-                        if (mjw0.Count() > 1)
+                        if (wallsAtStart.Count() > 1)
                         {
                             lc.set_JoinType(0, (JoinType)selectedJoinType);
                             listService?.OperationsCountIncrement(1);
                         }
 
-                        if (mjw1.Count() > 1)
+                        if (wallsAtEnd.Count() > 1)
                         {
                             lc.set_JoinType(1, (JoinType)selectedJoinType);
                             listService?.OperationsCountIncrement(1);
@@ -1135,24 +1135,24 @@ namespace MelriZa.Services.Operations
                                         }
                                         double offsetValue = hostParameter != null ? hostParameter.AsDouble() : 0;
                                         
-                                        // wBEE is the wall base as an absolute elevation: level
-                                        // elevation plus base offset. wHAWOEE is the wall top:
+                                        // wallBaseElevation is the wall base as an absolute elevation: level
+                                        // elevation plus base offset. wallTopElevation is the wall top:
                                         // that base plus the wall height.
-                                        var wBEE = refElevation + baseElevationValue;
-                                        var wHAWOEE = wBEE + heightParameter.AsDouble();
+                                        var wallBaseElevation = refElevation + baseElevationValue;
+                                        var wallTopElevation = wallBaseElevation + heightParameter.AsDouble();
                                         
                                         // Only walls that straddle the division are changed; a
                                         // wall lying wholly above or below it, or touching it
                                         // exactly, is left as it is.
-                                        if (wBEE < wallDivision.DivisionAbsoluteHeight &&
-                                            wHAWOEE > wallDivision.DivisionAbsoluteHeight)
+                                        if (wallBaseElevation < wallDivision.DivisionAbsoluteHeight &&
+                                            wallTopElevation > wallDivision.DivisionAbsoluteHeight)
                                         {
                                             // The result is negative whenever the branch runs, so
                                             // the wall is shortened. Example: level at 10.0 ft,
                                             // base offset 0, top offset 12.0 ft and a division at
                                             // 18.0 ft gives 18.0 - 22.0 = -4.0, and the top offset
                                             // becomes 8.0.
-                                            var neededWallHeight = (wallDivision.DivisionAbsoluteHeight - wHAWOEE);
+                                            var neededWallHeight = (wallDivision.DivisionAbsoluteHeight - wallTopElevation);
                                             // The top offset is preferred. Unconnected height is
                                             // adjusted only when the top offset cannot be written,
                                             // with the same delta.
