@@ -933,11 +933,11 @@ namespace MelriZa.Services.Operations
                     {
                         if (curve1.Id != curve0.Id && !overlappedCurves.Contains(curve1))
                         {
-                            SetComparisonResult siss0 = curve0.Curve.Intersect(curve1.Curve);
-                            SetComparisonResult siss1 = curve1.Curve.Intersect(curve0.Curve);
+                            SetComparisonResult firstVsSecond = curve0.Curve.Intersect(curve1.Curve);
+                            SetComparisonResult secondVsFirst = curve1.Curve.Intersect(curve0.Curve);
                             // Intersect is checked in both directions because Equal or Superset is
                             // reported relative to the calling curve.
-                            if (siss1 == SetComparisonResult.Equal || siss1 == SetComparisonResult.Superset || siss0 == SetComparisonResult.Equal || siss0 == SetComparisonResult.Superset)
+                            if (secondVsFirst == SetComparisonResult.Equal || secondVsFirst == SetComparisonResult.Superset || firstVsSecond == SetComparisonResult.Equal || firstVsSecond == SetComparisonResult.Superset)
                             {
                                 if (curve0.Curve.Length >= curve1.Curve.Length)
                                 {
@@ -1846,12 +1846,12 @@ namespace MelriZa.Services.Operations
                             originalPoint = originalCurve.Project(curveReferences[pt].WithNewZValue(originalCurve.GetEndPoint(0).Z))?.XYZPoint;
                             secondaryPoint = secondaryReference.Project(curveReferences[pt].WithNewZValue(secondaryReference.GetEndPoint(0).Z))?.XYZPoint;
                         }
-                        double nmdt = originalPoint?.DistanceTo(secondaryPoint) ?? 0d;
+                        double sampleDistance = originalPoint?.DistanceTo(secondaryPoint) ?? 0d;
                         // The smallest spacing of the three sample points is kept. A zero start
                         // value means the first found pair is always taken.
                         if (mindistance == 0 || (originalPoint is not null && originalPoint.DistanceTo(secondaryPoint) < mindistance))
                         {
-                            mindistance = nmdt;
+                            mindistance = sampleDistance;
                             middle = Line.CreateBound(originalPoint, secondaryPoint);
                         }
                     }
@@ -1874,8 +1874,8 @@ namespace MelriZa.Services.Operations
                 curveData.Width = middle.Length;
                 // The axis is moved so it passes through the midpoint between the two measured
                 // parallels, centering the wall in the pair.
-                var orf = curveData.Curve.Project(middlePoint).XYZPoint;
-                var transformRef = Transform.CreateTranslation(middlePoint.Subtract(orf));
+                var projectedMidPoint = curveData.Curve.Project(middlePoint).XYZPoint;
+                var transformRef = Transform.CreateTranslation(middlePoint.Subtract(projectedMidPoint));
                 var newFinalPlacedCurve = curveData.Curve.CreateTransformed(transformRef);
                 curveData.Curve = newFinalPlacedCurve;
             }
@@ -1909,9 +1909,9 @@ namespace MelriZa.Services.Operations
                         {
                             if (ccid.Id != cid.Id && !cidsToBeRemoved.Contains(ccid))
                             {
-                                SetComparisonResult siss0 = cid.Curve.Intersect(ccid.Curve);
-                                SetComparisonResult siss1 = ccid.Curve.Intersect(cid.Curve);
-                                if (siss1 == SetComparisonResult.Equal || siss1 == SetComparisonResult.Superset || siss0 == SetComparisonResult.Equal || siss0 == SetComparisonResult.Superset)
+                                SetComparisonResult firstVsSecond = cid.Curve.Intersect(ccid.Curve);
+                                SetComparisonResult secondVsFirst = ccid.Curve.Intersect(cid.Curve);
+                                if (secondVsFirst == SetComparisonResult.Equal || secondVsFirst == SetComparisonResult.Superset || firstVsSecond == SetComparisonResult.Equal || firstVsSecond == SetComparisonResult.Superset)
                                 {
                                     if (cid.Curve.Length >= ccid.Curve.Length)
                                     {
