@@ -157,9 +157,9 @@ namespace MelriZa.Services.Operations
                                         // so lines whose creation failed remain in the model.
                                         processedBoundaryIdsToRemove.Add(boundaryGroup.ElementIdValue);
                                         var wallData = new ElementData<HostObject>(newWall, null, null);
-                                        if (doc.GetElement(boundaryGroup.ElementIdValue.NewElementId()) is ModelCurve mdlC)
+                                        if (doc.GetElement(boundaryGroup.ElementIdValue.NewElementId()) is ModelCurve modelCurve)
                                         {
-                                            var boundLength = ((LocationCurve)mdlC.Location).Curve.Length;
+                                            var boundLength = ((LocationCurve)modelCurve.Location).Curve.Length;
                                             var wallLength = GeometryUtils.GetLocationCurve(wallData, doc)?.Length;
                                             var tolerance = wallTolerance;
                                             // The wall is recorded for reuse by neighbouring rooms

@@ -233,7 +233,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
         List<WallExtensionData> looseCreatedWallsData = [];
         // Candidate reference walls are the nearby walls when there are any; otherwise the created
         // walls are used.
-        List<Wall> refC1 = intersectingWalls?.Count > 0 ? intersectingWalls : walls;
+        List<Wall> candidateWalls = intersectingWalls?.Count > 0 ? intersectingWalls : walls;
         double split1 = 0.25 / 2.54;
 
         double split1WithOffSet = 0.25 / 2.54 + (1 / 30.48);
@@ -318,7 +318,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                         }
                     }
 
-                    foreach (Wall cW in refC1)
+                    foreach (Wall cW in candidateWalls)
                     {
                         if (!j1ConnIsLoose && !j2ConnIsLoose)
                             break;
@@ -356,7 +356,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
                                     {
                                         looseCreatedWallsData.Add(new WallExtensionData(cW, projectForJ1.XYZPoint, wall, 0));
 
-                                        // Clearing the flag stops later candidates in refC1 from
+                                        // Clearing the flag stops later candidates in candidateWalls from
                                         // matching this end again. Once both ends are matched the
                                         // loop exits early.
                                         j1ConnIsLoose = false;
