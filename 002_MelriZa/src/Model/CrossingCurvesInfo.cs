@@ -304,14 +304,14 @@ public class CrossingCurvesInfo
         var ccAux = cc.Clone();
         if (ccAux is not Arc) ccAux.MakeUnbound();
 
-        if (cAux.Intersect(ccAux, out IntersectionResultArray ira) == SetComparisonResult.Overlap)
+        if (cAux.Intersect(ccAux, out IntersectionResultArray intersectionResults) == SetComparisonResult.Overlap)
         {
             IntersectionResult ir = null;
 
             // When there are several intersections, the one nearest this curve's end 0 is used.
-            if (ira != null && ira.Size > 1) ir = ira?.OfType<IntersectionResult>()
+            if (intersectionResults != null && intersectionResults.Size > 1) ir = intersectionResults?.OfType<IntersectionResult>()
                 .OrderBy(r => r.XYZPoint.DistanceTo(EndPoint0))?.FirstOrDefault();
-            else if (ira != null && ira.Size == 1) ir = ira?.OfType<IntersectionResult>()?.FirstOrDefault();
+            else if (intersectionResults != null && intersectionResults.Size == 1) ir = intersectionResults?.OfType<IntersectionResult>()?.FirstOrDefault();
 
             if (ir != null)
                 try
@@ -416,13 +416,13 @@ public class CrossingCurvesInfo
         var ccAux = cc.Clone();
         if (ccAux is not Arc) ccAux.MakeUnbound();
 
-        if (cAux.Intersect(ccAux, out IntersectionResultArray ira) == SetComparisonResult.Overlap)
+        if (cAux.Intersect(ccAux, out IntersectionResultArray intersectionResults) == SetComparisonResult.Overlap)
         {
             IntersectionResult ir = null;
 
-            if (ira != null && ira.Size > 1) ir = ira?.OfType<IntersectionResult>()
+            if (intersectionResults != null && intersectionResults.Size > 1) ir = intersectionResults?.OfType<IntersectionResult>()
                 .OrderBy(r => r.XYZPoint.DistanceTo(EndPoint1))?.FirstOrDefault();
-            else if (ira != null && ira.Size == 1) ir = ira?.OfType<IntersectionResult>()?.FirstOrDefault();
+            else if (intersectionResults != null && intersectionResults.Size == 1) ir = intersectionResults?.OfType<IntersectionResult>()?.FirstOrDefault();
 
             if (ir != null)
                 try
