@@ -327,9 +327,9 @@ namespace MelriZa.Extensions
                 {
                     var propertyValue = propertyInfo?.GetValue(item, null);
 
-                    if (propertyValue is T1 cpv)
-                        if (invertLogic && !targetedPropertyValues.Contains(cpv) ||
-                            !invertLogic && targetedPropertyValues.Contains(cpv))
+                    if (propertyValue is T1 typedValue)
+                        if (invertLogic && !targetedPropertyValues.Contains(typedValue) ||
+                            !invertLogic && targetedPropertyValues.Contains(typedValue))
                             items.Add(item);
                 }
             }
