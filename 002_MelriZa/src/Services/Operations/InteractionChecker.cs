@@ -157,16 +157,16 @@ namespace MelriZa.Services.Operations
                                                 // Only the largest solid of the item is tested. It
                                                 // is taken into host coordinates first and then into
                                                 // the link's coordinates by the inverse transform.
-                                                Solid? athSolid = itemElement.GetBiggestSolid(false, false);
+                                                Solid? itemSolid = itemElement.GetBiggestSolid(false, false);
                                                 if (itemElementData.Transform != null)
                                                 {
-                                                    athSolid = SolidUtils.CreateTransformed(athSolid, itemElementData.Transform);
+                                                    itemSolid = SolidUtils.CreateTransformed(itemSolid, itemElementData.Transform);
                                                 }
-                                                athSolid = SolidUtils.CreateTransformed(athSolid, transform.Inverse);
+                                                itemSolid = SolidUtils.CreateTransformed(itemSolid, transform.Inverse);
 
-                                                if (athSolid != null)
+                                                if (itemSolid != null)
                                                 {
-                                                    ElementIntersectsSolidFilter filter = new(athSolid);
+                                                    ElementIntersectsSolidFilter filter = new(itemSolid);
                                                     // The item itself is excluded so that it is never
                                                     // reported as touching itself.
                                                     intersected.AddRange(categoryCollector.Where(e => !e.Equals(itemElement) && filter.PassesFilter(e)));
@@ -190,10 +190,10 @@ namespace MelriZa.Services.Operations
                                             }
                                             else if (itemElementData.Transform != null)
                                             {
-                                                Solid? athSolid = SolidUtils.CreateTransformed(itemElement.GetBiggestSolid(false, false), itemElementData.Transform);
-                                                if (athSolid != null)
+                                                Solid? itemSolid = SolidUtils.CreateTransformed(itemElement.GetBiggestSolid(false, false), itemElementData.Transform);
+                                                if (itemSolid != null)
                                                 {
-                                                    ElementIntersectsSolidFilter filter = new(athSolid);
+                                                    ElementIntersectsSolidFilter filter = new(itemSolid);
                                                     intersected.AddRange(categoryCollector.Where(e => !e.Equals(itemElement) && filter.PassesFilter(e)));
                                                 }
                                             }
