@@ -256,9 +256,9 @@ namespace MelriZa.Services.Lists
                     {
                         if (item.Children?.Count > 0)
                         {
-                            foreach (var student in item.Children)
+                            foreach (var child in item.Children)
                             {
-                                student.IsChecked = targetedValue;
+                                child.IsChecked = targetedValue;
                             }
                         }
                     }
