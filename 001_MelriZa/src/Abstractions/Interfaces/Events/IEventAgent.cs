@@ -12,7 +12,7 @@ namespace MelriZa.Abstractions.Interfaces.Events
     /// </summary>
     public interface IEventEmitter<T> : IEventAgent
     {
-        void Pub(T evengArgs);
+        void Pub(T eventArgs);
     }
 
     /// <summary>
