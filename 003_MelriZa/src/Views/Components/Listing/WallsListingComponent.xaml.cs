@@ -119,7 +119,7 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
                 Service?.RetrieveWalls(Enums.ListInteraction.Override);
             }
             // Add To List
-            else if (OwnerListControl is IListControl<ElementItem> fitstListControl && fitstListControl.Data?.CheckedListedItems?.Count > 0
+            else if (OwnerListControl is IListControl<ElementItem> addListControl && addListControl.Data?.CheckedListedItems?.Count > 0
                   && e.Key == Key.A && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
             {
                 // Add and Remove need at least one checked listed item. A null Data or a null
@@ -128,7 +128,7 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
                 Service?.RetrieveWalls(Enums.ListInteraction.Add);
             }
             // Remove From List
-            else if (OwnerListControl is IListControl<ElementItem> secondListControl && secondListControl.Data?.CheckedListedItems?.Count > 0
+            else if (OwnerListControl is IListControl<ElementItem> removeListControl && removeListControl.Data?.CheckedListedItems?.Count > 0
                   && e.Key == Key.Z && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
             {
                 e.Handled = true;
@@ -136,25 +136,25 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
             }
         }
         // Level == 1
-        else if (OwnerListControl is IListControl<ElementItem> thirdListControl
-              && thirdListControl.TreeList?.Level == Enums.ListLevel.Two)
+        else if (OwnerListControl is IListControl<ElementItem> levelTwoListControl
+              && levelTwoListControl.TreeList?.Level == Enums.ListLevel.Two)
         {
             // Add To List
-            if (OwnerListControl is IListControl<ElementItem> fourListControl && fourListControl.Data?.CheckedListedItems?.Count > 0
+            if (OwnerListControl is IListControl<ElementItem> levelTwoAddListControl && levelTwoAddListControl.Data?.CheckedListedItems?.Count > 0
              && e.Key == Key.A && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
             {
                 e.Handled = true;
                 ((RequestingClass)Service)?.MakeRequest(() => Service.RetrieveWallsInLevelTwo(Enums.ListInteraction.Add));
             }
             // Remove From List
-            else if (OwnerListControl is IListControl<ElementItem> fiveListControl && fiveListControl.Data?.CheckedListedItems?.Count > 0
+            else if (OwnerListControl is IListControl<ElementItem> levelTwoRemoveListControl && levelTwoRemoveListControl.Data?.CheckedListedItems?.Count > 0
                   && e.Key == Key.Z && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
             {
                 e.Handled = true;
                 Service?.RetrieveWallsInLevelTwo(Enums.ListInteraction.Remove);
             }
             // Remove From List
-            else if (OwnerListControl is IListControl<ElementItem> sixListControl && sixListControl.Data?.CheckedListedItems?.Count > 0
+            else if (OwnerListControl is IListControl<ElementItem> dividingRemoveListControl && dividingRemoveListControl.Data?.CheckedListedItems?.Count > 0
                   && e.Key == Key.C && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift)) 
             {
                 e.Handled = true;
@@ -165,7 +165,7 @@ public partial class WallsListingComponent : ListingControlBase, IWallsListingCo
 
         // This runs after both level blocks, so Ctrl+Shift+X works at either level. Unlike
         // ClearListButton, it needs at least one checked item.
-        if (OwnerListControl is IListControl<ElementItem> sevenListControl && sevenListControl.Data?.CheckedListedItems?.Count > 0
+        if (OwnerListControl is IListControl<ElementItem> backToLevelOneListControl && backToLevelOneListControl.Data?.CheckedListedItems?.Count > 0
                  && e.Key == Key.X && (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == (ModifierKeys.Control | ModifierKeys.Shift))
         {
             e.Handled = true;
