@@ -120,11 +120,11 @@ namespace MelriZa.Model.Data
             // The line through pointOnSurface is stretched to 100 times the division curve length
             // on each side, so a 2 ft curve gives a 400 ft cutting line that crosses the whole
             // part.
-            XYZ infiniteEndPoint = pointOnSurface + divisionLine.Direction.Negate().Multiply(100.0 * divisionLine.Length);
-            XYZ infiniteStartPoint = pointOnSurface + divisionLine.Direction.Multiply(100.0 * divisionLine.Length);
-            Line vectorLine = Line.CreateBound(infiniteEndPoint, infiniteStartPoint);
+            XYZ farPointBeforeStart = pointOnSurface + divisionLine.Direction.Negate().Multiply(100.0 * divisionLine.Length);
+            XYZ farPointAfterEnd = pointOnSurface + divisionLine.Direction.Multiply(100.0 * divisionLine.Length);
+            Line cuttingLine = Line.CreateBound(farPointBeforeStart, farPointAfterEnd);
 
-            CurveArray = new List<Curve>() { vectorLine };
+            CurveArray = new List<Curve>() { cuttingLine };
 
             try
             {
@@ -266,12 +266,12 @@ namespace MelriZa.Model.Data
             // the two extension lines continue it 100 times its length each way so the cut spans
             // past the part ends.
             DivisionCurve = Line.CreateBound(wallLocationCurve.GetEndPoint(0).WithNewZValue(elevationOffsetPoint.Z), wallLocationCurve.GetEndPoint(1).WithNewZValue(elevationOffsetPoint.Z));
-            XYZ infiniteEndPoint = DivisionCurve.GetEndPoint(0) - (DivisionCurve as Line).Direction.Multiply(100.0 * DivisionCurve.Length);
-            XYZ infiniteStartPoint = DivisionCurve.GetEndPoint(1) + (DivisionCurve as Line).Direction.Multiply(100.0 * DivisionCurve.Length);
+            XYZ farPointBeforeStart = DivisionCurve.GetEndPoint(0) - (DivisionCurve as Line).Direction.Multiply(100.0 * DivisionCurve.Length);
+            XYZ farPointAfterEnd = DivisionCurve.GetEndPoint(1) + (DivisionCurve as Line).Direction.Multiply(100.0 * DivisionCurve.Length);
 
-            Line leftVerticalLine = Line.CreateBound(infiniteEndPoint, DivisionCurve.GetEndPoint(0));
-            Line rightVerticalLine = Line.CreateBound(DivisionCurve.GetEndPoint(1), infiniteStartPoint);
-            CurveArray = new List<Curve>() { leftVerticalLine, DivisionCurve, rightVerticalLine };
+            Line startExtensionLine = Line.CreateBound(farPointBeforeStart, DivisionCurve.GetEndPoint(0));
+            Line endExtensionLine = Line.CreateBound(DivisionCurve.GetEndPoint(1), farPointAfterEnd);
+            CurveArray = new List<Curve>() { startExtensionLine, DivisionCurve, endExtensionLine };
 
             // The sketch plane is vertical and contains the wall direction, since its normal is
             // horizontal and perpendicular to the wall.
