@@ -297,10 +297,10 @@ namespace MelriZa.Services.Operations
                                         responseName = newWallTypeName;
                                         var typePartName = revitOperationData.PlacementMode == PlacementMode.Replace ? MessageStrings.Prompt_NewWallTypeNamePartReplacement : MessageStrings.Prompt_NewWallTypeNamePartAddition;
                                         typePartName += finishing.IsExternal ? MessageStrings.Prompt_NewWallTypeNamePartExterior : MessageStrings.Prompt_NewWallTypeNamePartInterior;
-                                        var ruralSide = finishing.IsExternal ? "Exterior" : "Interior";
+                                        var faceSideName = finishing.IsExternal ? "Exterior" : "Interior";
                                         typePartName += "\n\n";
                                         typePartName += $"{MessageStrings.Prompt_NewWallTypeNameMaterialLabel} {selectedMaterial.Name}\n";
-                                        typePartName += $"Face: {ruralSide}\n";
+                                        typePartName += $"Face: {faceSideName}\n";
                                         typePartName += $"{MessageStrings.Prompt_NewWallTypeNameWallTypeLabel} {finishing.BoundaryData.Type.Name}\n\n";
                                         typePartName += $"{MessageStrings.Prompt_NewWallTypeNameQuestion}";
 
