@@ -190,10 +190,10 @@ namespace MelriZa.Services.Operations
         bool IsThereNewBoundaryAboveCurve(Curve curve, ICollection<Wall> newBoundaries, double computationHeight)
         {
 
-            XYZ highestPoint = curve?.GetMidPoint()?.Add(XYZ.BasisZ.Multiply(computationHeight));
+            XYZ testPoint = curve?.GetMidPoint()?.Add(XYZ.BasisZ.Multiply(computationHeight));
             // The ray is short and runs along X from the lifted point. A null curve makes the
             // point null, and CreateBound then throws, which the caller's try block catches.
-            Line lineToRayTrace = Line.CreateBound(highestPoint, highestPoint + XYZ.BasisX.Multiply(0.16404199475065617));
+            Line lineToRayTrace = Line.CreateBound(testPoint, testPoint + XYZ.BasisX.Multiply(0.16404199475065617));
 
             if (newBoundaries != null && newBoundaries.Count > 0)
             {
