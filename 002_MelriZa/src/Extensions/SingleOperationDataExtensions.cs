@@ -22,7 +22,7 @@ namespace MelriZa.Extensions
             new()
             {
                 Id = cloneId ? creationData.Id : Guid.NewGuid(),
-                Goal = creationData.Goal,
+                TargetSide = creationData.TargetSide,
                 Curve = creationData.Curve,
                 LevelId = creationData.LevelId,
                 IsLockedToTopLevel = creationData.IsLockedToTopLevel,
@@ -56,7 +56,7 @@ namespace MelriZa.Extensions
             var singleCreationData = new SingleWallCreationData
             {
                 Id = Guid.NewGuid(),
-                Goal = operationData.TargetSide,
+                TargetSide = operationData.TargetSide,
                 Curve = curve,
                 LevelId = creationLevel != null ?
                     creationLevel.Id :

@@ -150,7 +150,7 @@ internal partial class WallCreationOperation<T> where T : BimListItem<T>, IListI
             try
             {
                 Curve workingCurve;
-                switch (creationData.Goal)
+                switch (creationData.TargetSide)
                 {
                     case TargetSide.Interior:
                         // Reversing before the positive offset keeps the face on the input curve

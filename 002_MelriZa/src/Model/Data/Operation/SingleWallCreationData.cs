@@ -8,7 +8,7 @@ namespace MelriZa.Model.Data.Operation;
 internal class SingleWallCreationData
 {
     internal Guid Id { get; set; }
-    internal TargetSide? Goal { get; set; }
+    internal TargetSide? TargetSide { get; set; }
     internal Curve Curve { get; set; }
     internal WallType WallType { get; set; }
     internal ElementId LevelId { get; set; }
