@@ -146,12 +146,12 @@ namespace MelriZa.Services.Features.CreationOperation
                             StatusStrings.RetrievingElements, null, NoRetrievedElementsMessage
                         };
 
-                        // The items kept are exactly those whose id appears among the curves the
-                        // walls were built from, so only lines that actually produced a wall are
-                        // removed when deletion is on.
-                        var itemsToRetain = listControl.Data.ListedItems?.Where(i => usedModelCurvesIds.Any(id => id == i.IdValue)).ToList();
+                        // The items removed are exactly those whose id appears among the curves the
+                        // walls were built from, i.e. the lines just deleted from the model; lines
+                        // that produced no wall stay listed.
+                        var itemsToRemove = listControl.Data.ListedItems?.Where(i => usedModelCurvesIds.Any(id => id == i.IdValue)).ToList();
 
-                        listControl.Service.RemoveItemsFromList(removeStrings, itemsToRetain, true, null, false, ListLevel.One, false);
+                        listControl.Service.RemoveItemsFromList(removeStrings, itemsToRemove, true, null, false, ListLevel.One, false);
                     }
                 }
             }
