@@ -328,7 +328,7 @@ public class CrossingWallsInfo
                     // before the line is moved, so Revit can rejoin the walls at the new end.
                     WallUtils.DisallowWallJoinAtEnd(Wall, 0);
                     WallUtils.AllowWallJoinAtEnd(Wall, 0);
-                    var curveToSet01 = (Curve)curve0Unbound.Clone();
+                    var curveToSet01 = curve0Unbound.Clone();
                     curveToSet01.MakeBound(midResult.Parameter, curve0.GetEndParameter(1));
                     WallLocationCurve.Curve = curveToSet01;
                     midResult = curve1Unbound.Project(xyz);
@@ -336,7 +336,7 @@ public class CrossingWallsInfo
                     {
                         WallUtils.DisallowWallJoinAtEnd(CrossingWallAt0.Wall, 0);
                         WallUtils.AllowWallJoinAtEnd(CrossingWallAt0.Wall, 0);
-                        var curveToSet11 = (Curve)curve1Unbound.Clone();
+                        var curveToSet11 = curve1Unbound.Clone();
                         // The crossing wall is only cut when the intersection lies before its far
                         // end. Otherwise it keeps the unbound clone's extent as it is.
                         if (midResult.Parameter < curve1.GetEndParameter(1))
@@ -351,7 +351,7 @@ public class CrossingWallsInfo
                     {
                         WallUtils.DisallowWallJoinAtEnd(CrossingWallAt0.Wall, 1);
                         WallUtils.AllowWallJoinAtEnd(CrossingWallAt0.Wall, 1);
-                        var curveToSet12 = (Curve)curve1Unbound.Clone();
+                        var curveToSet12 = curve1Unbound.Clone();
                         if (midResult.Parameter > curve1.GetEndParameter(0))
                         {
                             curveToSet12.MakeBound(curve1.GetEndParameter(0), midResult.Parameter);
@@ -448,7 +448,7 @@ public class CrossingWallsInfo
                     midResult = curve0Unbound.Project(xyz);
                     WallUtils.DisallowWallJoinAtEnd(Wall, 1);
                     WallUtils.AllowWallJoinAtEnd(Wall, 1);
-                    var curveToSet02 = (Curve)curve0Unbound.Clone();
+                    var curveToSet02 = curve0Unbound.Clone();
                     // This wall keeps its start and now ends at the intersection.
                     curveToSet02.MakeBound(curve0.GetEndParameter(0), midResult.Parameter);
                     WallLocationCurve.Curve = curveToSet02;
@@ -457,7 +457,7 @@ public class CrossingWallsInfo
                     {
                         WallUtils.DisallowWallJoinAtEnd(CrossingWallAt1.Wall, 0);
                         WallUtils.AllowWallJoinAtEnd(CrossingWallAt1.Wall, 0);
-                        var curveToSet12 = (Curve)curve1Unbound.Clone();
+                        var curveToSet12 = curve1Unbound.Clone();
                         if (midResult.Parameter < curve1.GetEndParameter(1))
                         {
                             curveToSet12.MakeBound(midResult.Parameter, curve1.GetEndParameter(1));
@@ -470,7 +470,7 @@ public class CrossingWallsInfo
                     {
                         WallUtils.DisallowWallJoinAtEnd(CrossingWallAt1.Wall, 1);
                         WallUtils.AllowWallJoinAtEnd(CrossingWallAt1.Wall, 1);
-                        var curveToSet13 = (Curve)curve1Unbound.Clone();
+                        var curveToSet13 = curve1Unbound.Clone();
                         if (midResult.Parameter > curve1.GetEndParameter(0))
                         {
                             curveToSet13.MakeBound(curve1.GetEndParameter(0), midResult.Parameter);
