@@ -80,8 +80,7 @@ namespace MelriZa.Extensions.Data
         internal static RevitFramesCreationData GetFramesCreationData(this RevitFramesCreationData originalData,
             RoomItem roomItem, RevitDataRetriever retriever)
         {
-            // The cast is a no-op; Clone already returns RevitFramesCreationData.
-            var data = ((RevitFramesCreationData)originalData.Clone());
+            var data = originalData.Clone();
             data.TypeName = data.FrameMode == Enums.Modes.FrameMode.Door ? roomItem.DoorTypeName : roomItem.WindowTypeName;
             data.ElevationParam = data.FrameMode == Enums.Modes.FrameMode.Door ?
                 roomItem.DoorElevationParam : roomItem.WindowElevationParam;

@@ -86,7 +86,7 @@ namespace MelriZa.Extensions.Data
         internal static RevitHorizontalElemsCreationData GetHorizontalElemsDataWithRoomItemData
             (this RevitHorizontalElemsCreationData originalData, RoomItem roomItem, RevitDataRetriever retriever)
         {
-            var data = ((RevitHorizontalElemsCreationData)originalData.Clone());
+            var data = originalData.Clone();
             data.TypeName = data.IsCeilingOperation ? roomItem.CeilingTypeName : roomItem.FloorTypeName;
             // GetLockToLevelVersion's result is changed below, so this relies on it not being the
             // room item's own param object.

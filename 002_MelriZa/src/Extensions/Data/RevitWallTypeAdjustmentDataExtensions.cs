@@ -1,6 +1,5 @@
 using MelriZa.Abstractions.Interfaces.Model.Data.Operation;
 using MelriZa.Model.Data.Operation;
-using MelriZa.Model.Dtos.Features.Base;
 
 namespace MelriZa.Extensions.Data;
 
@@ -23,13 +22,11 @@ internal static class RevitWallTypeAdjustmentDataExtensions
 
     internal static void SetPropertiesByParamValues(this RevitWallTypeAdjustmentData operationData)
     {
-        // All access goes through the WallTargetSideOperationData view, so the base class's
-        // ComputationHeightParam is read even if this type declares its own.
-        if (((WallTargetSideOperationData)operationData).ComputationHeightParam != null)
+        if (operationData.ComputationHeightParam != null)
         {
-            operationData.ComputationHeight = ((WallTargetSideOperationData)operationData).ComputationHeightParam.IsGlobal ? 
-                ((WallTargetSideOperationData)operationData).ComputationHeightParam.InternalGlobalValue : 
-                ((WallTargetSideOperationData)operationData).ComputationHeightParam.InternalValue;
+            operationData.ComputationHeight = operationData.ComputationHeightParam.IsGlobal ? 
+                operationData.ComputationHeightParam.InternalGlobalValue : 
+                operationData.ComputationHeightParam.InternalValue;
         }
     }
 
@@ -43,9 +40,9 @@ internal static class RevitWallTypeAdjustmentDataExtensions
     internal static void CopyPropertyValues(
         this RevitWallTypeAdjustmentData thisData, RevitWallTypeAdjustmentData sourceData)
     {
-        ((WallTargetSideOperationData)thisData).SourceElements = ((WallTargetSideOperationData)sourceData).SourceElements;
-        ((WallTargetSideOperationData)thisData).TargetSide = ((WallTargetSideOperationData)sourceData).TargetSide;
-        ((WallTargetSideOperationData)thisData).ComputationHeightParam = ((WallTargetSideOperationData)sourceData).ComputationHeightParam;
+        thisData.SourceElements = sourceData.SourceElements;
+        thisData.TargetSide = sourceData.TargetSide;
+        thisData.ComputationHeightParam = sourceData.ComputationHeightParam;
         // This flag belongs only to the adjustment data and is not part of the base target-side
         // copy.
         thisData.IsFlipReversedExternalWallsAllowed = sourceData.IsFlipReversedExternalWallsAllowed;

@@ -46,7 +46,7 @@ namespace MelriZa.Services.Operations
 
             listService?.ProgressIncrementUpdate(selectedRoomItems.Count);
 
-            var roomCreationData = operationData.GetRevitClass(app.Retriever as RevitDataRetriever) as RevitWallsCreationData;
+            var roomCreationData = operationData.GetRevitClass(app.Retriever as RevitDataRetriever);
 
             // The current parts visibility is captured before it is changed, so it can be put back
             // once the walls exist.
