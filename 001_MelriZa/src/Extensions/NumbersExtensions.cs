@@ -33,14 +33,14 @@ namespace MelriZa.Extensions
 
             // returnInteger truncates toward zero, e.g. 2.9 gives 2 and -2.9 gives -2; a failed
             // parse yields null rather than 0.
-            return !fail ? returnInteger ? (int)result : result : (double?)null;
+            return !fail ? returnInteger ? (int)result : result : null;
         }
 
         public static double? AsPositiveNumericValue(this string value, bool returnInteger = false)
         {
             var result = NumbersConverter.FormulaResultFromString(value, out var fail);
 
-            return !fail && result.IsPositiveNumericValue() ? returnInteger ? (int)result : result : (double?)null;
+            return !fail && result.IsPositiveNumericValue() ? returnInteger ? (int)result : result : null;
         }
 
         public static double? AsGreaterThanNumericValue(this string value, double referenceNumber,
@@ -48,7 +48,7 @@ namespace MelriZa.Extensions
         {
             var result = NumbersConverter.FormulaResultFromString(value, out var fail);
 
-            return !fail && result.IsGreaterThan(referenceNumber) ? returnInteger ? (int)result : result : (double?)null;
+            return !fail && result.IsGreaterThan(referenceNumber) ? returnInteger ? (int)result : result : null;
         }
 
         public static double? AsEqualOrGreaterThanNumericValue(this string value, double referenceNumber,
@@ -56,7 +56,7 @@ namespace MelriZa.Extensions
         {
             var result = NumbersConverter.FormulaResultFromString(value, out var fail);
 
-            return !fail && result.IsEqualOrGreaterThan(referenceNumber) ? returnInteger ? (int)result : result : (double?)null;
+            return !fail && result.IsEqualOrGreaterThan(referenceNumber) ? returnInteger ? (int)result : result : null;
         }
 
         public static double? AsLessThanNumericValue(this string value, double referenceNumber,
@@ -64,7 +64,7 @@ namespace MelriZa.Extensions
         {
             var result = NumbersConverter.FormulaResultFromString(value, out var fail);
 
-            return !fail && result.IsLessThan(referenceNumber) ? returnInteger ? (int)result : result : (double?)null;
+            return !fail && result.IsLessThan(referenceNumber) ? returnInteger ? (int)result : result : null;
         }
 
         public static double? AsEqualOrLessThanNumericValue(this string value, double referenceNumber,
@@ -72,7 +72,7 @@ namespace MelriZa.Extensions
         {
             var result = NumbersConverter.FormulaResultFromString(value, out var fail);
 
-            return !fail && result.IsEqualOrLessThan(referenceNumber) ? returnInteger ? (int)result : result : (double?)null;
+            return !fail && result.IsEqualOrLessThan(referenceNumber) ? returnInteger ? (int)result : result : null;
         }
 
         public static bool IsPositiveNumericValue(this double value) => value > 0;

@@ -467,7 +467,7 @@ namespace MelriZa.Services.Lists
         {
             if (listControl?.Data != null)
             {
-                ((ListControlData<T>)listControl.Data).FireUpdate = fireUpdate;
+                listControl.Data.FireUpdate = fireUpdate;
                 SetListedItems(new ObservableCollection<T>());
                 listControl.Data.DisplayMessage = listControl.Data.DefaultDisplayMessage;
                 ProgressReset(1);
@@ -483,7 +483,7 @@ namespace MelriZa.Services.Lists
                 if (fireUpdate != null)
                 {
                     var previousState = (bool)fireUpdate;
-                    ((ListControlData<T>)listControl.Data).FireUpdate = previousState;
+                    listControl.Data.FireUpdate = previousState;
                 }
                 listControl.Data.ListedItems = collection;
                 listControl.Data.ListedItemsCount = GetListTotalItemsCount();

@@ -194,7 +194,7 @@ namespace MelriZa.Services.Features.EditionOperation
             {
                 foreach (var item in selectedItems!)
                 {
-                    (item as MelriZa.Model.Tree.Items.Generic.BimListItem<T>).Children = item.Children?.Where(i => this.component.Data.LimitingIds.Contains(i.IdValue)).ToList();
+                    item.Children = item.Children?.Where(i => this.component.Data.LimitingIds.Contains(i.IdValue)).ToList();
                 }
             }
 

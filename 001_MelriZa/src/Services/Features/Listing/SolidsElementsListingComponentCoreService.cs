@@ -241,7 +241,7 @@ namespace MelriZa.Services.Features.Listing
                 {
                     // Replaces the children list with a filtered copy, so ids outside the limit
                     // are dropped from the item itself, not just hidden.
-                    item.Children = ((T)item).Children?.Where(i => component.Data.LimitingIds.Contains(i.IdValue)).ToList();
+                    item.Children = item.Children?.Where(i => component.Data.LimitingIds.Contains(i.IdValue)).ToList();
                 }
             }
             return checkedItems;
