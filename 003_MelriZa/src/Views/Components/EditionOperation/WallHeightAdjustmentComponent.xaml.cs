@@ -36,7 +36,7 @@ namespace MelriZa.Views.Components.EditionOperation
 			};
 			// The service is built and initialised before InitializeComponent, so no named XAML
 			// control exists yet when SetInitialValues runs.
-			Service = new WallHeightAdjustmentComponentCoreService<ElementItem>(app, (IWallHeightAdjustmentComponent<ElementItem>)this);
+			Service = new WallHeightAdjustmentComponentCoreService<ElementItem>(app, this);
 			Service.SetInitialValues();
 			SetResources(app);
 			InitializeComponent();

@@ -78,7 +78,7 @@ public partial class WallTypeAdjustmentComponent: OperationControlBase, IWallTyp
         {
             // Only a VectorButton target passes on its DataContext. Otherwise the popup keeps the
             // previous one.
-            LengthGlobalParameterOptionsPopup.DataContext = ((FrameworkElement)((vectorButton is FrameworkElement) ? vectorButton : null)).DataContext;
+            LengthGlobalParameterOptionsPopup.DataContext = vectorButton.DataContext;
         }
     }
 

@@ -36,7 +36,7 @@ namespace MelriZa.Views.Components.EditionOperation
 			};
 			// Initialised before InitializeComponent, so ChangeWallsJoinTypeButton does not exist
 			// yet when SetInitialValues runs.
-			Service = new WallsJoinTypeChangeComponentCoreService<ElementItem>(app, (IWallsJoinTypeChangeComponent<ElementItem>)this);
+			Service = new WallsJoinTypeChangeComponentCoreService<ElementItem>(app, this);
 			Service.SetInitialValues();
 			SetResources(app);
 			InitializeComponent();

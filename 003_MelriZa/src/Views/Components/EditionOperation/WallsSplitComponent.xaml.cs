@@ -85,7 +85,7 @@ public partial class WallsSplitComponent: OperationControlBase, IWallsSplitCompo
         {
             // Only a VectorButton target passes on its DataContext. Any other target leaves the
             // popup's previous DataContext in place.
-            LengthGlobalParameterOptionsPopup.DataContext = ((FrameworkElement)((vectorButton is FrameworkElement) ? vectorButton : null)).DataContext;
+            LengthGlobalParameterOptionsPopup.DataContext = vectorButton.DataContext;
         }
     }
 

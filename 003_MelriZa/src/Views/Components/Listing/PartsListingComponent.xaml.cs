@@ -40,8 +40,8 @@ public partial class PartsListingComponent : ListingControlBase, IPartsListingCo
         // the ! access throws here.
         Data = new PartsListingData
         {
-            SourceElements = ((IMainUserControl)(IMainListOwnerUserControl<ElementItem>)ListOwner).GetData().SourceElements,
-            Edition = (((IMainUserControl)(IMainListOwnerUserControl<ElementItem>)ListOwner).GetData() as EditionData)!.Edition
+            SourceElements = ((IMainListOwnerUserControl<ElementItem>)ListOwner).GetData().SourceElements,
+            Edition = (((IMainListOwnerUserControl<ElementItem>)ListOwner).GetData() as EditionData)!.Edition
         };
 
         Service = new PartsListingComponentCoreService<ElementItem>(app, this);

@@ -116,7 +116,7 @@ namespace MelriZa.Views.Components.Listing
                                 && (Keyboard.Modifiers & ModifierKeys.Shift)   == ModifierKeys.Shift)
             {
                 e.Handled = true;
-                (ListOwner as IListOwnerView)?.GetListControls()?.FirstOrDefault()?.GetService()?.EmptyList(true);
+                ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.EmptyList(true);
             }
         }
         private void IncludeLinkedModelsButton_CheckChanged(object sender, RoutedEventArgs e)
@@ -148,7 +148,7 @@ namespace MelriZa.Views.Components.Listing
         /// </summary>
         private void ClearListButton_Click(object sender, RoutedEventArgs e)
         {
-            (ListOwner as IListOwnerView)?.GetListControls()?.FirstOrDefault()?.GetService()?.EmptyList(true);
+            ListOwner?.GetListControls()?.FirstOrDefault()?.GetService()?.EmptyList(true);
         }
     }
 }
