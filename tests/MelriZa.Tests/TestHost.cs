@@ -119,7 +119,7 @@ public sealed class TestViewInitializer : IViewInitializer
     public ICustomDialog InitializeCustomDialog(CustomDialogData dialogData)
     {
         Dialogs.Add(dialogData);
-        return FakeView.Of<ICustomDialog>(("Data", dialogData), ("ShowDialogAndGetResponse", (Func<DialogResponse>)(() => Response)),
+        return FakeView.Of<ICustomDialog>(("Data", dialogData), ("ShowDialogAndGetResponse", () => Response),
             ("ShowDialog", (Func<bool?>)(() => Response is DialogResponse.Ok or DialogResponse.Yes)));
     }
 }
