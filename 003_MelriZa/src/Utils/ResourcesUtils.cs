@@ -14,15 +14,13 @@ namespace MelriZa.Utils
         public static System.Windows.Media.Imaging.BitmapSource BitMapSourceFromResource(this System.Type type, string resourceName)
         {
             string assemblyName = type.Assembly.GetName(true).Name;
-            var icon = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName, UriKind.Absolute));
-            return icon;
+            return new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName, UriKind.Absolute));
         }
 
         public static string CreateFullResourcePath(this System.Type type, string resourceName)
         {
             string assemblyName = type.Assembly.GetName(true).Name;
-            string fullResourceName = @"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName;
-            return fullResourceName;
+            return @"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName;
         }
 
         /// <summary>

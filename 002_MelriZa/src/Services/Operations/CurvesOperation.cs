@@ -245,9 +245,7 @@ namespace MelriZa.Services.Operations
             List<CurveIntersectionData> curvesData = imData.GetAllImportInstanceCurves(selectedGraphicsStylesIds).Where(c => c.IsBound).Select(c => new CurveIntersectionData(c, new List<ModelCurve>())).ToList();
             listService?.ProgressIncrement();
 
-            var createdObjectsData = CreateWallsByCurves<T_Ele>(curvesData, revitOperationData, failureHandler, out var usedModelCurves, listService);
-
-            return createdObjectsData;
+            return CreateWallsByCurves<T_Ele>(curvesData, revitOperationData, failureHandler, out var usedModelCurves, listService);
         }
 
         internal void SetCurvesJoin(ICollection<CrossingCurvesInfo> curvesInfo)

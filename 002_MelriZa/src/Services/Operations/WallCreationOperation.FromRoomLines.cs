@@ -92,7 +92,7 @@ namespace MelriZa.Services.Operations
                                     if (boundaryGroup.IsWallElement)
                                     {
                                         finishingsManager.DividingWallIds.Add(boundaryGroup.ElementIdValue);
-                                        if (roomItem is RoomItem roomitm)
+                                        if (roomItem is RoomItem)
                                         {
                                             var wall = doc.GetElement(boundaryGroup.ElementIdValue.NewElementId()) as Wall;
                                             if (wall != null)
