@@ -384,7 +384,7 @@ namespace MelriZa.Extensions
                 {
                     // A category of -1 (BuiltInCategory.INVALID) means all categories. Elements
                     // without a category are then excluded.
-                    if ((long)builtInCategory == -1)
+                    if (builtInCategory == BuiltInCategory.INVALID)
                     {
                         var collector = isType ?
                             doc.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -418,7 +418,7 @@ namespace MelriZa.Extensions
 
             try
             {
-                if ((long)builtInCategory == -1)
+                if (builtInCategory == BuiltInCategory.INVALID)
                 {
                     var collector = isType ?
                         document.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -444,7 +444,7 @@ namespace MelriZa.Extensions
                         {
                             var transform = linkInstance.GetTransform();
 
-                            if ((long)builtInCategory == -1)
+                            if (builtInCategory == BuiltInCategory.INVALID)
                             {
                                 var collectorLinked = isType ?
                                     linkInstance.GetLinkDocument().GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -490,7 +490,7 @@ namespace MelriZa.Extensions
                     // the specific categories; the set removes the repeats.
                     foreach (var builtInCategory in builtInCategories)
                     {
-                        if ((long)builtInCategory == -1)
+                        if (builtInCategory == BuiltInCategory.INVALID)
                         {
                             var collector = isType ?
                                 doc.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -530,7 +530,7 @@ namespace MelriZa.Extensions
             {
                 foreach (var doc in documents)
                 {
-                    if ((long)builtInCategory == -1)
+                    if (builtInCategory == BuiltInCategory.INVALID)
                     {
                         var collector = isType ?
                             doc.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -567,7 +567,7 @@ namespace MelriZa.Extensions
 
             try
             {
-                if ((long)builtInCategory == -1)
+                if (builtInCategory == BuiltInCategory.INVALID)
                 {
                     var collector = isType ?
                         document.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -593,7 +593,7 @@ namespace MelriZa.Extensions
                         {
                             var transform = linkInstance.GetTransform();
 
-                            if ((long)builtInCategory == -1)
+                            if (builtInCategory == BuiltInCategory.INVALID)
                             {
                                 var collectorLinked = isType ?
                                     linkInstance.GetLinkDocument().GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -637,7 +637,7 @@ namespace MelriZa.Extensions
                 {
                     foreach (var builtInCategory in builtInCategories)
                     {
-                        if ((long)builtInCategory == -1)
+                        if (builtInCategory == BuiltInCategory.INVALID)
                         {
                             var collector = isType ?
                                 doc.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -678,7 +678,7 @@ namespace MelriZa.Extensions
                 {
                     if (!excludeMainDocument)
                     {
-                        if ((long)builtInCategory == -1)
+                        if (builtInCategory == BuiltInCategory.INVALID)
                         {
                             var collector = isType ?
                                 document.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -704,7 +704,7 @@ namespace MelriZa.Extensions
                             {
                                 var transform = linkInstance.GetTransform();
 
-                                if ((long)builtInCategory == -1)
+                                if (builtInCategory == BuiltInCategory.INVALID)
                                 {
                                     var collectorLinked = isType ?
                                         linkInstance.GetLinkDocument().GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -741,7 +741,7 @@ namespace MelriZa.Extensions
 
             try
             {
-                if ((long)builtInCategory == -1)
+                if (builtInCategory == BuiltInCategory.INVALID)
                 {
                     var collector = isType ?
                         document.GetCollector(limitingViewId).WhereElementIsElementType() :
@@ -767,7 +767,7 @@ namespace MelriZa.Extensions
                         {
                             var transform = linkInstance.GetTransform();
 
-                            if ((long)builtInCategory == -1)
+                            if (builtInCategory == BuiltInCategory.INVALID)
                             {
                                 var collectorLinked = isType ?
                                     linkInstance.GetLinkDocument().GetCollector(limitingViewId).WhereElementIsElementType() :
