@@ -164,7 +164,7 @@ namespace MelriZa.Services.Lists
                 listControl.TreeList.SelectedItems.Clear();
                 if (listControl.TreeList.Level == ListLevel.Two)
                 {
-                    RecursivelySelectNodes(listControl.TreeList.Root.Children, false, 0, 1);
+                    RecursivelySelectNodes(listControl.TreeList.Root.Children, false, 0, (int)ListLevel.Two);
                 }
                 else if (listControl.TreeList.Level == ListLevel.Multiple)
                 {
@@ -293,7 +293,7 @@ namespace MelriZa.Services.Lists
                 // otherwise.
                 if (listControl?.TreeList?.Level == ListLevel.Two)
                 {
-                    RecursivelyToggleChecks(listControl.Data?.ListedItems, false, 1);
+                    RecursivelyToggleChecks(listControl.Data?.ListedItems, false, (int)ListLevel.Two);
                 }
                 else if (listControl?.TreeList?.Level == ListLevel.Multiple)
                 {

@@ -42,7 +42,7 @@ namespace MelriZa.Services.Features.Listing
             // Level zero lists rooms; deeper levels list the elements inside them, so the title
             // changes with the tree level.
             listControl?.SetListInitialValues(
-                (int) listControl.TreeList.Level == 0?
+                listControl.TreeList.Level == ListLevel.One?
                     Strings.StatusStrings.Rooms : Strings.StatusStrings.Elements);
 
             SetRetrievalMode(RetrievalMode.Filtering);
@@ -86,7 +86,7 @@ namespace MelriZa.Services.Features.Listing
         public void RetrieveRooms(ListInteraction listInteraction, ICollection<T> items = null)
         {
             string retrievalSubject = 
-                (int?) listControl?.TreeList.Level == 0 ?
+                listControl?.TreeList.Level == ListLevel.One ?
                     Strings.StatusStrings.Rooms : Strings.StatusStrings.Elements;
 
             var retrievalStrings = new List<string>
