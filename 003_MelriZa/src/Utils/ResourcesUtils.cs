@@ -14,15 +14,13 @@ namespace MelriZa.Utils
         public static System.Windows.Media.Imaging.BitmapSource BitMapSourceFromResource(this System.Type type, string resourceName)
         {
             string assemblyName = type.Assembly.GetName(true).Name;
-            var icon = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName, UriKind.Absolute));
-            return icon;
+            return new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName, UriKind.Absolute));
         }
 
         public static string CreateFullResourcePath(this System.Type type, string resourceName)
         {
             string assemblyName = type.Assembly.GetName(true).Name;
-            string fullResourceName = @"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName;
-            return fullResourceName;
+            return @"pack://application:,,,/" + assemblyName + ";component/Resources/" + resourceName;
         }
 
         /// <summary>
@@ -141,9 +139,9 @@ namespace MelriZa.Utils
         /// </summary>
         public static System.Windows.Media.Color ChangeColorBrightness(this System.Windows.Media.Color color, float correctionFactor)
         {
-            float red = (float)color.R;
-            float green = (float)color.G;
-            float blue = (float)color.B;
+            float red = color.R;
+            float green = color.G;
+            float blue = color.B;
 
             if (correctionFactor < 0)
             {

@@ -164,7 +164,7 @@ namespace MelriZa.Services.Lists
                 listControl.TreeList.SelectedItems.Clear();
                 if (listControl.TreeList.Level == ListLevel.Two)
                 {
-                    RecursivelySelectNodes(listControl.TreeList.Root.Children, false, 0, 1);
+                    RecursivelySelectNodes(listControl.TreeList.Root.Children, false, 0, (int)ListLevel.Two);
                 }
                 else if (listControl.TreeList.Level == ListLevel.Multiple)
                 {
@@ -293,7 +293,7 @@ namespace MelriZa.Services.Lists
                 // otherwise.
                 if (listControl?.TreeList?.Level == ListLevel.Two)
                 {
-                    RecursivelyToggleChecks(listControl.Data?.ListedItems, false, 1);
+                    RecursivelyToggleChecks(listControl.Data?.ListedItems, false, (int)ListLevel.Two);
                 }
                 else if (listControl?.TreeList?.Level == ListLevel.Multiple)
                 {
@@ -467,7 +467,7 @@ namespace MelriZa.Services.Lists
         {
             if (listControl?.Data != null)
             {
-                ((ListControlData<T>)listControl.Data).FireUpdate = fireUpdate;
+                listControl.Data.FireUpdate = fireUpdate;
                 SetListedItems(new ObservableCollection<T>());
                 listControl.Data.DisplayMessage = listControl.Data.DefaultDisplayMessage;
                 ProgressReset(1);
@@ -483,7 +483,7 @@ namespace MelriZa.Services.Lists
                 if (fireUpdate != null)
                 {
                     var previousState = (bool)fireUpdate;
-                    ((ListControlData<T>)listControl.Data).FireUpdate = previousState;
+                    listControl.Data.FireUpdate = previousState;
                 }
                 listControl.Data.ListedItems = collection;
                 listControl.Data.ListedItemsCount = GetListTotalItemsCount();
