@@ -115,55 +115,55 @@ public partial class FilterViewCoreService<T> : BaseViewCoreService, IMainContro
         // The container stays disabled until the finally block below, so the user cannot edit the
         // filter rows while they are being rebuilt.
         App.StateManager?.DisableMainContainer();
-        listService?.EmptyList(true);
-
-        // The four lists are copied before the delay so that the loops below work on a snapshot
-        // even if the selection processes replace or clear the live collections.
-        var familyItems = view.Data?.FamilyItems != null ? [.. view.Data.FamilyItems] : new List<FamilyItem<T>>();
-        var categoryItems = view.Data?.CategoryItems != null ? [.. view.Data.CategoryItems] : new List<CategoryItem<T>>();
-        var typeItems = view.Data?.TypeItems != null ? [.. view.Data.TypeItems] : new List<TypeItem<T>>();
-        var parameterItems = view.Data?.ParameterItems != null ? [.. view.Data.ParameterItems] : new List<ParameterItem>();
-
-        // The short pause lets the disabled state and emptied list show before the heavier
-        // retrieval work starts.
-        await TaskUtils.Suspension(500);
-
-        // Order matters: categories first, then families, then types, because each selection
-        // process rebuilds the name lists the next level validates against.
-        if (categoryItems?.Count > 0)
-        {
-            foreach (var categoryItem in categoryItems)
-            {
-                CategorySelectionProcess(categoryItem);
-            }
-
-            // A new collection is assigned instead of keeping the old one, so the view is notified
-            // of the reassigned rows.
-            view.Data.CategoryItems = [.. categoryItems];
-        }
-
-        if (familyItems?.Count > 0)
-        {
-            foreach (var familyItem in familyItems)
-            {
-                FamilySelectionProcess(familyItem);
-            }
-
-            view.Data.FamilyItems = [.. familyItems];
-        }
-
-        if (typeItems?.Count > 0)
-        {
-            foreach (var typeItem in typeItems)
-            {
-                TypeSelectionProcess(typeItem);
-            }
-
-            view.Data.TypeItems = [.. typeItems];
-        }
-
         try
         {
+            listService?.EmptyList(true);
+
+            // The four lists are copied before the delay so that the loops below work on a snapshot
+            // even if the selection processes replace or clear the live collections.
+            var familyItems = view.Data?.FamilyItems != null ? [.. view.Data.FamilyItems] : new List<FamilyItem<T>>();
+            var categoryItems = view.Data?.CategoryItems != null ? [.. view.Data.CategoryItems] : new List<CategoryItem<T>>();
+            var typeItems = view.Data?.TypeItems != null ? [.. view.Data.TypeItems] : new List<TypeItem<T>>();
+            var parameterItems = view.Data?.ParameterItems != null ? [.. view.Data.ParameterItems] : new List<ParameterItem>();
+
+            // The short pause lets the disabled state and emptied list show before the heavier
+            // retrieval work starts.
+            await TaskUtils.Suspension(500);
+
+            // Order matters: categories first, then families, then types, because each selection
+            // process rebuilds the name lists the next level validates against.
+            if (categoryItems?.Count > 0)
+            {
+                foreach (var categoryItem in categoryItems)
+                {
+                    CategorySelectionProcess(categoryItem);
+                }
+
+                // A new collection is assigned instead of keeping the old one, so the view is notified
+                // of the reassigned rows.
+                view.Data.CategoryItems = [.. categoryItems];
+            }
+
+            if (familyItems?.Count > 0)
+            {
+                foreach (var familyItem in familyItems)
+                {
+                    FamilySelectionProcess(familyItem);
+                }
+
+                view.Data.FamilyItems = [.. familyItems];
+            }
+
+            if (typeItems?.Count > 0)
+            {
+                foreach (var typeItem in typeItems)
+                {
+                    TypeSelectionProcess(typeItem);
+                }
+
+                view.Data.TypeItems = [.. typeItems];
+            }
+
             // Pre-filtered items are recomputed only when at least one real category is chosen; a
             // placeholder-only selection keeps the previous set.
             if (view.Data.CategoryItems.Any(c => !string.IsNullOrEmpty(c.CategoryName) && c.CategoryName != GeneralStrings.Category_SelectCategory))
