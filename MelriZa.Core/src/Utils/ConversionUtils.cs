@@ -14,13 +14,9 @@ namespace MelriZa.Utils {
         /// <returns>Returns a Base64 token with the random bytes.</returns>
         public static string GenerateRandomBase64Token(int randomBytes) {
             using (RandomNumberGenerator random = RandomNumberGenerator.Create()) {
-                string hashRandomBytes = string.Empty;
-                byte[] buffer = new byte[1];
-                while (hashRandomBytes.Length <= randomBytes) {
-                    random.GetBytes(buffer);
-                    if (buffer[0] < 255) hashRandomBytes += buffer[0].ToString();
-                }
-                return Convert.ToBase64String(Encoding.UTF8.GetBytes(hashRandomBytes));
+                byte[] buffer = new byte[randomBytes];
+                random.GetBytes(buffer);
+                return Convert.ToBase64String(buffer);
             }
         }
 
@@ -31,13 +27,9 @@ namespace MelriZa.Utils {
         /// <returns>Returns an array of random bytes with the passed length number.</returns>
         public static byte[] GenerateRandomBytes(int randomBytes) {
             using (RandomNumberGenerator random = RandomNumberGenerator.Create()) {
-                string hashRandomBytes = string.Empty;
-                byte[] buffer = new byte[1];
-                while (hashRandomBytes.Length <= randomBytes) {
-                    random.GetBytes(buffer);
-                    if (buffer[0] < 255) hashRandomBytes += buffer[0].ToString();
-                }
-                return Encoding.UTF8.GetBytes(hashRandomBytes);
+                byte[] buffer = new byte[randomBytes];
+                random.GetBytes(buffer);
+                return buffer;
             }
         }
     }
