@@ -96,6 +96,7 @@ public class FilterTests
     [InlineData("5'", 5.0)]
     [InlineData("5' 6\" - 1'", 4.5)]
     [InlineData("5' 6 1/2\" + 2' 3 1/4\"", 7.8125)]
+    [InlineData("1,5", 1.5)]
     public void TypedValuesAreWorkedOutLikeOrdinaryArithmetic(string typed, double expected)
     {
         double value = NumbersConverter.FormulaResultFromString(typed, out bool invalid);

@@ -72,9 +72,10 @@ namespace MelriZa.Utils
         {
             isInvalid = true;
 
-            // This parse uses the current culture, while the formula path always uses the
-            // invariant one with comma turned into dot.
-            if (double.TryParse(textValue, out double result))
+            // This parse uses the current culture without group separators, so a comma or dot
+            // that the culture does not take as its decimal separator falls to the formula path,
+            // which turns comma into dot.
+            if (double.TryParse(textValue, NumberStyles.Float, CultureInfo.CurrentCulture, out double result))
             {
                 isInvalid = false;
                 return result;
