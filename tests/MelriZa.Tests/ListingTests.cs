@@ -82,6 +82,26 @@ public class ListingTests
     }
 
     [Fact]
+    public void WithOnlyVisibleElementsTheLinkedModelsElementsAreListedToo()
+    {
+        var model = new TestModel();
+        List<Wall> walls = model.AddRectangleOfWalls();
+        Wall linked = SolidsTests.AddLink(model, new XYZ(100, 0, 0), (0, 5)).Single();
+        model.App.StateManager.Definitions.LimitToVisible = true;
+        var list = FakeView.List(model);
+        var component = FakeView.Component<IElementsListingComponent<ElementItem>>(list, new ElementsListingData());
+        var service = new ElementsListingComponentCoreService<ElementItem>(model.App, component);
+        service.SetInitialValues();
+        LoadCollections(model, service);
+
+        component.Data.CategoryName = "Walls";
+        component.Data.IncludeLinkedModels = true;
+        service.RetrieveElements(ListInteraction.Override);
+
+        Assert.Equal(Ids(walls.Append(linked).ToArray()), Ids(list.Data.ListedItems));
+    }
+
+    [Fact]
     public void ModelLinesAndCadLayers()
     {
         var model = new TestModel();

@@ -110,8 +110,9 @@ namespace MelriZa.Extensions
             FilteredElementCollector collector;
 
             // With no view id the collector searches the whole document. With one, it keeps only
-            // elements visible in that view.
-            if (limitingViewId == null)
+            // elements visible in that view; a linked document does not hold the host's view, so
+            // it is searched whole (its instances were already limited to those in the view).
+            if (limitingViewId == null || document.IsLinked)
             {
                 collector = new FilteredElementCollector(document);
             }
@@ -307,8 +308,8 @@ namespace MelriZa.Extensions
             {
                 foreach (var doc in documents)
                 {
-                    // A view id that is set is passed to every document in the list, linked ones
-                    // included.
+                    // A view id that is set limits the host document; GetCollector searches a
+                    // linked one whole.
                     var collector = isType ?
                         doc.GetCollector(limitingViewId).WhereElementIsElementType() :
                         doc.GetCollector(limitingViewId).WhereElementIsNotElementType();
