@@ -95,7 +95,7 @@ public class SolidsTests
     }
 
     // A linked model with walls along the given x ranges (feet, at y = 0), placed by a translation.
-    private static List<Wall> AddLink(TestModel model, XYZ translation, params (double x0, double x1)[] walls)
+    internal static List<Wall> AddLink(TestModel model, XYZ translation, params (double x0, double x1)[] walls)
     {
         var created = new List<Wall>();
         var linkDoc = new Document { PathName = "link" + translation.X + ".rvt" };
@@ -138,6 +138,15 @@ public class SolidsTests
 
         // Only link 2's wall; link 1's wall at link x 0..5 is not matched in its raw link coordinates.
         Assert.Equal(new[] { linked.Id.Value }, Ids(listed));
+
+        // Link 2 placed once more, 1 ft further: its wall meets the host wall again, and is listed once.
+        using (var t = new Transaction(model.Document, "Link again"))
+        {
+            t.Start();
+            new RevitLinkInstance(model.Document, linked.Document, Transform.CreateTranslation(new XYZ(-31, 0, 0)));
+            t.Commit();
+        }
+        Assert.Equal(new[] { linked.Id.Value }, Ids(checker.GetIntersectingOrCanCutItems(new[] { wall.CreateItem<ElementItem>() }, data)));
     }
 
     private static void UserPicks(TestModel model, params Element[] elements) =>

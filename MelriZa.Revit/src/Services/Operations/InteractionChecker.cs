@@ -232,9 +232,9 @@ namespace MelriZa.Services.Operations
                                     if (newElement.IsValidByStructuralCondition(operationData.ExcludeStructural, operationData.ExcludeNonStructural))
                                     {
                                         // The same element can appear more than once in
-                                        // intersected, for example once from each transform pass.
-                                        // On a new check nothing here removes those duplicates.
-                                        if (operationData.IsNewCheck || !previousIds.Contains(newElement.Id.GetValue()))
+                                        // intersected, for example once from each transform pass;
+                                        // it is listed once, and not again on a repeat check.
+                                        if (previousIds.Add(newElement.Id.GetValue()))
                                         {
                                             // Each new child is created with -1 as its argument.
                                             item.Children.Add(newElement.CreateItem<T>(-1));
