@@ -260,9 +260,8 @@ namespace MelriZa.Services.Operations
 
 					if (newWall == null || newWall.IsValidObject == false)
 					{
-						// Rolls back the transaction group when one wall fails, and the loop still
-						// goes on and calls Assimilate on the group after.
-						transGroup.RollBack();
+						// A face whose cover fails is skipped; the covers already made stay in the
+						// group.
 						listService?.ProgressIncrement(1);
 						continue;
 					}
