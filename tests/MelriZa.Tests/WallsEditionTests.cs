@@ -130,8 +130,16 @@ public class WallsEditionTests
         AddRoom(model, "B", (2600, 100, 4900, 100, walls[4]), (4900, 100, 4900, 3900, walls[3]), (4900, 3900, 2600, 3900, walls[2]), (2600, 3900, 2600, 100, shared));
         Curve leftFinish = Line.CreateBound(new XYZ(100 * mm, 3900 * mm, 0), new XYZ(100 * mm, 100 * mm, 0));
         Assert.True(left.IsReversed(leftFinish));
+        // A room left unplaced on the level is listed with the others.
+        using (var t = new Transaction(model.Document, "Unplaced room"))
+        {
+            t.Start();
+            new Room(model.Document, model.Level, "C");
+            t.Commit();
+        }
 
         var rooms = ((RevitDataRetriever)model.App.Retriever).RoomItemsByFiltering<ElementItem>("Level 1");
+        Assert.Equal(3, rooms.Count);
         var data = new WallTypeAdjustmentData
         {
             SourceElements = Enums.MainStructure.SourceElements.WallsFromRooms,

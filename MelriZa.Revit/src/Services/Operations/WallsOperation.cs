@@ -550,10 +550,17 @@ namespace MelriZa.Services.Operations
             {
                 transG.Start();
                 
-                // The union of every room's bounding box selects candidate walls. A room without a
-                // bounding box yields null, and Aggregate throws if roomItems is empty.
+                // The union of the bounding boxes of the rooms that have one selects candidate
+                // walls; with none, there is nothing to split.
                 BoundingBoxXYZ bbox = roomItems.Select(i => i.GetElement(document)?.get_BoundingBox(null))
-                    .Aggregate((a, b) => a?.ExpandToContainInNew(b));
+                    .OfType<BoundingBoxXYZ>().DefaultIfEmpty().Aggregate((a, b) => a?.ExpandToContainInNew(b));
+
+                if (bbox == null)
+                {
+                    transG.RollBack();
+
+                    return;
+                }
 
                 Outline outline = new(bbox?.Min, bbox?.Max);
                 
