@@ -1529,8 +1529,8 @@ namespace MelriZa.Utils
 				? faces?.Where(f => f.ComputeNormal(new UV()).IsAlmostEqualTo(-XYZ.BasisZ))?.FirstOrDefault()
 				: faces?.Where(f => f.Reference is not null && f.ComputeNormal(new UV()).IsAlmostEqualTo(-XYZ.BasisZ))?.FirstOrDefault();
 
-			// The key negates the distance to -Z, so the ordering favours the face farthest from
-			// pointing down. This differs from GetHighestFace's fallback.
+			// The key negates the distance to +Z, so the ordering favours the face farthest from
+			// pointing up, that is the one nearest to pointing down.
 			if (downFace is null)
 				downFace = computeReferences
 					? faces?.Where(f => f.Reference is not null).OrderBy(f => -XYZ.BasisZ.DistanceTo(f.ComputeNormal(new UV())))?.FirstOrDefault()
