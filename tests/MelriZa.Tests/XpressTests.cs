@@ -124,6 +124,9 @@ public class XpressBuildTests
         var finishWalls = new FilteredElementCollector(document).OfClass(typeof(Wall)).Cast<Wall>().Where(w => w.WallType.Name == "Finish 15").ToList();
         XYZ Middle(Wall w) => ((LocationCurve)w.Location).Curve.Evaluate(0.5, true);
         Assert.Equal(8, finishWalls.Count);
+        Assert.Equal("", model.App.ExceptionHandler.ExceptionMessage);
+        // Each finish wall is joined with the two that meet it at its room's corners.
+        Assert.All(finishWalls, w => Assert.Equal(2, finishWalls.Count(o => JoinGeometryUtils.AreElementsJoined(document, w, o))));
         Assert.All(finishWalls, w => Assert.Equal(3000, w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble() * 304.8, 6));
         Assert.All(roomBoxes, b => Assert.Equal(4, finishWalls.Count(w => Contains(b, Middle(w)))));
         // The ceilings, drawn to the finish walls' centre lines, are joined with the four finish walls of their room.

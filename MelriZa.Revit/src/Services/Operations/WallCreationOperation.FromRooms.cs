@@ -457,11 +457,11 @@ namespace MelriZa.Services.Operations
 
                 }
 
-                // Merging within groups applies only in strict-inside mode, unlike the room-based
-                // path, which always passes true.
+                // Finishes inside the rooms (interior and strict-inside) stay in one group per room,
+                // as in the room-based path, so no wall is joined to another room's walls.
                 var allFinalGroups = GetAllFinalGroups(
                                         singleWallCreationGroups,
-                                        wallCreationData.TargetSide == TargetSide.StrictInside,
+                                        wallCreationData.TargetSide is TargetSide.StrictInside or TargetSide.Interior,
                                         wallCreationData.IsCreateContinuousWalls);
 
                 // Actually create Walls
