@@ -15,6 +15,7 @@ using MelriZa.Model.Tree.Items;
 using MelriZa.Resources.Strings;
 using MelriZa.Services.Features;
 using MelriZa.Services.Lists;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MelriZa.Tests;
@@ -97,6 +98,8 @@ public class XpressBuildTests
         Assert.All(walls, w => Assert.Equal(new[] { Faced(w, ShellLayerType.Exterior), Faced(w, ShellLayerType.Interior) },
             new[] { Finish(w, ShellLayerType.Exterior), Finish(w, ShellLayerType.Interior) }));
         Assert.Equal(3, walls.Select(w => w.WallType.Id).Distinct().Count());
+        // A finish step reuses the type it made for the walls before, so no numbered copy is left unused.
+        Assert.DoesNotContain(All<WallType>(), t => Regex.IsMatch(t.Name, @"\) \d+$") && !walls.Any(w => w.WallType.Id == t.Id));
         Assert.All(walls, w => Assert.Equal(w.Id.Value == shared ? WallFunction.Interior : WallFunction.Exterior, w.WallType.Function));
         Assert.All(rooms, r => Assert.Single(All<Floor>(), f => f.FloorType.Name == "Floor 150" && Contains(f.get_BoundingBox(null), ((LocationPoint)r.Location).Point)));
         Assert.Equal(2, All<Ceiling>().Count);

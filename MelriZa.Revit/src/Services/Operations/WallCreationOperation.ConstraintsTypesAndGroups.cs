@@ -364,6 +364,8 @@ namespace MelriZa.Services.Operations
 
                             if (newType is null)
                                 continue;
+                            // Registered so the finish steps that follow find the new type and reuse their finished copies of it.
+                            (app.Retriever as RevitDataRetriever)?.AddWallTypeData(new MelriZa.Model.WallTypeData(newType, newType.GetCompoundStructure()));
                         }
 
                         using (SubTransaction st = new(doc))
